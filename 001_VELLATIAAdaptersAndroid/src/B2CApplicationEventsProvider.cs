@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using VELLATIA.Adapters.Android.Interfaces;
+using VELLATIA.BL.Classes;
+using VELLATIA.BL.Static.Resources;
+using VELLATIA.BL.Static.StaticClasses;
+
+namespace VELLATIA.Adapters.Android
+{
+    // Application LifecycleEvents handler
+    // Divided into LifecycleEvents (methods from Activity class) and NavigationEvents (from MainWindow)
+
+    public class B2CApplicationEventsProvider : IApplicationEventsProvider
+    {
+        private const string OnStart = "OnStart";
+        private const string OnStop = "OnStop";
+        private const string OnBackPressed = "OnBackPressed";
+        private const string OnWindowFocusChangedTrue = "OnWindowFocusChangedTrue";
+        private const string OnWindowFocusChangedFalse = "OnWindowFocusChangedFalse";
+        private const string Navigating = "Navigating";
+
+        /// <summary>
+        /// Instance field, so every new provider reports its first match as a first launch.
+        /// </summary>
+        private bool _firstTimeLaunched;
+        /// <summary>
+        /// Set when Back sends the app to the background, so the next start-to-focus sequence is
+        /// reported as a launch rather than an activation.
+        /// </summary>
+        private bool _backExited;
+        private readonly List<string> _eventsSequence;
+        /// <summary>
+        /// Handlers are static, so assigning through any instance replaces the handler for all
+        /// instances.
+        /// </summary>
+        private static EventHandler _applicationLaunched;
+        private static EventHandler _applicationActivated;
+        private static EventHandler _applicationInBackground;
+
+        public B2CApplicationEventsProvider()
+        {
+            _eventsSequence = new List<string>();
+
+            _firstTimeLaunched = true;
+        }
+
+        private string EventsSequenceString
+        {
+            get { return String.Join(", ", _eventsSequence.ToArray()); }
+        }
+
+        public EventHandler ApplicationLaunched { get { return _applicationLaunched; } set { _applicationLaunched = value; } }
+
+        public EventHandler ApplicationActivated { get { return _applicationActivated; } set { _applicationActivated = value; } }
+
+        public EventHandler ApplicationInBackground { get { return _applicationInBackground; } set { _applicationInBackground = value; } }
+
+        public void HandleOnStart()
+        {
+            _eventsSequence.Add(OnStart);
+            Logger.Append(EventsSequenceString, LogLevel.Error);
+        }
+
+        public void HandleOnStop()
+        {
+            var eventsCount = _eventsSequence.Count;
+
+            // Order matters: this four-event Back pattern must be tested before the shorter
+            // Back-then-focus-lost pattern below, or it would be reported as going to the
+            // background.
+            if (eventsCount >= 4 && _eventsSequence[eventsCount - 4] == OnBackPressed &&
+                _eventsSequence[eventsCount - 3] == OnStart && _eventsSequence[eventsCount - 2] == OnWindowFocusChangedTrue &&
+                _eventsSequence[eventsCount - 1] == OnWindowFocusChangedFalse)
+            {
+                Logger.Append("Back nie wychodzi z appki", LogLevel.Error);
+                ShowToast("Back nie wychodzi z appki");
+                _eventsSequence.Clear();
+            }
+            else if (eventsCount >= 4 && _eventsSequence[eventsCount - 4] == OnStart && _eventsSequence[eventsCount - 3] == Navigating &&
+                     _eventsSequence[eventsCount - 2] == OnStart && _eventsSequence[eventsCount - 1] == OnWindowFocusChangedTrue)
+            {
+                if (_firstTimeLaunched)
+                {
+                    _applicationLaunched?.Invoke(this, new ApplicationLaunchedEventArgs() { FirstRun = true });
+                    _firstTimeLaunched = false;
+                    Logger.Append("Launched FirstTime", LogLevel.Error);
+                    ShowToast("Launched FirstTime");
+                }
+                else
+                {
+                    _applicationLaunched?.Invoke(this, new ApplicationLaunchedEventArgs() { FirstRun = false });
+                    Logger.Append("Launched not FirstTime", LogLevel.Error);
+                    ShowToast("Launched not FirstTime");
+                }
+                _eventsSequence.Clear();
+            }
+            else if (eventsCount >= 2 && _eventsSequence[eventsCount - 2] == OnBackPressed &&
+                     _eventsSequence[eventsCount - 1] == OnWindowFocusChangedFalse)
+            {
+                _backExited = true;
+                _applicationInBackground?.Invoke(this, EventArgs.Empty);
+                Logger.Append("Back wychodzi z appki", LogLevel.Error);
+                ShowToast("Back wychodzi z appki");
+                _eventsSequence.Clear();
+            }
+            else if (eventsCount >= 1 && _eventsSequence[eventsCount - 1] == OnWindowFocusChangedFalse && !_eventsSequence.Contains(Navigating))
+            {
+                _applicationInBackground?.Invoke(this, EventArgs.Empty);
+                Logger.Append("Background", LogLevel.Error);
+                ShowToast("Background");
+                _eventsSequence.Clear();
+            }
+            else if (_eventsSequence.Contains(Navigating))
+            {
+                Logger.Append("Navigated, Do not clear", LogLevel.Error);
+                _eventsSequence.Clear();
+                Logger.Append(EventsSequenceString, LogLevel.Error);
+            }
+            else
+            {
+                // OnStop is kept as the only entry so a following focus loss can match the OnStop,
+                // focus-lost background pattern.
+                Logger.Append("Clear only", LogLevel.Error);
+                _eventsSequence.Clear();
+                _eventsSequence.Add(OnStop);
+                Logger.Append(EventsSequenceString, LogLevel.Error);
+            }
+        }
+
+        public void HandleGoBack()
+        {
+            _eventsSequence.Add(OnBackPressed);
+            Logger.Append(EventsSequenceString, LogLevel.Error);
+        }
+
+        public void HandleOnWindowFocusChanged(bool hasFocus)
+        {
+            if (hasFocus)
+            {
+                _eventsSequence.Add(OnWindowFocusChangedTrue);
+                Logger.Append(EventsSequenceString, LogLevel.Error);
+            }
+            else
+            {
+                _eventsSequence.Add(OnWindowFocusChangedFalse);
+                Logger.Append(EventsSequenceString, LogLevel.Error);
+            }
+
+            // The count is read after the append, so the newest entry is the focus change just
+            // recorded.
+            var eventsCount = _eventsSequence.Count;
+
+            // Requires no Navigating or OnBackPressed anywhere in the list, because those
+            // sequences are resolved in HandleOnStop instead.
+            if (eventsCount >= 2 && _eventsSequence[eventsCount - 2] == OnStop && _eventsSequence[eventsCount - 1] == OnWindowFocusChangedFalse && !_eventsSequence.Contains(Navigating) && !_eventsSequence.Contains(OnBackPressed))
+            {
+                _applicationInBackground?.Invoke(this, EventArgs.Empty);
+                Logger.Append("Background", LogLevel.Error);
+                ShowToast("Background");
+                _eventsSequence.Clear();
+            }
+            else if (eventsCount >= 2 && _eventsSequence[eventsCount - 2] == OnStart && _eventsSequence[eventsCount - 1] == OnWindowFocusChangedTrue && !_eventsSequence.Contains(Navigating) && !_eventsSequence.Contains(OnBackPressed))
+            {
+                if (_firstTimeLaunched)
+                {
+                    _applicationLaunched?.Invoke(this, new ApplicationLaunchedEventArgs() { FirstRun = true });
+                    _firstTimeLaunched = false;
+                    Logger.Append("Launched FirstTime", LogLevel.Error);
+                    ShowToast("Launched FirstTime");
+                }
+                else if (_backExited)
+                {
+                    _applicationLaunched?.Invoke(this, new ApplicationLaunchedEventArgs() { FirstRun = false });
+                    _backExited = false;
+                    Logger.Append("Launched not FirstTime", LogLevel.Error);
+                    ShowToast("Launched not FirstTime");
+                }
+                else
+                {
+                    _applicationActivated?.Invoke(this, EventArgs.Empty);
+                    Logger.Append("Activated", LogLevel.Error);
+                    ShowToast("Activated");
+                }
+
+                _eventsSequence.Clear();
+            }
+            else if (eventsCount >= 2 && _eventsSequence[eventsCount - 2] == OnWindowFocusChangedFalse && _eventsSequence[eventsCount - 1] == OnWindowFocusChangedTrue && !_eventsSequence.Contains(Navigating) && !_eventsSequence.Contains(OnBackPressed))
+            {
+                Logger.Append("Long Hardware On&Off / Bar top  On&Off / Popup On&Off", LogLevel.Error);
+                ShowToast("Long Hardware On&Off / Bar top  On&Off / Popup On&Off");
+                _eventsSequence.Clear();
+            }
+        }
+
+        public void HandleOnNavigate()
+        {
+            _eventsSequence.Add(Navigating);
+            Logger.Append(EventsSequenceString, LogLevel.Error);
+        }
+
+        // For test purposes
+        private void ShowToast(string content)
+        {
+        }
+
+        /// <summary>
+        /// Subscribers receive this private type as plain EventArgs.
+        /// </summary>
+        private class ApplicationLaunchedEventArgs : EventArgs
+        {
+            public bool FirstRun { get; set; }
+        }
+    }
+}

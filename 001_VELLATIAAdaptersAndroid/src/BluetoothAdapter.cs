@@ -1,0 +1,302 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.Contracts;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Bluetooth;
+using Android.Content;
+using Android.Runtime;
+using VELLATIA.BL.Static.Extensions;
+using VELLATIA.BL.Static.StaticClasses;
+using VELLATIA.Models;
+using VELLATIA.Models.CustomExceptions;
+using GalaSoft.MvvmLight.Views;
+using Java.Lang;
+using AndroidBluetoothAdapter = Android.Bluetooth.BluetoothAdapter;
+using Exception = System.Exception;
+using String = System.String;
+
+namespace VELLATIA.Adapters.Android
+{
+    /// <summary>
+    /// Wraps the platform default Bluetooth adapter and one serial socket with its reader and
+    /// writer. Several read methods throw NotImplementedException, so callers must use ReadChar and
+    /// ReadUnit.
+    /// </summary>
+    public class BluetoothAdapter : IBluetoothAdapter
+    {
+        #region Private
+
+        private BluetoothSocket _socket;
+        private StreamReader _streamReader;
+        private StreamWriter _streamWriter;
+        private BluetoothDeviceInfo _connectedDevice;
+        private bool _isConnected;
+        /// <summary>
+        /// Serial Port Profile UUID, the standard identifier for RFCOMM serial links.
+        /// </summary>
+        private const string _remoteServiceName = "00001101-0000-1000-8000-00805F9B34FB";
+        private readonly AndroidBluetoothAdapter _adapter;
+
+        #endregion Private
+
+        public BluetoothAdapter()
+        {
+            // DefaultAdapter is null on hardware without Bluetooth; RefreshStatus(int) checks for
+            // that, but IsBluetoothOn does not.
+            _adapter = AndroidBluetoothAdapter.DefaultAdapter;
+            PairedDevices = new List<BluetoothDeviceInfo>();
+        }
+
+        public string GetNetworkName()
+        {
+            if (_connectedDevice != null)
+            {
+                return _connectedDevice.DisplayName;
+            }
+            return String.Empty;
+        }
+
+        public Task<BluetoothResult> ReadUntilAsync(int timeoutMs, char delimeter)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Task<BluetoothResult> ReadCharAsync(int timeoutMs)
+        {
+            throw new NotImplementedException();
+        }
+
+        public BluetoothResult ReadUntil(int timeoutMs, char delimeter)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsConnected
+        {
+            get { return _isConnected; }
+            set { _isConnected = value; }
+        }
+
+        public BluetoothResult ReadUnloaded(int timeoutMs)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsBluetoothOn
+        {
+            get { return _adapter.IsEnabled; }
+        }
+
+        public void ForceBluetoothEnabled()
+        {
+            var requestBluetoothOn = new Intent(AndroidBluetoothAdapter.ActionRequestEnable);
+            ((Activity)ActivityBase.CurrentActivity).StartActivityForResult(requestBluetoothOn, 0);
+        }
+
+        /// <summary>
+        /// Replaced with a new list on every refresh, so a reference held by a caller goes stale
+        /// and is never updated in place.
+        /// </summary>
+        public List<BluetoothDeviceInfo> PairedDevices { get; private set; }
+
+        /// <summary>
+        ///     Refreshes what Bluetooth devices have been paired with the device
+        /// </summary>
+        public async Task RefreshStatus()
+        {
+            try
+            {
+                // BondedDevices can fail while the radio is off; the catch below turns that case
+                // into a logged empty result.
+                System.Collections.Generic.ICollection<BluetoothDevice> pairedDevicies =  _adapter.BondedDevices;
+                PairedDevices = new List<BluetoothDeviceInfo>();
+                foreach (BluetoothDevice device in pairedDevicies)
+                {
+                    Logger.Append("[ConnectionAdapter.RefreshStatus] paired device called " + device.Name + " was found");
+                    // The name and the address each fill two fields; the two nulls are left unset
+                    // for paired but unconnected devices.
+                    PairedDevices.Add(new BluetoothDeviceInfo(device.Name, device.Name, null, device.Address, device.Address, null));
+                }
+            }
+            catch (Exception ex)
+            {
+                // An exception only counts as expected when Bluetooth is off; any other failure is
+                // rethrown to the caller.
+                if (!IsBluetoothOn)
+                {
+                    Logger.Append("[BluetoothAdapter:RefreshStatus] bluetooth off", ex);
+                    return;
+                }
+                throw;
+            }
+        }
+
+        /// <summary>
+        ///     Refreshes what Bluetooth devices have been paired with the device
+        /// </summary>
+        /// <param name="timeout">timeout in ms.</param>
+        public async Task RefreshStatus(int timeout)
+        {
+            // Checked here rather than in the constructor, so building the adapter on a device
+            // without Bluetooth does not throw.
+            if (_adapter == null)
+            {
+                Logger.Append("[BluetoothAdapter:RefreshStatus] No bluetooth module or it's broken");
+                throw new NoBluetoothOrBrokenException("No bluetooth module or it's broken");
+            }
+            try
+            {
+                // A timeout is logged and swallowed, so PairedDevices may still hold the previous
+                // or a partly filled list.
+                await RefreshStatus().TimeoutAfter(timeout);
+            }
+            catch (Models.CustomExceptions.TimeoutException ex)
+            {
+                Logger.Append("[BluetoothAdapter:RefreshStatus] timed out", ex);
+            }
+        }
+
+        /// <summary>
+        ///     Close socket
+        /// </summary>
+        public void CloseConnection()
+        {
+            Logger.Append("[ConnectionAdapter:CloseConnection] started");
+
+            // Cleared first, so GetNetworkName returns empty even if a close step below throws.
+            _connectedDevice = null;
+            // Each resource is closed in its own try, so one failure does not keep the rest from
+            // being released.
+            try
+            {
+                if (_socket != null)
+                {
+                    _socket.Close();
+                    _socket.Dispose();
+                    _socket = null;
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Append("[ConnectionAdapter:CloseConnection] failed on _socket with exception", ex);
+            }
+            try
+            {
+                if (_streamReader != null)
+                {
+                    // The reader and writer fields are not set to null, so after closing they
+                    // still point at disposed streams.
+                    _streamReader.Dispose();
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Append("[ConnectionAdapter:CloseConnection] failed on _streamReader with exception", ex);
+            }
+            try
+            {
+                if (_streamWriter != null)
+                {
+                    _streamWriter.Dispose();
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Append("[ConnectionAdapter:CloseConnection] failed on _streamWriter with exception", ex);
+            }
+            _isConnected = false;
+            Logger.Append("[ConnectionAdapter:CloseConnection] completed");
+        }
+
+        readonly object _lock = new object();
+
+        public bool SendString(string request, int timeoutMs)
+        {
+            // Serialises writes so that concurrent requests do not interleave on the stream.
+            lock (_lock)
+            {
+                try
+                {
+                    // Throws NullReferenceException when no connection was opened; only
+                    // TimeoutException is caught, and timeoutMs is not used.
+                    _streamWriter.Write(request);
+                    _streamWriter.Flush();
+                }
+                catch (System.TimeoutException ex)
+                {
+                    Logger.Append("[BluetoothAdapter:Send]", ex);
+                    return false;
+                }
+                return true;
+            }
+        }
+
+        int c;
+        public BluetoothResult ReadChar(int timeoutMs)
+        {
+            UInt32 load = 0;
+            try
+            {
+                // Peek runs on a worker so the wait can end after timeoutMs. The worker is not
+                // cancelled and may keep blocking after the timeout.
+                if (!Task.Run(() => { load = (UInt32)_streamReader.Peek(); }).Wait(timeoutMs))
+                {
+                    throw new System.TimeoutException("streamReader peek method time out.");
+                }
+            }
+            catch (Exception ex)
+            {
+                // Any failure, including the timeout, becomes a result whose second argument is
+                // true.
+                return new BluetoothResult("", true); ;
+            }
+
+            // A peeked value of 0 is returned as a result with its third flag set and no data.
+            // Peek's -1 casts to UInt32.MaxValue and goes on to ReadUnit.
+            if (load == 0)
+            {
+                return new BluetoothResult("", false, true);
+            }
+            else
+            {
+                return new BluetoothResult(ReadUnit(timeoutMs), false);
+            }
+        }
+
+
+        public bool Checkout(int timeoutMs)
+        {
+            throw new NotImplementedException();
+        }
+
+
+        public string ReadUnit(int timeoutMs)
+        {
+            char ret = '\0';
+            // Reads one char on a worker task. On timeout the read keeps running and may consume
+            // the next character.
+            if (!Task.Run(() => { ret = (char)_streamReader.Read(); }).Wait(timeoutMs))
+            {
+                throw new System.TimeoutException("reading char by bluetooth timed out");
+            }
+
+            return ret.ToString();
+        }
+
+        public bool SurpressConnectionFailure { get { return false; } set { } }
+        public bool HadUnauthorizedException { get; }
+
+        public bool SendBytes(byte[] request, int timeoutMs)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public BluetoothResult ReadByte(int timeoutMs)
+        {
+            throw new System.NotImplementedException();
+        }
+    }
+}
