@@ -36,7 +36,7 @@ namespace VELLATIA.Models
         /// BoundedDevice is never serialized, so on read it stays null.
         /// </summary>
         [JsonConstructor]
-        public BluetoothDeviceInfo(string displayName, string hostDisplayName, string serviceName, string hostAddress, string port, object boundedDevice = null)
+        public BluetoothDeviceInfo(string displayName, string hostDisplayName, string serviceName, string hostAddress, string port = null, object boundedDevice = null)
         {
             DisplayName = displayName;
             HostName = hostDisplayName;

@@ -10,7 +10,7 @@ namespace VELLATIA.Models.CustomExceptions
         /// <summary>
         /// The inner exception keeps the failure that triggered validation.
         /// </summary>
-        public ValidationException(string message, Exception inner) : base(message, inner)
+        public ValidationException(string message, Exception inner = null) : base(message, inner)
         {
         }
     }

@@ -1,0 +1,9 @@
+namespace VELLATIA.Models.ApiModels
+{
+	public class PersonModel
+	{
+		public PersonModel()
+		{
+		}
+    }
+}

@@ -1,0 +1,9 @@
+namespace VELLATIA.Models.SignalR
+{
+	public class DriverQuestionModel
+	{
+		public DriverQuestionModel()
+		{
+        }
+    }
+}
