@@ -2,12 +2,13 @@ namespace VELLATIA.Models
 {
     public enum ApplicationState
     {
-        Launched, BackToActive, Background, Deactivated, Closing
+        Launched, BackToActive, Background, Deactivated, Closing,
+        Starting, NewRoutePage, MainPage
     }
 
     public enum OBDResponseStatus
     {
-        Correct, Reconnect, NotSupported, Pass, Disconnect
+        Correct, Reconnect, NotSupported, Pass, Disconnect, Error
     }
 
     /// <summary>
@@ -61,17 +62,26 @@ namespace VELLATIA.Models
         SAGyroY,
         SAGyroZ,
         SAAccelerometerEvent,
-        SAResetData
+        SAResetData,
+
+        // Readings without a request of their own, the smart adapter's other frame fields and the
+        // mocks' keys.
+        WarmUpsCounter, DistanceWithCCOn, DistanceWithMil, CommandedEvaporativePurge, ClearTroubleCodes, PendingErrorCode,
+        Altitude, Speed_OBD, RunTime, EngineIntakeAirTemp, AbsThrottle, Consumption, AdvancedTiming, CommandedEgr, GsmStrength,
+        Load, Load2, Load3, Load4, Load5, Load6, Load7, Load8, Load9, Load10, Load11, AmbientAirTemperature,
+        PressureEthanol, PressureDiesel, PressureDieselBar, PressureDieselBar2, PressureTank, OBDConnected, BluetoothConnected,
+        PortOpen, DistanceT10, DistanceT11, DistanceT12, DistanceHwy, DistanceSinceCC, SingleFrameSupported, SupportMetrics,
+        FreezeFrameData
     }
 
     public enum AutomaticConnectionAction
     {
-        Success, Failure, Canceled, BluetoothOff, NoDevices, NoProperDevices
+        Success, Failure, Canceled, BluetoothOff, NoDevices, NoProperDevices, WrongBluetooth
     }
 
     public enum OBDInterpretedStatus
     {
-        Correct, Unsupported, Error
+        Correct, Unsupported, Error, CorrectButErroneous
     }
     public enum SystemPages
     {
@@ -90,12 +100,12 @@ namespace VELLATIA.Models
 
     public enum ApplicationMode
     {
-        None, GPS, OBD_BT2, OBD_BT4, OBD_WiFi
+        None, GPS, OBD_BT2, OBD_BT4, OBD_WiFi, DiagnosticMode
     }
 
     public enum FieldType
     {
-        Sum, Average, Fuel
+        Sum, Average, Fuel, Number, Obd, Map, Measured, MeasuredWithGraph, MeasuredWithProcentBar
     }
 
     public enum NetworkIconState
@@ -114,7 +124,8 @@ namespace VELLATIA.Models
         FromMassAirflowWithShortFuelTrim = 4,
         FromMassAirflowWithShortAndLongFuelTrim = 5,
         UnknownYet = 6,
-        Unavaliable = 7
+        Unavaliable = 7,
+        CalculatedByGps = 8
     }
 
     /// <summary>
@@ -144,19 +155,20 @@ namespace VELLATIA.Models
     /// </summary>
     public enum FuelTypes
     {
-        Unknown = 0, Gasoline = 1, Diesel = 2, LPG = 3, Electric = 4, CNG = 5
+        Unknown = 0, Gasoline = 1, Diesel = 2, LPG = 3, Electric = 4, CNG = 5, Ethanol = 6, Hybrid = 7
     }
 
     public enum CustomFieldKind
     {
-        Current, TripAverage, Average, ConsumedPerTrip, Overall, CurrentTrip
+        Current, TripAverage, Average, ConsumedPerTrip, Overall, CurrentTrip, Graph
     }
 
     public enum CustomFieldType
     {
         Load, ShortTrim, LongTrim, Voltage, Accelerator, RPM, Speed, Coolant, Throttle, MAF,
         FuelConsumption, FuelBurnt, TraveledDistance, TripTime, EcoDriving, Clock,
-        ListHeaderRoute, ListHeaderAdvanced, Blank
+        ListHeaderRoute, ListHeaderAdvanced, Blank, GpsAltitude, GpsDistanceTo, Co2FuelConsumption, ConsumedForTrip,
+        TripEstimateTime
     }
 
     public delegate void FuelConsumptionDataEventHandler(object sender, NewOBDCycleDataEventArgs e);
@@ -173,7 +185,7 @@ namespace VELLATIA.Models
 
     public enum CameraStoryboardAction
     {
-        Recording, Saving, Saved, ShowDoubleTap, DoubleTap, Hide
+        Recording, Saving, Saved, ShowDoubleTap, DoubleTap, Hide, Normal, TransferToFullScreen, TransferToSmallScreen, UpdateTimer
     }
 
     /// <summary>
@@ -190,12 +202,14 @@ namespace VELLATIA.Models
         EmergencyDetected = 8,
         EmergencyCountdown = 9,
         HighRPMVehicleStanding = 10,
-        EngineBraking = 11
+        EngineBraking = 11,
+        StabilitySystemEngaged = 12,
+        TractionSystemEngaged = 13
     }
 
     public enum OBDDeviceType
     {
-        OBD2Adapter, SmartAdapter, JIVR
+        OBD2Adapter, SmartAdapter, JIVR, SerialPort, FakeDevice, NoAdapter, SensorcoreOBDII, ThirdParty, BitScope
     }
 
     /// <summary>
@@ -231,6 +245,14 @@ namespace VELLATIA.Models
         /// Sudden breaking
         /// </summary>
        SuddenBraking,
+    }
+
+    /// <summary>
+    /// The button a platform dialog was closed with; the values are GlobalMessageBoxResult.Button.
+    /// </summary>
+    public enum MessageBoxResultEnum
+    {
+        NotSet = 0, Ok = 1, Cancel = 2
     }
 
     public enum AutomaticConnectionStatus

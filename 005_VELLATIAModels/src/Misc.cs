@@ -377,6 +377,10 @@ namespace VELLATIA.Models
             Button = button;
             CheckBox = checkbox;
         }
+
+        public GlobalMessageBoxResult(MessageBoxResultEnum button, bool checkbox) : this((int)button, checkbox)
+        {
+        }
     }
 
     public class ObdData

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using VELLATIA.BL.Abstracts;
 using VELLATIA.BL.Interfaces;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using VELLATIA.Models.ApiModels;

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using VELLATIA.BL.Classes;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.LocalizedResources.Resources;
 using VELLATIA.Models.ApiModels;
 using VELLATIA.Models.CustomExceptions;
@@ -15,7 +15,7 @@ using GalaSoft.MvvmLight.Command;
 using System.Net;
 using VELLATIA.Adapters;
 using Debug = System.Diagnostics.Debug;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using VELLATIA.Models;
 
 namespace VELLATIA.VM
@@ -84,9 +84,9 @@ namespace VELLATIA.VM
                 "SelectValue",
                 FuelTypes.Gasoline.ToString(),
                 FuelTypes.Diesel.ToString(),
-                FuelTypes.Lpg.ToString(),
+                FuelTypes.LPG.ToString(),
                 FuelTypes.Electric.ToString(),
-                FuelTypes.Cng.ToString()
+                FuelTypes.CNG.ToString()
             };
 
             // Index-aligned with _gearboxTypePossibilities. Index 0 is the placeholder, and a
@@ -662,7 +662,7 @@ namespace VELLATIA.VM
                         }
                         else if (fuelType.ToLower().Contains("lpg"))
                         {
-                            fuelTypeEnum = FuelTypes.Lpg;
+                            fuelTypeEnum = FuelTypes.LPG;
                         }
                         else if (fuelType.ToLower().Contains("electric"))
                         {
@@ -670,7 +670,7 @@ namespace VELLATIA.VM
                         }
                         else if (fuelType.ToLower().Contains("cng"))
                         {
-                            fuelTypeEnum = FuelTypes.Cng;
+                            fuelTypeEnum = FuelTypes.CNG;
                         }
 
                         string gearBoxType = null;
@@ -910,10 +910,10 @@ namespace VELLATIA.VM
             }
             catch (Exception ex)
             {
-                // For edits, an unexpected error shows the "internet" message when a connection is
-                // present and the general message otherwise. The message is picked by connection
+                // For edits, an unexpected error shows the "internet" message when no connection is
+                // detected and the general message otherwise. The message is picked by connection
                 // type, not by exception type.
-                if (_internetRecognizer.ConnectionType == InternetConnectionType.Internet)
+                if (_internetRecognizer.ConnectionType == InternetConnectionType.NoneDetected)
                     StaticClasses.MessageBox.Show(AppResources.MessageBoxEditingCarFailedInternet);
                 else
                     StaticClasses.MessageBox.Show(AppResources.MessageBoxEditingCarFailed);

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.Models.ApiModels;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -151,7 +151,7 @@ namespace VELLATIA.VM
             {
                 return new RelayCommand(() =>
                 {
-                    if (GlobalVariables.CurrentPlatform != MobilePlatform.WindowsPhone)
+                    if (GlobalVariables.CurrentPlatform != MobilePlatform.WP8)
                     {
                         StaticClasses.Navigation.Navigate(PageNames.AddContactsPage);
                     }

@@ -10,7 +10,7 @@ namespace VELLATIA.VM
     using VELLATIA.Models;
     using VELLATIA.BL.Classes;
     using VELLATIA.BL.Interfaces;
-    using VELLATIA.BL.Static.StaticClasses;
+    using static VELLATIA.BL.Static.StaticClasses;
     using GalaSoft.MvvmLight;
     using GalaSoft.MvvmLight.Command;
     using GalaSoft.MvvmLight.Ioc;
@@ -183,7 +183,7 @@ namespace VELLATIA.VM
             {
                 if (!this._cameraManager.IsInitalized)
                 {
-                    await this._cameraManager.PerformAction(CameraManagerAction.PerformInitalization);
+                    await this._cameraManager.PerformAction(CameraManagerAction.Initalization);
 
                     await this._cameraManager.PerformAction(CameraManagerAction.Start);
 
@@ -232,7 +232,7 @@ namespace VELLATIA.VM
 
         public async void Record()
         {
-            if (GlobalVariables.CurrentPlatform == MobilePlatform.Phone)
+            if (GlobalVariables.CurrentPlatform == MobilePlatform.WP8)
             {
                 ControlInstance().PlayCameraStoryboard(CameraStoryboardAction.TransferToSmallScreen);
 
@@ -246,7 +246,7 @@ namespace VELLATIA.VM
 
                     CameraInitalizing = true;
 
-                    await _cameraManager.PerformAction(CameraManagerAction.StartRecording);
+                    await _cameraManager.PerformAction(CameraManagerAction.Start);
                 }
                 else
                 {
@@ -285,11 +285,11 @@ namespace VELLATIA.VM
 
                     // Initialization must finish before the brush is updated, and the brush before
                     // recording starts, so the control shows the live feed while recording.
-                    await _cameraManager.PerformAction(CameraManagerAction.PerformInitalization);
+                    await _cameraManager.PerformAction(CameraManagerAction.Initalization);
 
                     ControlInstance().UpdateBrush();
 
-                    await _cameraManager.PerformAction(CameraManagerAction.StartRecording);
+                    await _cameraManager.PerformAction(CameraManagerAction.Start);
                 }
 
                 // Reset to -1 before navigating to the preview page.
@@ -337,7 +337,7 @@ namespace VELLATIA.VM
         private void CommandQueueInstance_CommandStarted(object sender, CameraManagerAction command, bool success)
         {
             // StopRecording clears the arc as soon as the command starts, before it finishes.
-            if (command == CameraManagerAction.StopRecording)
+            if (command == CameraManagerAction.Stop)
             {
                 this.ArcAngle = 0;
 
@@ -348,7 +348,7 @@ namespace VELLATIA.VM
         private void CommandQueueInstance_CommandFinished(object sender, CameraManagerAction command, bool success)
         {
             // A failed StartRecording leaves the button, timer and animations as they were.
-            if (command == CameraManagerAction.StartRecording)
+            if (command == CameraManagerAction.Start)
             {
                 if (success)
                 {
@@ -362,14 +362,14 @@ namespace VELLATIA.VM
                 }
             }
 
-            if (command == CameraManagerAction.PerformInitalization)
+            if (command == CameraManagerAction.Initalization)
             {
                 this.RecordButtonEnabled = true;
             }
 
             // Once recording has stopped, the normal animation is restored and a new recording is
             // allowed.
-            if (command == CameraManagerAction.StopRecording)
+            if (command == CameraManagerAction.Stop)
             {
                 this.ControlInstance().PlayCameraStoryboard(CameraStoryboardAction.Normal);
                 this.RecordButtonEnabled = true;
@@ -480,7 +480,7 @@ namespace VELLATIA.VM
 
             if (this.ControlInstance().IsLarge == true)
             {
-                if (GlobalVariables.CurrentPlatform == MobilePlatform.Phone)
+                if (GlobalVariables.CurrentPlatform == MobilePlatform.WP8)
                 {
                     width = 800;
                     height = 480;
@@ -493,7 +493,7 @@ namespace VELLATIA.VM
             }
             else
             {
-                if (GlobalVariables.CurrentPlatform == MobilePlatform.Phone)
+                if (GlobalVariables.CurrentPlatform == MobilePlatform.WP8)
                 {
                     width = 220;
                     height = 456;

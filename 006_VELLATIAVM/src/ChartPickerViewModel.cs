@@ -7,7 +7,7 @@ using VELLATIA.Models;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 
 namespace VELLATIA.VM
 {

@@ -6,8 +6,8 @@ using GalaSoft.MvvmLight.Command;
 using System.Threading.Tasks;
 using VELLATIA.BL.Classes;
 using VELLATIA.BL.Interfaces;
-using VELLATIA.BL.Static.Resources;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.Models;
 using VELLATIA.Models.ApiModels;
 using VELLATIA.LocalizedResources.Resources;
@@ -84,14 +84,14 @@ namespace VELLATIA.VM
                 // returning to earlier pages.
                 if (Navigation.NavigationParameter.Contains(NavigationParameters.FromTile))
                 {
-                    Logger.Append("[DriverStatsViewModel.NavigatedTo] from tile", LogLevel.Debug);
+                    Logger.Append("[DriverStatsViewModel.NavigatedTo] from tile", LogLevel.Any);
                     Navigation.PopAllFromBackstack();
                 }
 
                 // The current-trip option is offered only while a new route is in progress.
                 CurrentTripButtonVisibility = RouteManager.NewRouteStarted;
 
-                Logger.Append($"[DriverStatsViewModel.NavigatedTo] routes history data count: {_routeManager.RoutesHistoryData.Count}", LogLevel.Debug);
+                Logger.Append($"[DriverStatsViewModel.NavigatedTo] routes history data count: {_routeManager.RoutesHistoryData.Count}", LogLevel.Any);
                 if (_routeManager.RoutesHistoryData.Count == 0)
                 {
                     NoTripsInHistoryVisibility = true;
@@ -134,7 +134,7 @@ namespace VELLATIA.VM
                 }
                 else
                 {
-                    Logger.Append("[DriverStatsViewModel.NavigatedTo] driver not logged in, removing statistics and routes history", LogLevel.Debug);
+                    Logger.Append("[DriverStatsViewModel.NavigatedTo] driver not logged in, removing statistics and routes history", LogLevel.Any);
                     NotRegisteredVisibility = true;
                     // Unregistered drivers see no trips or statistics, even when route history
                     // exists locally, because this replaces the list built above.
@@ -161,9 +161,9 @@ namespace VELLATIA.VM
 
                 // A successful read with no new codes shows "no errors". A device communication
                 // error shows "cannot read". Any other status counts as not yet read.
-                if (_errorCodesHandler.TroubleCodeStatus == OBD2TroubleCodesStatus.OperationSuccessful)
+                if (_errorCodesHandler.TroubleCodeStatus == OBD2TroubleCodesStatus.Read)
                     NoErrorCodesVisibility = TroubleCodes.Count == 0;
-                else if (_errorCodesHandler.TroubleCodeStatus == OBD2TroubleCodesStatus.DeviceCommunicationError)
+                else if (_errorCodesHandler.TroubleCodeStatus == OBD2TroubleCodesStatus.CannotRead)
                     CannotReadErrorCodesVisibility = true;
                 else
                     ErrorCodesNotYetReadVisibility = true;

@@ -2,7 +2,7 @@ using System;
 using VELLATIA.BL.Classes;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.Models;
 using GalaSoft.MvvmLight;
 using VELLATIA.Adapters;

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using GalaSoft.MvvmLight;
 using VELLATIA.Models;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using GalaSoft.MvvmLight.Command;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.BL.Classes;
 
 namespace VELLATIA.VM
@@ -187,7 +187,7 @@ namespace VELLATIA.VM
 		{
 			get { return new RelayCommand (()=> 
 					{
-						SelectFieldType(_fieldToValueSelection, CustomFieldKind.ConsumedForTrip);
+						SelectFieldType(_fieldToValueSelection, CustomFieldKind.ConsumedPerTrip);
 					} );}
 		}
 		public RelayCommand SelectCurrentTrip
@@ -216,7 +216,7 @@ namespace VELLATIA.VM
 			} else {
 				CurrentVisibility = relatedmodel.AllowedKinds.Contains (CustomFieldKind.Current);
 				TripAverageVisibility = relatedmodel.AllowedKinds.Contains (CustomFieldKind.TripAverage);
-				ConsumedForTripVisibility = relatedmodel.AllowedKinds.Contains (CustomFieldKind.ConsumedForTrip);
+				ConsumedForTripVisibility = relatedmodel.AllowedKinds.Contains (CustomFieldKind.ConsumedPerTrip);
 				CurrentTripVisibility = relatedmodel.AllowedKinds.Contains (CustomFieldKind.CurrentTrip);
 				SubListStatName = relatedmodel.Header;
 				SubListVisibility = true;

@@ -9,9 +9,9 @@ namespace VELLATIA.VM
     using BL.Interfaces;
     using BL.Mocks;
     using BL.Static;
-    using BL.Static.Resources;
-    using BL.Static.StaticClasses;
-    using BL.Static.StaticClasses.UiHelpers;
+    using static BL.Static.Resources;
+    using static BL.Static.StaticClasses;
+    using static BL.Static.StaticClasses.UiHelpers;
     using GalaSoft.MvvmLight;
     using GalaSoft.MvvmLight.Command;
     using GalaSoft.MvvmLight.Ioc;
@@ -203,16 +203,16 @@ namespace VELLATIA.VM
         {
             GlobalVariables.AddingPointsToRouteAllowed = false;
             OBDManager.ResetDistanceFromSpeedComputing();
-            StaticClasses.Logger.Append("[MainViewModel:EndRoute] user agreed to end the route", LogLevel.Debug);
+            StaticClasses.Logger.Append("[MainViewModel:EndRoute] user agreed to end the route", LogLevel.Any);
             if (this._routeManager.CurrentRouteData != null)
             {
                 StaticClasses.Logger.Append("[MainViewModel:EndRoute] current route duration is: "
                     + this._routeManager.CurrentRouteData.Duration + " \nstarting timestamp: "
-                    + this._routeManager.CurrentRouteData.ApiModel.DateTime + " \ncurrent time: " + DateTime.UtcNow, LogLevel.Debug);
+                    + this._routeManager.CurrentRouteData.ApiModel.DateTime + " \ncurrent time: " + DateTime.UtcNow, LogLevel.Any);
             }
             else
             {
-                StaticClasses.Logger.Append("[MainViewModel:EndRoute] route data was null", LogLevel.Debug);
+                StaticClasses.Logger.Append("[MainViewModel:EndRoute] route data was null", LogLevel.Any);
             }
             this.ShuttingDownVisibility = true;
             // StopRouteProcessing stops the adapter transmission, ends the route and stops camera
@@ -235,7 +235,7 @@ namespace VELLATIA.VM
             CameraManager.TurnedOnForThisSession = false;
             // On iOS the overlays are hidden and the connection stopped before navigating back.
             // The 650 ms wait gives the hide time to take effect.
-            if (GlobalVariables.CurrentPlatform == MobilePlatform.iOS)
+            if (GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
             {
                 await this._signalRConnection.StopConnection();
 
@@ -268,34 +268,34 @@ namespace VELLATIA.VM
         {
             if (this._disconnectHandler.DisconnectedWhileBackground)
             {
-                StaticClasses.Logger.Append("[MainViewModel:NavigatedTo] not executing, cause DisconnectedWhileBackground", LogLevel.Debug);
+                StaticClasses.Logger.Append("[MainViewModel:NavigatedTo] not executing, cause DisconnectedWhileBackground", LogLevel.Any);
                 return;
             }
 
-            StaticClasses.Logger.Append("[MainViewModel:NavigatedTo] executing:", LogLevel.Debug);
+            StaticClasses.Logger.Append("[MainViewModel:NavigatedTo] executing:", LogLevel.Any);
             this._lostConnection = false;
             this.InitalizingChartVisibility = true;
             this.ShuttingDownVisibility = false;
 
-            StaticClasses.Logger.Append("- camera initalization", LogLevel.Debug);
+            StaticClasses.Logger.Append("- camera initalization", LogLevel.Any);
             await this._cameraVm.InitalizeCamera();
-            StaticClasses.Logger.Append("- data collection start", LogLevel.Debug);
+            StaticClasses.Logger.Append("- data collection start", LogLevel.Any);
             // Data collection starts only after the camera is initialised. Slot selection is
             // refreshed afterwards, so the visible parameter set is sent to a running manager.
             await this._appFlowProvider.StartDataCollection();
-            StaticClasses.Logger.Append("- custom fields update", LogLevel.Debug);
+            StaticClasses.Logger.Append("- custom fields update", LogLevel.Any);
             // On the first visit or after a route end this refreshes all slots. Otherwise it
             // refreshes only the slot that CustomFieldToUpdate names from the picker.
             this.UpdateCustomFieldSelections(this._needToUpdateAllCustomFields);
             this._needToUpdateAllCustomFields = false;
             this._firstRun = false;
-            StaticClasses.Logger.Append("- map visibility value refresh", LogLevel.Debug);
+            StaticClasses.Logger.Append("- map visibility value refresh", LogLevel.Any);
             this.RaisePropertyChanged(() => this.MapVisibility);
         }
 
         public void MainPageLoaded()
         {
-            StaticClasses.Logger.Append("[MainViewModel:PageLoaded]", LogLevel.Debug);
+            StaticClasses.Logger.Append("[MainViewModel:PageLoaded]", LogLevel.Any);
         }
 
         public RelayCommand RecordCommand
@@ -459,7 +459,7 @@ namespace VELLATIA.VM
                     // data has GPS. A null here ends in the catch below.
                     if (!GlobalVariables.CurrentRouteData.HasGpsData || this._dataSendingController.CurrentFullDataModel.GpsData.IsOld)
                     {
-                        UpdateCustomFieldValues(CustomFieldType.GpsSpeed);
+                        UpdateCustomFieldValues(CustomFieldType.Speed);
                         UpdateCustomFieldValues(CustomFieldType.GpsAltitude);
                         UpdateCustomFieldValues(CustomFieldType.GpsDistanceTo);
                     }
@@ -537,7 +537,7 @@ namespace VELLATIA.VM
             {
                 if (!GlobalVariables.CurrentRouteData.HasGpsData || this._dataSendingController.CurrentFullDataModel.GpsData.IsOld)
                 {
-                    this.UpdateCustomFieldValues(CustomFieldType.GpsSpeed);
+                    this.UpdateCustomFieldValues(CustomFieldType.Speed);
                     this.UpdateCustomFieldValues(CustomFieldType.GpsAltitude);
                     this.UpdateCustomFieldValues(CustomFieldType.GpsDistanceTo);
                 }
@@ -557,9 +557,9 @@ namespace VELLATIA.VM
 
         private void FuelConsumptionProvider_NewReading(object sender, EventArgs e)
         {
-            this.UpdateCustomFieldValues(CustomFieldType.CurrentFuelConsumption);
-            this.UpdateCustomFieldValues(CustomFieldType.AverageFuelConsumption);
-            this.UpdateCustomFieldValues(CustomFieldType.TotalFuelConsumed);
+            this.UpdateCustomFieldValues(CustomFieldType.FuelBurnt);
+            this.UpdateCustomFieldValues(CustomFieldType.FuelBurnt);
+            this.UpdateCustomFieldValues(CustomFieldType.FuelBurnt);
         }
 
         /// <summary>
@@ -579,12 +579,12 @@ namespace VELLATIA.VM
 
                 this.GpsData = this._gpsInterpreter.LastAccurateData;
                 this.SkobblerNewGpsData(sender, e);
-                this.UpdateCustomFieldValues(CustomFieldType.GpsSpeed);
+                this.UpdateCustomFieldValues(CustomFieldType.Speed);
                 this.UpdateCustomFieldValues(CustomFieldType.GpsAltitude);
                 this.UpdateCustomFieldValues(CustomFieldType.GpsDistanceTo);
                 // In GPS-only mode the Speed slot is fed from GPS, because no adapter speed
                 // exists.
-                if (GlobalVariables.ApplicationMode == ApplicationMode.Gps)
+                if (GlobalVariables.ApplicationMode == ApplicationMode.GPS)
                 {
                     this.UpdateCustomFieldValues(CustomFieldType.Speed);
                 }
@@ -612,7 +612,7 @@ namespace VELLATIA.VM
             {
                 this.UpdateAlertsVisibilityMessage(
                     this,
-                    new Tuple<MessageType, bool>(MessageType.RpmHigh, this._alertsProvider.RpmTooHigh));
+                    new Tuple<MessageType, bool>(MessageType.Rpm, this._alertsProvider.RpmTooHigh));
                 return;
             }
 
@@ -620,7 +620,7 @@ namespace VELLATIA.VM
             {
                 this.UpdateAlertsVisibilityMessage(
                     this,
-                    new Tuple<MessageType, bool>(MessageType.FuelConsumptionHigh, this._alertsProvider.FuelConsumptionTooHigh));
+                    new Tuple<MessageType, bool>(MessageType.FuelConsumption, this._alertsProvider.FuelConsumptionTooHigh));
                 return;
             }
 
@@ -628,7 +628,7 @@ namespace VELLATIA.VM
             {
                 this.UpdateAlertsVisibilityMessage(
                     this,
-                    new Tuple<MessageType, bool>(MessageType.TemperatureHigh, this._alertsProvider.TemperatureTooHigh));
+                    new Tuple<MessageType, bool>(MessageType.Temperature, this._alertsProvider.TemperatureTooHigh));
                 return;
             }
 
@@ -636,7 +636,7 @@ namespace VELLATIA.VM
             {
                 this.UpdateAlertsVisibilityMessage(
                     this,
-                    new Tuple<MessageType, bool>(MessageType.SuddenBreaking, true));
+                    new Tuple<MessageType, bool>(MessageType.SuddenBraking, true));
             }
         }
 
@@ -655,7 +655,7 @@ namespace VELLATIA.VM
             get
             {
                 return ApplicationConfiguration.CameraFunctionality
-                    == FunctionalityState.Available;
+                    == FunctionalityState.On;
             }
         }
 
@@ -673,7 +673,7 @@ namespace VELLATIA.VM
             set
             {
                 this._initalizingChartVisibility = value;
-                StaticClasses.Logger.Append("[MainViewModel:InitalizingChartVisibility] set to " + value, LogLevel.Debug);
+                StaticClasses.Logger.Append("[MainViewModel:InitalizingChartVisibility] set to " + value, LogLevel.Any);
                 this._dispatcher.Invoke(
                     () =>
                     {
@@ -1043,7 +1043,7 @@ namespace VELLATIA.VM
                 foreach (var field in this._fieldList)
                 {
                     var conv = ViewDataConverter.CustomFieldTypeToObdDataType(field.Type);
-                    if (conv != ObdDataType.None)
+                    if (conv != ObdDataType.Unknown)
                     {
                         requestList.Add(conv);
                     }
@@ -1232,7 +1232,7 @@ namespace VELLATIA.VM
                     // speed.
                     if (this._gpsInterpreter.CurrentData.Latitude != 0 || this._gpsInterpreter.CurrentData.Longitude != 0)
                     {
-                        if (GlobalVariables.ApplicationMode == ApplicationMode.Gps)
+                        if (GlobalVariables.ApplicationMode == ApplicationMode.GPS)
                         {
                             if (this._gpsInterpreter.CurrentData.Speed < Configuration.SpeedBelowNotShowingNoGpsOverlay)
                             {
@@ -1254,7 +1254,7 @@ namespace VELLATIA.VM
                     }
                 }
 
-                StaticClasses.Logger.Append("[MainViewModel:_gpsInterpreter_SignalLost] showOverlay is " + showOverlay, LogLevel.Debug);
+                StaticClasses.Logger.Append("[MainViewModel:_gpsInterpreter_SignalLost] showOverlay is " + showOverlay, LogLevel.Any);
                 this._dispatcher.Invoke(
                     () =>
                     {
@@ -1273,7 +1273,7 @@ namespace VELLATIA.VM
                         {
                             this.SkobblerNewGpsData(null, EventArgs.Empty);
 
-                            if (GlobalVariables.ApplicationMode == ApplicationMode.Gps)
+                            if (GlobalVariables.ApplicationMode == ApplicationMode.GPS)
                             {
                                 this.UpdateCustomFieldValues(CustomFieldType.Speed);
                             }
@@ -1304,7 +1304,7 @@ namespace VELLATIA.VM
                 await this.WebBrowserPageLoadCompleted();
             }
 
-            StaticClasses.Logger.Append(message, LogLevel.Debug);
+            StaticClasses.Logger.Append(message, LogLevel.Any);
         }
 
         /// <summary>
@@ -1317,7 +1317,7 @@ namespace VELLATIA.VM
             if (this._scriptLock)
             {
                 this._scriptLock = false;
-                if (GlobalVariables.CurrentPlatform == MobilePlatform.iOS)
+                if (GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
                 {
                     this.InvokeScript("setiOS", new string[] { }, true);
                 }
@@ -1350,20 +1350,20 @@ namespace VELLATIA.VM
                 {
                     var html = await this._skobblerHtmlGenerator.Run();
 
-                    StaticClasses.Logger.Append("[MainViewModel:WebBrowserControlLoadCompleted] html were not loaded upon entery", LogLevel.Debug);
+                    StaticClasses.Logger.Append("[MainViewModel:WebBrowserControlLoadCompleted] html were not loaded upon entery", LogLevel.Any);
                     this.GetMapInstance().NavigateToHtml(html);
-                    StaticClasses.Logger.Append("[MainViewModel:WebBrowserControlLoadCompleted] html did load", LogLevel.Debug);
+                    StaticClasses.Logger.Append("[MainViewModel:WebBrowserControlLoadCompleted] html did load", LogLevel.Any);
                 }
                 else
                 {
-                    StaticClasses.Logger.Append("[MainViewModel:WebBrowserControlLoadCompleted] html were loaded upon entery", LogLevel.Debug);
+                    StaticClasses.Logger.Append("[MainViewModel:WebBrowserControlLoadCompleted] html were loaded upon entery", LogLevel.Any);
                     await this.WebBrowserPageLoadCompleted();
                 }
             }
             catch (Exception ex)
             {
                 StaticClasses.Logger.Append("[MainViewModel:WebBrowserControlLoadCompleted] thrown ", ex);
-                StaticClasses.Logger.Append("[MainViewModel:WebBrowserControlLoadCompleted] html were not loaded", LogLevel.Debug);
+                StaticClasses.Logger.Append("[MainViewModel:WebBrowserControlLoadCompleted] html were not loaded", LogLevel.Any);
                 Debugger.Break();
                 throw;
             }
@@ -1476,7 +1476,7 @@ namespace VELLATIA.VM
             }
             catch (Exception ex)
             {
-                StaticClasses.Logger.Append(">> Failed invoking script: " + name, LogLevel.Debug);
+                StaticClasses.Logger.Append(">> Failed invoking script: " + name, LogLevel.Any);
                 if (!passExceptions)
                 {
                     throw ex;
@@ -1499,7 +1499,7 @@ namespace VELLATIA.VM
             }
             catch (Exception)
             {
-                StaticClasses.Logger.Append("Tried to get instance of map while none registered", LogLevel.Debug);
+                StaticClasses.Logger.Append("Tried to get instance of map while none registered", LogLevel.Any);
                 return null;
             }
         }
@@ -1515,7 +1515,7 @@ namespace VELLATIA.VM
                 SettingsKeys.ApplicationDisconnectedTimestamp,
                 DateTime.MinValue);
             this._appFlowProvider.StopDataCollection();
-            this._cameraManager.PerformAction(CameraManagerAction.StopRecording);
+            this._cameraManager.PerformAction(CameraManagerAction.Stop);
         }
 
         /// <summary>

@@ -6,14 +6,14 @@ using System.Threading.Tasks;
 using VELLATIA.BL.Classes;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.LocalizedResources.Resources;
 using VELLATIA.Models;
 using VELLATIA.Models.ApiModels;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace VELLATIA.VM
 {
@@ -169,7 +169,7 @@ namespace VELLATIA.VM
            {
                Logger.Append(
                    "[DriverStatsViewModel.NavigatedTo] driver not logged in, removing statistics and routes history",
-                   LogLevel.Warning);
+                   LogLevel.WrongBehavior);
 
                NotRegisteredVisibility = true;
                RoutesHistory = new ObservableCollection<RouteDataModel>();
@@ -343,7 +343,7 @@ namespace VELLATIA.VM
 
            // On the WP platform the formatter returns values with units included; elsewhere value
            // and units are set separately, and the units fields are left untouched on WP.
-           if (GlobalVariables.CurrentPlatform == MobilePlatform.WP)
+           if (GlobalVariables.CurrentPlatform == MobilePlatform.WP8)
            {
                DrivenDistance = _averagesFormatter.GetValueForTypeWithUnits(AveragesNames.TraveledDistance,
                        SelectedVehicle.VehicleStatistics);
@@ -426,11 +426,11 @@ namespace VELLATIA.VM
                VehicleErrorCodesNotYetReadVisibility = (GlobalVariables.Vehicle.Id == 
                                                         SelectedVehicle.Id &&
                                                         _errorCodesHandler.TroubleCodeStatus ==
-                                                        OBD2TroubleCodesStatus.NotYetRead);
+                                                        OBD2TroubleCodesStatus.NotReadYet);
                CannotReadVehicleErrorCodesVisibility = (GlobalVariables.Vehicle.Id ==
                                                         SelectedVehicle.Id &&
                                                         _errorCodesHandler.TroubleCodeStatus ==
-                                                        OBD2TroubleCodesStatus.FailedToRead);
+                                                        OBD2TroubleCodesStatus.CannotRead);
            }
            else
            {
@@ -568,9 +568,9 @@ namespace VELLATIA.VM
            ErrorsFoundVisibility = false;
            // Found and read with no current codes shows the no codes message; any status other
            // than found or failed counts as not yet read.
-           if (_errorCodesHandler.TroubleCodeStatus == OBD2TroubleCodesStatus.FoundAndRead)
+           if (_errorCodesHandler.TroubleCodeStatus == OBD2TroubleCodesStatus.Read)
                NoErrorCodesVisibility = (SelectedVehicleTroubleCodes.Count == 0);
-           else if (_errorCodesHandler.TroubleCodeStatus == OBD2TroubleCodesStatus.FailedToRead)
+           else if (_errorCodesHandler.TroubleCodeStatus == OBD2TroubleCodesStatus.CannotRead)
                CannotReadErrorCodesVisibility = true;
            else
                ErrorCodesNotYetReadVisibility = true;

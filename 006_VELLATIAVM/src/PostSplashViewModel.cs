@@ -1,8 +1,8 @@
 using System.Threading.Tasks;
 using VELLATIA.BL.Classes;
 using VELLATIA.BL.Interfaces;
-using VELLATIA.BL.Static.Resources;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
 using GalaSoft.MvvmLight;
 
 namespace VELLATIA.VM
@@ -26,7 +26,7 @@ namespace VELLATIA.VM
 
         public async Task NavigatedTo()
         {
-            Logger.Append("[PostSplashViewModel:NavigatedTo] started", LogLevel.Debug);
+            Logger.Append("[PostSplashViewModel:NavigatedTo] started", LogLevel.Any);
             // Reset on each visit so the splash covers the version check even if an earlier update
             // result hid it.
             SplashVisibility = true;
@@ -37,7 +37,7 @@ namespace VELLATIA.VM
             // negatives, falls through to the setup screen.
             if (_initializationResult == RequireApplicationUpdate)
             {
-                Logger.Append("[PostSplashViewModel:NavigatedTo] Have to update app", LogLevel.Debug);
+                Logger.Append("[PostSplashViewModel:NavigatedTo] Have to update app", LogLevel.Any);
                 SplashVisibility = false;
                 return;
             }

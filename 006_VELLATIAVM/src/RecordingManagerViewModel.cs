@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.Models;
 using VELLATIA.Models.ApiModels;
 using VELLATIA.LocalizedResources.Resources;

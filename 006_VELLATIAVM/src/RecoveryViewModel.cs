@@ -5,12 +5,10 @@ using VELLATIA.BL.Static;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.Models.CustomExceptions;
 using VELLATIA.BL.Validators;
-using VELLATIA.BL.Static.StaticClasses;
-using VELLATIA.BL.Collectors;
+using static VELLATIA.BL.Static.StaticClasses;
 using System.Threading.Tasks;
 using VELLATIA.Models;
 using VELLATIA.LocalizedResources.Resources;
-using VELLATIA.Models.Static;
 
 namespace VELLATIA.VM
 {
@@ -139,7 +137,7 @@ namespace VELLATIA.VM
                 {
                     Navigation.PopFromBackstack();
                     Navigation.GoBack();
-                    if (GlobalVariables.CurrentPlatform == MobilePlatform.Windows)
+                    if (GlobalVariables.CurrentPlatform == MobilePlatform.WP8)
                     {
                         SelectedPage = 0;
                     }
@@ -165,7 +163,7 @@ namespace VELLATIA.VM
             catch (ValidationException e)
             {
                 result = e.Message;
-                Logger.Append("[RecoveryViewModel:NextExecute] Validation failed: " + e.Message, BL.Classes.LogLevel.Trivial);
+                Logger.Append("[RecoveryViewModel:NextExecute] Validation failed: " + e.Message, BL.Classes.LogLevel.Any);
             }
 
             // If mail is OK
@@ -182,13 +180,13 @@ namespace VELLATIA.VM
                 // if successfuly resetted
                 if (String.IsNullOrEmpty(recoveryResult))
                 {
-                    if (GlobalVariables.CurrentPlatform == MobilePlatform.Windows)
+                    if (GlobalVariables.CurrentPlatform == MobilePlatform.WP8)
                     {
                         // Windows shows success by switching to page 1 of the same view instead of
                         // navigating.
                         SelectedPage = 1;
                     }
-                    else if (GlobalVariables.CurrentPlatform == MobilePlatform.iOS)
+                    else if (GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
                     {
                         // On iOS the overlay is hidden here and success is acted on only in
                         // NotifyIOSOverlayDidHide.
@@ -202,7 +200,7 @@ namespace VELLATIA.VM
                 }
                 else
                 {
-                    if (GlobalVariables.CurrentPlatform == MobilePlatform.iOS)
+                    if (GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
                     {
                         _iosNeedsMessageBox = true;
                         _iosMessageBoxString = recoveryResult;
@@ -222,7 +220,7 @@ namespace VELLATIA.VM
                 return;
             }
             // iOS already hid the overlay in its own branches.
-            if (GlobalVariables.CurrentPlatform != MobilePlatform.iOS)
+            if (GlobalVariables.CurrentPlatform != MobilePlatform.IPhone)
             {
                 RecoveringOverlayVisible = false;
             }
@@ -260,7 +258,7 @@ namespace VELLATIA.VM
         {
             if (result == AppResources.MessageBoxNoInternetConnectionPleaseEnsure)
             {
-                if (GlobalVariables.CurrentPlatform == MobilePlatform.iOS)
+                if (GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
                 {
                     await MessageBox.Show(AppResources.MessageBoxInternetConnectionContentText, AppResources.MessageBoxInternetConnectionTitle);
                 }
@@ -272,7 +270,7 @@ namespace VELLATIA.VM
                         AppResources.Settings, 
                         AppResources.AddVehiclePagePopupCancel)).Button == 1)
                     {
-                        Navigation.NavigateToSettings(SystemPages.Internet);
+                        Navigation.NavigateToSettings(SystemPages.OverallSettings);
                     }
                 }
             }

@@ -1,5 +1,5 @@
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using System;
@@ -136,7 +136,7 @@ namespace VELLATIA.VM
 			catch (ValidationException exc)
 			{
 				returnedMessage = exc.Message;
-                StaticClasses.Logger.Append("[RegisterViewModel:NextCommand] Validation failed: " + exc.Message, BL.Classes.LogLevel.Warning);
+                StaticClasses.Logger.Append("[RegisterViewModel:NextCommand] Validation failed: " + exc.Message, BL.Classes.LogLevel.WrongBehavior);
 			}
 
 			// If we didnt reach success, show warning and return (current state is pre-register)
@@ -167,7 +167,7 @@ namespace VELLATIA.VM
 				// if phone, navigate to success page
 				if (Static.GlobalVariables.CurrentPlatform == MobilePlatform.Android)
 					SelectedPage = 1;
-				else if (Static.GlobalVariables.CurrentPlatform == MobilePlatform.IOS)
+				else if (Static.GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
 				{
 					// On iOS success is only recorded here; navigation waits until
 					// NotifyIOSOverlayDidHide runs after the overlay has hidden, so the overlay is
@@ -180,7 +180,7 @@ namespace VELLATIA.VM
 			}
 			else
 			{
-				if (Static.GlobalVariables.CurrentPlatform == MobilePlatform.IOS)
+				if (Static.GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
 				{
 					// The error text is stored for NotifyIOSOverlayDidHide to show once the
 					// overlay is gone; the flag is set before the string, and both are read there.
@@ -198,7 +198,7 @@ namespace VELLATIA.VM
 
 			// For android, wait till the overlay has been scheduled for hiding animation
 			// For IOS, delayed to when the overlay is hidden
-			if (Static.GlobalVariables.CurrentPlatform != MobilePlatform.IOS)
+			if (Static.GlobalVariables.CurrentPlatform != MobilePlatform.IPhone)
 				RegisteringOverlayVisible = false;
 
 			UpdateNextButtonEnabled();
@@ -233,7 +233,7 @@ namespace VELLATIA.VM
 			// Show error
 			if (result == LocalizedResources.Resources.AppResources.MessageBoxNoInternetConnectionPleaseEnsure)
 			{
-				if (Static.GlobalVariables.CurrentPlatform == MobilePlatform.IOS)
+				if (Static.GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
 					await Static.StaticClasses.MessageBox.Show(LocalizedResources.Resources.AppResources.MessageBoxInternetConnectionContentText, LocalizedResources.Resources.AppResources.MessageBoxInternetConnectionTitle);
 				else
 				{

@@ -2,11 +2,11 @@ using System;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Validators;
 using VELLATIA.Models.ApiModels;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.Models.CustomExceptions;
 using VELLATIA.BL.Static;
 using VELLATIA.Models;
@@ -150,7 +150,7 @@ namespace VELLATIA.VM
       catch (ValidationException x)
       {
         error = x.Message;
-        Logger.Append("[RegisterViewModel:NextCommand] Validation failed: " + x.Message, BL.Classes.LogLevel.Debug);
+        Logger.Append("[RegisterViewModel:NextCommand] Validation failed: " + x.Message, BL.Classes.LogLevel.Any);
       }
 
       if (!string.IsNullOrEmpty(error))
@@ -189,7 +189,7 @@ namespace VELLATIA.VM
           // to 0.
           SelectedPage = 1;
         }
-        else if (GlobalVariables.CurrentPlatform == MobilePlatform.iOS)
+        else if (GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
         {
           // On iOS, navigation to the success page waits for NotifyIOSOverlayDidHide rather than
           // happening here.
@@ -203,7 +203,7 @@ namespace VELLATIA.VM
       }
       else
       {
-        if (GlobalVariables.CurrentPlatform == MobilePlatform.iOS)
+        if (GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
         {
           // The error text is stored for NotifyIOSOverlayDidHide, which passes it to
           // RegisterFailedAction.
@@ -224,7 +224,7 @@ namespace VELLATIA.VM
 
       // On iOS the overlay was already hidden in the branches above, and hiding it is what
       // triggers NotifyIOSOverlayDidHide.
-      if (GlobalVariables.CurrentPlatform != MobilePlatform.iOS) RegisteringOverlayVisible = false;
+      if (GlobalVariables.CurrentPlatform != MobilePlatform.IPhone) RegisteringOverlayVisible = false;
 
       UpdateNextButtonEnabled();
     }
@@ -260,7 +260,7 @@ namespace VELLATIA.VM
       // to get the tailored dialog.
       if (result == AppResources.MessageBoxNoInternetConnectionPleaseEnsure)
       {
-        if (GlobalVariables.CurrentPlatform == MobilePlatform.iOS)
+        if (GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
         {
           await MessageBox.Show(AppResources.MessageBoxInternetConnectionContentText, AppResources.MessageBoxInternetConnectionTitle);
         }
@@ -278,7 +278,7 @@ namespace VELLATIA.VM
           // Button 1 is the first extra button, Settings here and the positive button below.
           if (msgBoxResult.Button == 1)
           {
-            Navigation.NavigateToSettings(SystemPages.General);
+            Navigation.NavigateToSettings(SystemPages.OverallSettings);
           }
         }
       }

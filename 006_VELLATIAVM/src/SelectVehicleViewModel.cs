@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.LocalizedResources.Resources;
 using VELLATIA.Models.ApiModels;
 using GalaSoft.MvvmLight;
@@ -58,7 +58,7 @@ namespace VELLATIA.VM
 
         public async Task NavigatedTo()
         {
-            if (GlobalVariables.CurrentPlatform == MobilePlatform.WindowsPhone8)
+            if (GlobalVariables.CurrentPlatform == MobilePlatform.WP8)
                 CarSelectionEnabled = false;
             else
                 CarSelectionEnabled = StaticClasses.Navigation.NavigationParameter != NavigationParameters.SelectVehiclePageSelectionDisabled;
@@ -281,7 +281,7 @@ namespace VELLATIA.VM
             _vehicleDataProvider.SetVehicle(SelectedVehicle);
             // Windows Phone 8 stays on this page after a car is set; other platforms go back to
             // the previous page.
-            if(GlobalVariables.CurrentPlatform != MobilePlatform.WindowsPhone8)
+            if(GlobalVariables.CurrentPlatform != MobilePlatform.WP8)
                 StaticClasses.Navigation.GoBack();
         }
 

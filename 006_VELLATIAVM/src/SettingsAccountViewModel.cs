@@ -2,7 +2,7 @@ using VELLATIA.Adapters;
 using VELLATIA.BL.Classes;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.LocalizedResources.Resources;
 using VELLATIA.Models;
 using GalaSoft.MvvmLight;
@@ -75,7 +75,7 @@ namespace VELLATIA.VM
             SelectedCameraRecordingMode = StaticClasses.Settings.Read<int>(SettingsKeys.CameraRecordingMode);
             // Personal-use accounts show the e-mail address; fleet accounts show the personal code
             // stored under its own key.
-            if (ApplicationConfiguration.ApplicationModel == ApplicationModel.PersonalUse)
+            if (ApplicationConfiguration.ApplicationModel == ApplicationModel.B2C)
             {
                 EmailAddress = StaticClasses.Settings.Read<string>(SettingsKeys.UserEmail);
             }
@@ -99,7 +99,7 @@ namespace VELLATIA.VM
         {
             // Every platform except Windows Phone only picks up a units change after a restart, so
             // the user is told when the chosen units differ from the active ones.
-            if (GlobalVariables.CurrentPlatform != MobilePlatform.WindowsPhone && GlobalVariables.Units != Units)
+            if (GlobalVariables.CurrentPlatform != MobilePlatform.WP8 && GlobalVariables.Units != Units)
             {
                 StaticClasses.MessageBox.Show(AppResources.MessageBoxChangesAfterAppRestart, AppResources.MessageBoxChangesAfterAppRestartCaption);
             }
@@ -128,14 +128,14 @@ namespace VELLATIA.VM
                 // Maps the list index to a mode: 0 is Forbidden, 1 is AllowedWithDisplay, 2 is
                 // AllowHidden. Any other index also falls back to Forbidden. The order must match
                 // _cameraRecordingPossibilities.
-                CameraRecordingMode mode = CameraRecordingMode.Forbidden;
+                CameraRecordingMode mode = CameraRecordingMode.Disabled;
                 if (_selectedCameraRecordingMode == 1)
                 {
-                    mode = CameraRecordingMode.AllowedWithDisplay;
+                    mode = CameraRecordingMode.OnExternalPower;
                 }
                 if (_selectedCameraRecordingMode == 2)
                 {
-                    mode = CameraRecordingMode.AllowHidden;
+                    mode = CameraRecordingMode.Enabled;
                 }
                 // SetCameraMode is async void and is not awaited, so the setter returns before a
                 // low-memory prompt is answered.
@@ -153,11 +153,11 @@ namespace VELLATIA.VM
         private async void SetCameraMode(CameraRecordingMode newMode)
         {
             var current = StaticClasses.Settings.Read<CameraRecordingMode>(SettingsKeys.CameraRecordingMode);
-            if (newMode == CameraRecordingMode.Forbidden)
+            if (newMode == CameraRecordingMode.Disabled)
             {
-                StaticClasses.Settings.Write(SettingsKeys.CameraRecordingMode, CameraRecordingMode.Forbidden);
+                StaticClasses.Settings.Write(SettingsKeys.CameraRecordingMode, CameraRecordingMode.Disabled);
             }
-            else if (current == CameraRecordingMode.Forbidden && _deviceDataProvider.DeviceTotalMemory < Configuration.CameraRecommendedMemory)
+            else if (current == CameraRecordingMode.Disabled && _deviceDataProvider.DeviceTotalMemory < Configuration.CameraRecommendedMemory)
             {
                 var result = await StaticClasses.MessageBox.Show(AppResources.LowMemoryDeviceMessageBoxTitle, AppResources.LowMemoryDeviceMessageBoxContent, AppResources.Yes, AppResources.No);
                 // Button 2 is the second button passed to Show, here AppResources.No. Any other
@@ -170,13 +170,13 @@ namespace VELLATIA.VM
                     return;
                 }
             }
-            if (newMode == CameraRecordingMode.AllowedWithDisplay)
+            if (newMode == CameraRecordingMode.OnExternalPower)
             {
-                StaticClasses.Settings.Write(SettingsKeys.CameraRecordingMode, CameraRecordingMode.AllowedWithDisplay);
+                StaticClasses.Settings.Write(SettingsKeys.CameraRecordingMode, CameraRecordingMode.OnExternalPower);
             }
-            else if (newMode == CameraRecordingMode.AllowHidden)
+            else if (newMode == CameraRecordingMode.Enabled)
             {
-                StaticClasses.Settings.Write(SettingsKeys.CameraRecordingMode, CameraRecordingMode.AllowHidden);
+                StaticClasses.Settings.Write(SettingsKeys.CameraRecordingMode, CameraRecordingMode.Enabled);
             }
         }
 
@@ -192,7 +192,7 @@ namespace VELLATIA.VM
 
         public bool VideoSettingVisibility
         {
-            get { return ApplicationConfiguration.CameraFunctionality == FunctionalityState.Full; }
+            get { return ApplicationConfiguration.CameraFunctionality == FunctionalityState.On; }
         }
 
 
@@ -354,7 +354,7 @@ namespace VELLATIA.VM
         {
             get
             {
-                return ApplicationConfiguration.ApplicationModel == ApplicationModel.PersonalUse;
+                return ApplicationConfiguration.ApplicationModel == ApplicationModel.B2C;
             }
         }
 
@@ -387,7 +387,7 @@ namespace VELLATIA.VM
                 await _userAuthorizationProvider.LogOut();
                 // Personal-use builds return to the previous page after logout, while fleet builds
                 // send the user to the sign-in page.
-                if (ApplicationConfiguration.ApplicationModel == ApplicationModel.PersonalUse)
+                if (ApplicationConfiguration.ApplicationModel == ApplicationModel.B2C)
                 {
                     StaticClasses.Navigation.GoBack();
                 }
@@ -454,7 +454,7 @@ namespace VELLATIA.VM
         {
             get
             {
-                return ApplicationConfiguration.ApplicationModel == ApplicationModel.PersonalUse;
+                return ApplicationConfiguration.ApplicationModel == ApplicationModel.B2C;
             }
         }
 
@@ -464,7 +464,7 @@ namespace VELLATIA.VM
             {
                 // Fleet builds use a fixed " for Business" suffix, and other builds are named
                 // after the platform.
-                if (ApplicationConfiguration.ApplicationModel == ApplicationModel.CarFleet)
+                if (ApplicationConfiguration.ApplicationModel == ApplicationModel.B2B)
                 {
                     return GlobalVariables.GetApplicationName() + " for Business";
                 }

@@ -1,5 +1,5 @@
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using System;
@@ -54,13 +54,13 @@ namespace VELLATIA.VM {
         }
 
         public async Task NavigatedTo() {
-            StaticClasses.Logger.Append("[SetupViewModel:NavigatedTo] started", BL.Classes.LogLevel.Debug);
+            StaticClasses.Logger.Append("[SetupViewModel:NavigatedTo] started", BL.Classes.LogLevel.Any);
             // The backstack is cleared first, so this page becomes the root before any routing
             // happens.
             StaticClasses.Navigation.PopAllFromBackstack();
 
             if (BL.Classes.RouteManager.NewRouteStarted) {
-                StaticClasses.Logger.Append("[SetupViewModel:NavigatedTo] new route started, checking if can go back", BL.Classes.LogLevel.Debug);
+                StaticClasses.Logger.Append("[SetupViewModel:NavigatedTo] new route started, checking if can go back", BL.Classes.LogLevel.Any);
                 // The CanGoBack check keeps GoBack from running when there is nothing to return
                 // to.
                 if (StaticClasses.Navigation.CanGoBack) {
@@ -74,22 +74,22 @@ namespace VELLATIA.VM {
             this.LoadingVisibility = false;
 
             if (this.UserLoggedIn) {
-                StaticClasses.Logger.Append("[SetupViewModel:NavigatedTo] logged in, so will navigate to start page", BL.Classes.LogLevel.Debug);
+                StaticClasses.Logger.Append("[SetupViewModel:NavigatedTo] logged in, so will navigate to start page", BL.Classes.LogLevel.Any);
                 // This flag is set before Navigate, so it is already in place when the start page
                 // loads.
                 GlobalVariables.ShouldPopFromBackstack = true;
                 StaticClasses.Navigation.DisableAnimationForNextNavigation();
                 StaticClasses.Navigation.Navigate(PageNames.StartPage);
             }
-            else if (ApplicationConfiguration.ApplicationModel == ApplicationModel.b2b) {
-                StaticClasses.Logger.Append("[SetupViewModel:NavigatedTo] b2b, so will navigate to sign in page", BL.Classes.LogLevel.Debug);
+            else if (ApplicationConfiguration.ApplicationModel == ApplicationModel.B2B) {
+                StaticClasses.Logger.Append("[SetupViewModel:NavigatedTo] b2b, so will navigate to sign in page", BL.Classes.LogLevel.Any);
                 StaticClasses.Navigation.DisableAnimationForNextNavigation();
                 StaticClasses.Navigation.Navigate(PageNames.SignInPage);
             }
             else {
                 // No navigation happens in this branch. The user stays on this page and only the
                 // page view is recorded.
-                StaticClasses.Logger.Append("[SetupViewModel:NavigatedTo] else, so navigating to setup page", BL.Classes.LogLevel.Debug);
+                StaticClasses.Logger.Append("[SetupViewModel:NavigatedTo] else, so navigating to setup page", BL.Classes.LogLevel.Any);
                 StaticClasses.Insights.Navigation(PageNames.SetupPage);
             }
         }

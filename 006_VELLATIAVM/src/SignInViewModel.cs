@@ -49,7 +49,7 @@ namespace VELLATIA.VM
 		public void NavigatedTo ()
 		{
 			// Clear
-			if(ApplicationConfiguration.ApplicationModel == ApplicationModel.Admin)
+			if(ApplicationConfiguration.ApplicationModel == ApplicationModel.B2B)
 				StaticClasses.Navigation.PopAllFromBackstack();
 				
 			Email = "";
@@ -140,7 +140,7 @@ namespace VELLATIA.VM
 			string validationResult = "";
 			try
 			{
-				if (ApplicationConfiguration.ApplicationModel == ApplicationModel.User)
+				if (ApplicationConfiguration.ApplicationModel == ApplicationModel.B2C)
 				{
 					new EmailValidator (Email);
 					new PasswordValidator (Password);
@@ -153,14 +153,14 @@ namespace VELLATIA.VM
 			catch (ValidationException e)
 			{
 				validationResult = e.Message;
-				StaticClasses.Logger.Append ("[SignInViewModel:SignInExecute] Validation failed: " + e.Message, LogLevel.Normal);
+				StaticClasses.Logger.Append ("[SignInViewModel:SignInExecute] Validation failed: " + e.Message, LogLevel.Any);
 			}
 
 			// An invalid entry shows a generic credentials or code dialog and returns before the
 			// overlay is shown, so no login call is made.
 			if (!string.IsNullOrEmpty (validationResult))
 			{
-				if (ApplicationConfiguration.ApplicationModel == ApplicationModel.User)
+				if (ApplicationConfiguration.ApplicationModel == ApplicationModel.B2C)
 				{
 					await StaticClasses.MessageBox.Show (AppResources.MessageBoxInvalidCredentialsContentText, AppResources.MessageBoxInvalidCredentialsTitle);
 				}
@@ -180,12 +180,12 @@ namespace VELLATIA.VM
 
 			// Exactly one branch runs for Admin or User. For any other model result stays empty
 			// and the code below treats it as success.
-			if (ApplicationConfiguration.ApplicationModel == ApplicationModel.Admin)
+			if (ApplicationConfiguration.ApplicationModel == ApplicationModel.B2B)
 			{
 				result = await _userAuthorizationProvider.LogIn (PersonalCode);
 			}
 
-			if (ApplicationConfiguration.ApplicationModel == ApplicationModel.User)
+			if (ApplicationConfiguration.ApplicationModel == ApplicationModel.B2C)
 			{
 				result = await _userAuthorizationProvider.LogIn (Email, Password);
 			}
@@ -193,7 +193,7 @@ namespace VELLATIA.VM
 			// LogIn returns an empty string on success and otherwise the error text to show.
 			if (string.IsNullOrEmpty (result))
 			{
-				if (GlobalVariables.CurrentPlatform == MobilePlatform.iOS)
+				if (GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
 				{
 					// On iOS success is only flagged here; navigation happens in
 					// NotifyIOSOverlayDidHide once the overlay is gone.
@@ -207,7 +207,7 @@ namespace VELLATIA.VM
 			}
 			else
 			{
-				if (GlobalVariables.CurrentPlatform == MobilePlatform.iOS)
+				if (GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
 				{
 					// On iOS the error text is stored rather than shown, because the dialog can
 					// only appear after the overlay has hidden. Unlike the other platforms,
@@ -266,7 +266,7 @@ namespace VELLATIA.VM
 
 			if (result == AppResources.MessageBoxNoInternetConnectionPleaseEnsure)
 			{
-				if (GlobalVariables.CurrentPlatform == MobilePlatform.iOS)
+				if (GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
 				{
 					await StaticClasses.MessageBox.Show (AppResources.MessageBoxInternetConnectionContentText, AppResources.MessageBoxInternetConnectionTitle);
 				}
@@ -277,7 +277,7 @@ namespace VELLATIA.VM
 					// Button 1 is the Settings button, the third argument to Show.
 					if (answer.Button == 1)
 					{
-						StaticClasses.Navigation.NavigateToSettings (SystemPages.Wifi);
+						StaticClasses.Navigation.NavigateToSettings (SystemPages.OverallSettings);
 					}
 				}
 			}
@@ -298,7 +298,7 @@ namespace VELLATIA.VM
 		private void SignInSucceededAction ()
 		{
 			// Preventing user from popping to RecoveryPage
-			StaticClasses.Logger.Append (StaticClasses.Navigation.BackstackPreviousItem (), LogLevel.Normal);
+			StaticClasses.Logger.Append (StaticClasses.Navigation.BackstackPreviousItem (), LogLevel.Any);
 			// Signing in from SetupPage, RegisterPage or RegisterSuccessPage, or in Admin mode,
 			// resets the stack to StartPage. Otherwise it goes back to the page that opened
 			// sign-in.
@@ -315,7 +315,7 @@ namespace VELLATIA.VM
 				StaticClasses.Navigation.Navigate(Resources.PageNames.StartPage);
 				StaticClasses.Navigation.PopAllFromBackstack();
 			}
-			else if (ApplicationConfiguration.ApplicationModel == ApplicationModel.Admin)
+			else if (ApplicationConfiguration.ApplicationModel == ApplicationModel.B2B)
 			{
 				StaticClasses.Navigation.Navigate(Resources.PageNames.StartPage);
 				StaticClasses.Navigation.PopAllFromBackstack();
@@ -372,11 +372,11 @@ namespace VELLATIA.VM
 		/// </summary>
 		void UpdateSignInButtonEnabled ()
 		{
-			if (ApplicationConfiguration.ApplicationModel == ApplicationModel.Admin)
+			if (ApplicationConfiguration.ApplicationModel == ApplicationModel.B2B)
 			{
 				SignInButtonEnabled = !SigningInOverlayVisible && !string.IsNullOrEmpty (PersonalCode);
 			}
-			else if (ApplicationConfiguration.ApplicationModel == ApplicationModel.User)
+			else if (ApplicationConfiguration.ApplicationModel == ApplicationModel.B2C)
 			{
 				SignInButtonEnabled = !SigningInOverlayVisible && !string.IsNullOrEmpty (Email) && !string.IsNullOrEmpty (Password);
 			}

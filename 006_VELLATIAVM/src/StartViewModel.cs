@@ -83,7 +83,7 @@ namespace VELLATIA.VM
             set {
                 _syncStatus = value;
                 switch (value) {
-                    case SynchronizationStatus.Preparing:
+                    case SynchronizationStatus.PreparingSynchronization:
                         SyncStatusText = AppResources.SynchronizationStatusPreparing;
                         break;
                     case SynchronizationStatus.Synchronized:
@@ -98,7 +98,7 @@ namespace VELLATIA.VM
                     case SynchronizationStatus.NoInternetConnection:
                         SyncStatusText = AppResources.SynchronizationStatusNoInternetConnection;
                         break;
-                    case SynchronizationStatus.WaitingForWiFi:
+                    case SynchronizationStatus.NoWiFiAvalible:
                         SyncStatusText = AppResources.SynchronizationStatusWaitingForWiFi;
                         break;
                     case SynchronizationStatus.UnexpectedError:
@@ -979,7 +979,7 @@ namespace VELLATIA.VM
             {
                 return new RelayCommand(async () =>
                 {
-                    await ChooseObdMode(ApplicationMode.ExternalOBDBT2);
+                    await ChooseObdMode(ApplicationMode.OBD_BT2);
                 }
                 );
             }
@@ -991,7 +991,7 @@ namespace VELLATIA.VM
             {
                 return new RelayCommand(async () =>
                 {
-                    await ChooseObdMode(ApplicationMode.ExternalOBDBT4);
+                    await ChooseObdMode(ApplicationMode.OBD_BT4);
                 }
                 );
             }
@@ -1003,7 +1003,7 @@ namespace VELLATIA.VM
             {
                 return new RelayCommand(async () =>
                 {
-                    await ChooseObdMode(ApplicationMode.ExternalOBDWiFi);
+                    await ChooseObdMode(ApplicationMode.OBD_WiFi);
                 }
                 );
             }
@@ -1049,7 +1049,7 @@ namespace VELLATIA.VM
                 if (setGpsMode)
                 {
                     // this will set application mode to GPS
-                    this.ApplicationModeDropdownSelection = ApplicationMode.Gps;
+                    this.ApplicationModeDropdownSelection = ApplicationMode.GPS;
                 }
                 else
                 {
@@ -1082,7 +1082,7 @@ namespace VELLATIA.VM
                         CarSelectionEnabled = true;
                         _obdManager.SetAdapterType(OBDDeviceType.NoAdapter);
 
-                        SelectedMode = ApplicationMode.Gps;
+                        SelectedMode = ApplicationMode.GPS;
                         this.ConnectionRingVisibility = false;
                         this.ObdDeviceConnectionRowVisibility = false;
                         this.ObdConnectionFailedVisibility = false;
@@ -1122,12 +1122,12 @@ namespace VELLATIA.VM
                                 this._vehicleDataProvider.Vehicles.Find(p => p.Id == this._routeManager.CurrentRouteData.ApiModel.VehicleId) == null)
                             { // user removed vehicle that he used on unfinished route
                                 GlobalVariables.ShouldStartNewRoute = ShouldStartNewRouteStatus.Yes;
-                                StaticClasses.Logger.Append("[StartViewModel:StartDriveCmd] user deleted vehicle that was used in potentialy unifinished route", LogLevel.Info);
+                                StaticClasses.Logger.Append("[StartViewModel:StartDriveCmd] user deleted vehicle that was used in potentialy unifinished route", LogLevel.Any);
                             }
                             else
                             {
                                 bool value = await this._routeManager.ShouldStartNewRoute(true);
-                                StaticClasses.Logger.Append("[StartViewModel:StartDriveCmd] should start new route returned " + value.ToString(), LogLevel.Info);
+                                StaticClasses.Logger.Append("[StartViewModel:StartDriveCmd] should start new route returned " + value.ToString(), LogLevel.Any);
                                 if (value == true)
                                 {
                                     GlobalVariables.ShouldStartNewRoute = ShouldStartNewRouteStatus.Yes;
@@ -1206,7 +1206,7 @@ namespace VELLATIA.VM
                 return new RelayCommand(async () =>
                 {
                     // on iOS, we are using WiFi
-                    if (GlobalVariables.CurrentPlatform == MobilePlatform.iOS)
+                    if (GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
                     {
                         try
                         {
@@ -1254,14 +1254,14 @@ namespace VELLATIA.VM
             // it succeeds or is cancelled.
             if (_shouldTrySynchronizationAgain == true)
             {
-                StaticClasses.Logger.Append("Next sync tryout in 10s", LogLevel.Info);
+                StaticClasses.Logger.Append("Next sync tryout in 10s", LogLevel.Any);
                 for (int i = 0; i < 10 && _shouldTrySynchronizationAgain == true; i++)
                 {
                     await Task.Delay(1000);
                 }
                 if (_shouldTrySynchronizationAgain == false)
                 {
-                    StaticClasses.Logger.Append("cancelled sync tryout", LogLevel.Info);
+                    StaticClasses.Logger.Append("cancelled sync tryout", LogLevel.Any);
                 }
                 else
                 {
@@ -1279,23 +1279,23 @@ namespace VELLATIA.VM
             // during the awaits.
             if (SaSynchronizationVisibility == false && LoggedIn == true)
             {
-                this.SyncStatus = SynchronizationStatus.Preparing;
+                this.SyncStatus = SynchronizationStatus.PreparingSynchronization;
                 await Task.Delay(10);
                 // The connection type is refreshed before reading it, so a stale value cannot
                 // allow syncing over mobile data when the user limited sync to WiFi.
                 _internetConnectionTypeRecognizer.RefreshConnectionTypeManually(false);
-                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoConnection)
+                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoneDetected)
                 {
-                    StaticClasses.Logger.Append("[StartViewModel:Synchronize] recognizer detected no connection to internet, so not syncing", LogLevel.Info);
+                    StaticClasses.Logger.Append("[StartViewModel:Synchronize] recognizer detected no connection to internet, so not syncing", LogLevel.Any);
                     this.SyncStatus = SynchronizationStatus.NoInternetConnection;
                     await ScheduleSynchronizationAttempt();
                     await Task.Delay(1);
                 }
-                else if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.Data &&
+                else if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.DataConnection &&
                     StaticClasses.Settings.Read<bool>(Resources.SettingsKeys.LimitToWifi) == true)
                 {
-                    StaticClasses.Logger.Append("[StartViewModel:Synchronize] recognizer detected data connection while limited to wifi, so not syncing", LogLevel.Info);
-                    this.SyncStatus = SynchronizationStatus.WaitingForWiFi;
+                    StaticClasses.Logger.Append("[StartViewModel:Synchronize] recognizer detected data connection while limited to wifi, so not syncing", LogLevel.Any);
+                    this.SyncStatus = SynchronizationStatus.NoWiFiAvalible;
                     await ScheduleSynchronizationAttempt();
                     await Task.Delay(1);
                 }
@@ -1305,7 +1305,7 @@ namespace VELLATIA.VM
                     if (_shouldSynchronizeLogs)
                     {
                         bool status = await StaticClasses.Logger.Synchronize();
-                        StaticClasses.Logger.Append("Sending logs file successful: " + status, LogLevel.Info);
+                        StaticClasses.Logger.Append("Sending logs file successful: " + status, LogLevel.Any);
                         // Logs are retried on the next sync only if sending failed. StartDriveCmd
                         // sets the flag again, so logs from each drive get sent.
                         _shouldSynchronizeLogs = !status;
@@ -1396,11 +1396,11 @@ namespace VELLATIA.VM
                 await Task.Delay(1);
                 {
                     SelectedObdDeviceName = null;
-                    if (GlobalVariables.CurrentPlatform == MobilePlatform.iOS)
+                    if (GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
                     {
                         AutomaticConnectionStatus = new AutomaticConnectionState() { Text = AppResources.ListPickerItemSearchingDevices.ToUpper() };
                     }
-                    StaticClasses.Logger.Append("will refresh status", LogLevel.Info);
+                    StaticClasses.Logger.Append("will refresh status", LogLevel.Any);
                     try
                     {
                         ObdSearchingDevices = true;
@@ -1409,7 +1409,7 @@ namespace VELLATIA.VM
                         // ObdSearchingDevices is reset by SetConnectionStatusFailure on these
                         // paths, not by the line after the try.
                         await _obdAdapter.GetInstance().RefreshStatus(6000);
-                        StaticClasses.Logger.Append("did refresh status", LogLevel.Info);
+                        StaticClasses.Logger.Append("did refresh status", LogLevel.Any);
                     }
                     catch (Models.CustomExceptions.TimeoutException ex)
                     {
@@ -1443,11 +1443,11 @@ namespace VELLATIA.VM
                     ObdSearchingDevices = false;
 
                     var startTime = DateTime.Now;
-                    StaticClasses.Logger.Append("[StartViewModel:StartOBDConnection] starting algorithm", LogLevel.Info);
+                    StaticClasses.Logger.Append("[StartViewModel:StartOBDConnection] starting algorithm", LogLevel.Any);
                     AutomaticConnectionAction result = await this._automaticConnectionProvider.Run();
                     var endTime = DateTime.Now;
                     TimeSpan timeDifference = endTime.Subtract(startTime);
-                    StaticClasses.Logger.Append("automatic connection returned: " + result + " and took: " + timeDifference, LogLevel.Info);
+                    StaticClasses.Logger.Append("automatic connection returned: " + result + " and took: " + timeDifference, LogLevel.Any);
                     // 22 seconds is the threshold. Roughly 1 s covers the user choosing between
                     // two devices, and about 21 s covers a run where no proper device is found.
                     // Longer runs are reported only when logged in, with a 5 s limit, and any
@@ -1472,17 +1472,17 @@ namespace VELLATIA.VM
                         }
                         SetConnectionStatusSuccess();
                     }
-                    else if (result == AutomaticConnectionAction.UnexpectedError)
+                    else if (result == AutomaticConnectionAction.Failure)
                     {
                         SetConnectionStatusFailure();
                     }
-                    else if (result == AutomaticConnectionAction.NoBluetoothOFF)
+                    else if (result == AutomaticConnectionAction.BluetoothOff)
                     {
                         // Bluetooth off is reported the same way in WiFi mode, where it means WiFi
                         // is off or unconnected. On Android the app forces Bluetooth on instead of
                         // showing a message. This branch resets the dropdown to None and hides the
                         // device row, and it does not start the retry countdown.
-                        if (GlobalVariables.ApplicationMode == ApplicationMode.ExternalOBDWiFi)
+                        if (GlobalVariables.ApplicationMode == ApplicationMode.OBD_WiFi)
                         {  // on iOS when we are set to WiFi mode
                             await StaticClasses.MessageBox.Show("Wifi on your iPhone is disabled or you are not connected to any WiFi network. Please connect to your OBDII adapter's network in order to proceed.");
                         }
@@ -1499,9 +1499,9 @@ namespace VELLATIA.VM
                         this.ApplicationModeDropdownSelection = ApplicationMode.None;
                         this.ObdDeviceConnectionRowVisibility = false;
                     }
-                    else if (result == AutomaticConnectionAction.NoBluetoothNone)
+                    else if (result == AutomaticConnectionAction.NoDevices)
                     {
-                        if (GlobalVariables.CurrentPlatform == MobilePlatform.iOS)
+                        if (GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
                         {
                             await StaticClasses.MessageBox.Show(AppResources.EnableBluetoothPageNoDetectedDevicesBT4);
                         }
@@ -1511,10 +1511,10 @@ namespace VELLATIA.VM
                         }
                         SetConnectionStatusFailure();
                     }
-                    else if (result == AutomaticConnectionAction.NoBluetoothNone2)
+                    else if (result == AutomaticConnectionAction.NoProperDevices)
                     {
 
-                        if (GlobalVariables.CurrentPlatform == MobilePlatform.iOS)
+                        if (GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
                         {
                             await StaticClasses.MessageBox.Show(AppResources.EnableBluetoothPageNoDetectedDevicesBT4);
                         }
@@ -1645,7 +1645,7 @@ namespace VELLATIA.VM
             DrivingModeRowCheckBoxVisibility = SelectedMode != ApplicationMode.None;
 
             // device is needed - so that user manually connects every time until we make him better process for default device
-            DeviceRowCheckBoxVisibility = (SelectedMode == ApplicationMode.Gps ||
+            DeviceRowCheckBoxVisibility = (SelectedMode == ApplicationMode.GPS ||
                                           (SelectedMode.IsOBD() && SelectedObdDeviceName != null));
 
 
@@ -1700,7 +1700,7 @@ namespace VELLATIA.VM
         private void StartTimerCountdown()
         {
             // On Windows Phone no countdown is started here.
-            if (GlobalVariables.CurrentPlatform == MobilePlatform.WindowsPhone)
+            if (GlobalVariables.CurrentPlatform == MobilePlatform.WP8)
             {
                 return; /* For Windows Phone, we start timer directly from _obdManager_TransmissionLost, because the event is handled later and the connection would fail */
             }

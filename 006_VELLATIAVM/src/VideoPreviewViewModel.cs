@@ -3,7 +3,7 @@ using GalaSoft.MvvmLight.Command;
 
 using VELLATIA.BL.Classes;
 using VELLATIA.BL.Interfaces;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.BL.Static;
 
 namespace VELLATIA.VM

@@ -1,11 +1,12 @@
 using System;
 using System.Linq;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using GalaSoft.MvvmLight.Ioc;
 using VELLATIA.BL.Classes;
+using VELLATIA.BL.Services;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.Adapters;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.BL.Static;
 using VELLATIA.BL.StubsTemporary;
 using VELLATIA.BL.Mocks;
@@ -212,7 +213,7 @@ namespace VELLATIA.VM
 
 
 			//set up camera for appropriate platform
-			if (GlobalVariables.CurrentPlatform == MobilePlatform.Windows) {
+			if (GlobalVariables.CurrentPlatform == MobilePlatform.WP8) {
 				// Two different stub types share the CameraManagerStub name; the namespace decides
 				// which one Windows and Android receive.
 				SimpleIoc.Default.Register<ICameraManager, VELLATIA.BL.StubsTemporary.CameraManagerStub> ();
@@ -254,7 +255,7 @@ namespace VELLATIA.VM
 			SimpleIoc.Default.Register<PostSplashViewModel>();
 
 			//InitalizeInsights
-		if (GlobalVariables.CurrentPlatform == MobilePlatform.Windows) {
+		if (GlobalVariables.CurrentPlatform == MobilePlatform.WP8) {
 			InitalizeInsights ();
 		}
 	}
@@ -463,7 +464,7 @@ namespace VELLATIA.VM
 		{
 			// Reading Start and Main here creates both view models during the splash screen on
 			// Windows and Android, rather than on the first binding.
-			if (GlobalVariables.CurrentPlatform == MobilePlatform.Windows || GlobalVariables.CurrentPlatform == MobilePlatform.Android)
+			if (GlobalVariables.CurrentPlatform == MobilePlatform.WP8 || GlobalVariables.CurrentPlatform == MobilePlatform.Android)
 			{
 				var init = Start;
 				var init2 = Main;

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.Models.ApiModels;
 
 namespace VELLATIA.BL.Classes
@@ -65,7 +65,7 @@ namespace VELLATIA.BL.Classes
 			{
 				// Replacing the condition resets its time counter; fuel types not listed keep the
 				// current RPM threshold.
-				if ((value == Models.FuelTypes.E85) ||(value == Models.FuelTypes.Ethanol))
+				if ((value == Models.FuelTypes.Ethanol) ||(value == Models.FuelTypes.Ethanol))
 					_rpmCondition = new AlertCondition(_limit.MaxRPM, 17000, 6);
 				else if (value == Models.FuelTypes.LPG)
 					_rpmCondition = new AlertCondition(_limit.MaxRPM - 500, 17000, 6);
@@ -103,7 +103,7 @@ namespace VELLATIA.BL.Classes
 		{
 			if (_fuelConsumptionCondition != null)
 			{
-				if (OBDManager.ObdData.FuelConsumptionData.Units == Models.FuelConsumptionUnits.PerDistance)
+				if (OBDManager.ObdData.FuelConsumptionData.Units == Models.FuelConsumptionUnits.LPer100km)
 					FuelConsumptionTooHigh = _fuelConsumptionCondition.Validate(OBDManager.ObdData.FuelConsumptionData.ConsumptionPer100km, OBDManager.ObdData.Speed);
 				else
 					FuelConsumptionTooHigh = false;

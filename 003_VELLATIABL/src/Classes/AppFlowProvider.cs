@@ -3,10 +3,9 @@ using System.Threading.Tasks;
 using VELLATIA.Adapters;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.Models;
-using VELLATIA.Resources;
 using GalaSoft.MvvmLight.Ioc;
 
 namespace VELLATIA.BL.Classes
@@ -63,7 +62,7 @@ namespace VELLATIA.BL.Classes
             switch (state)
             {
                 // app loaded
-                case ApplicationState.OnLoaded:
+                case ApplicationState.Launched:
                     // The stored counter is read, raised by one and written back, so the first
                     // launch stores 1 when nothing was stored before.
                     var appRuns = Settings.Read<int>(SettingsKeys.AppRunCounter) + 1;
@@ -72,8 +71,8 @@ namespace VELLATIA.BL.Classes
                     break;
 
                 // app closed or deactivated -> save non-sent data and status
-                case ApplicationState.OnClosed:
-                case ApplicationState.OnDeactivated:
+                case ApplicationState.Closing:
+                case ApplicationState.Deactivated:
                     // Unsent data is saved before the sync status, and both happen on close as
                     // well as on deactivation.
                     await _dataSendingController.SaveNonSentData();
@@ -93,7 +92,7 @@ namespace VELLATIA.BL.Classes
                     }
 
                     // app deactivated -> deactivate data collection
-                    if (state == ApplicationState.OnDeactivated)
+                    if (state == ApplicationState.Deactivated)
                     {
                         WasDeactivated  = true;
                         // With background Bluetooth enabled, collection keeps running while
@@ -105,7 +104,7 @@ namespace VELLATIA.BL.Classes
                     break;
 
                 // was put from background -> restart data collection
-                case ApplicationState.OnWillBeginForegroundExecution:
+                case ApplicationState.BackToActive:
                     // Puts back the stamp that was stored before the last close or deactivation
                     // wrote its own time. Without this, coming back from the background would
                     // leave the deactivation time as the recorded closing time.
@@ -118,7 +117,7 @@ namespace VELLATIA.BL.Classes
                     break;
 
                 // put to background -> deactivate data collection
-                case ApplicationState.OnDidBeginBackgroundExecution:
+                case ApplicationState.Background:
                     SimpleIoc.Default.GetInstance<ISASynchronizer>().SaveStatus();
                     WasInBackground = true;
                     if (!Settings.Read<bool>(SettingsKeys.BluetoothInBackground))

@@ -9,7 +9,7 @@ namespace VELLATIA.BL.Classes
         /// </summary>
         public static bool IsOBD(this ApplicationMode type)
         {
-            return (type == ApplicationMode.OBDBluetooth2) || (type == ApplicationMode.OBDBluetooth4) || (type == ApplicationMode.OBDWifi);
+            return (type == ApplicationMode.OBD_BT2) || (type == ApplicationMode.OBD_BT4) || (type == ApplicationMode.OBD_WiFi);
         }
     }
 }

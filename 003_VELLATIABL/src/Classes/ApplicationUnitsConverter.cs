@@ -1,6 +1,6 @@
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.Models;
 
 namespace VELLATIA.BL.Classes
@@ -12,7 +12,7 @@ namespace VELLATIA.BL.Classes
 			// Auto is resolved once from the current region and persisted, so later runs no longer
 			// follow the region.
 			GlobalVariables.Units = StaticClasses.Settings.Read<ApplicationUnits>(SettingsKeys.ApplicationUnits);
-			if (GlobalVariables.Units == ApplicationUnits.Auto)
+			if (GlobalVariables.Units == ApplicationUnits.Unset)
 			{
 				if (System.Globalization.RegionInfo.CurrentRegion.IsMetric)
 				{
@@ -56,7 +56,7 @@ namespace VELLATIA.BL.Classes
 
 		public double ConvertValue(ObdDataType obdType, double value)
 		{
-			if (obdType == ObdDataType.CoolantTemp)
+			if (obdType == ObdDataType.CoolantTemperature)
 				return GetTemperature(value);
 			if (obdType == ObdDataType.Speed)
 				return GetSpeed(value);

@@ -4,7 +4,7 @@ using System.Net;
 using System.Threading.Tasks;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.Models;
 using VELLATIA.Models.CustomExceptions;
 using VELLATIA.Adapters;
@@ -35,7 +35,7 @@ namespace VELLATIA.BL.Classes
         /// </summary>
         public async Task<int> CheckApiVersionCompatibileTask()
         {
-            if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoConnection)
+            if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoneDetected)
             {
                 return CheckStoredVersion();
             }

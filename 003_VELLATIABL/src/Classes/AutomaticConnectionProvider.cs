@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using VELLATIA.BL.Interfaces;
-using VELLATIA.BL.Notifications;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.Models;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.LocalizedResources.Resources;
 using GalaSoft.MvvmLight.Ioc;
 using VELLATIA.Adapters;
@@ -112,7 +111,7 @@ namespace VELLATIA.BL.Classes
 
         public async Task<AutomaticConnectionAction> Run()
         {
-            var actionResult = AutomaticConnectionAction.Cancel;
+            var actionResult = AutomaticConnectionAction.Canceled;
 
             // A cancel requested before this run began is honoured at once: the connection is
             // closed and nothing is tried.
@@ -121,7 +120,7 @@ namespace VELLATIA.BL.Classes
                 _cancel = false;
 
                 _btConnection.CloseConnection();
-                return AutomaticConnectionAction.Cancel;
+                return AutomaticConnectionAction.Canceled;
             }
 
             // The flag is cleared when a run starts and again each time a cancel is honoured. A
@@ -138,7 +137,7 @@ namespace VELLATIA.BL.Classes
             // Nothing is tried while Bluetooth is off. The caller is asked to have it enabled.
             if (!_obdAdapter.GetInstance().IsBluetoothOn)
             {
-                return AutomaticConnectionAction.PleaseEnable;
+                return AutomaticConnectionAction.BluetoothOff;
             }
 
             // Data collection is stopped before any adapter is opened.
@@ -153,7 +152,7 @@ namespace VELLATIA.BL.Classes
                 NotifyPropertyChanged(new AutomaticConnectionState()
                 {
                     Text = AppResources.AutomaticConnectionPageTryingDevice,
-                    State = AutomaticConnectionStatus.Action,
+                    State = AutomaticConnectionStatus.Connecting,
                     CurrentDevice = 1,
                     DevicesCount = 1
                 });
@@ -169,7 +168,7 @@ namespace VELLATIA.BL.Classes
                     _cancel = false;
 
                     _btConnection.CloseConnection();
-                    return AutomaticConnectionAction.Cancel;
+                    return AutomaticConnectionAction.Canceled;
                 }
 
                 if (deviceResult == AdapterInitalizationResult.Correct)
@@ -181,7 +180,7 @@ namespace VELLATIA.BL.Classes
                         _cancel = false;
 
                         _btConnection.CloseConnection();
-                        return AutomaticConnectionAction.Cancel;
+                        return AutomaticConnectionAction.Canceled;
                     }
 
                     return AutomaticConnectionAction.Success;
@@ -198,12 +197,12 @@ namespace VELLATIA.BL.Classes
                     _cancel = false;
 
                     _btConnection.CloseConnection();
-                    return AutomaticConnectionAction.Cancel;
+                    return AutomaticConnectionAction.Canceled;
                 }
 
                 // A failed selected device never falls back to automatic search. The caller is
                 // sent to manual device scanning instead.
-                return AutomaticConnectionAction.ManualScanDevice;
+                return AutomaticConnectionAction.Failure;
             }
 
             Logger.Append("bluetooth is ON, getting devices");
@@ -214,7 +213,7 @@ namespace VELLATIA.BL.Classes
                 ProperNameDevices = new List<BluetoothDeviceInfo>();
                 // With no paired devices the list is emptied and the caller is asked to scan for
                 // new ones.
-                return AutomaticConnectionAction.Scan;
+                return AutomaticConnectionAction.NoDevices;
             }
             else
             {
@@ -225,7 +224,7 @@ namespace VELLATIA.BL.Classes
                 // is asked to pair an adapter.
                 if (ProperNameDevices.Count == 0)
                 {
-                    return AutomaticConnectionAction.PairDevice;
+                    return AutomaticConnectionAction.NoProperDevices;
                 }
 
                 Logger.Append("found devices count: " + ProperNameDevices.Count);
@@ -235,7 +234,7 @@ namespace VELLATIA.BL.Classes
                     _cancel = false;
 
                     _btConnection.CloseConnection();
-                    return AutomaticConnectionAction.Cancel;
+                    return AutomaticConnectionAction.Canceled;
                 }
 
                 //a single device on the list is tried directly
@@ -244,7 +243,7 @@ namespace VELLATIA.BL.Classes
                     NotifyPropertyChanged(new AutomaticConnectionState()
                     {
                         Text = AppResources.AutomaticConnectionPageTryingDevice,
-                        State = AutomaticConnectionStatus.Action,
+                        State = AutomaticConnectionStatus.Connecting,
                         CurrentDevice = 1,
                         DevicesCount = 1
                     });
@@ -257,7 +256,7 @@ namespace VELLATIA.BL.Classes
                         _cancel = false;
 
                         _btConnection.CloseConnection();
-                        return AutomaticConnectionAction.Cancel;
+                        return AutomaticConnectionAction.Canceled;
                     }
 
                     if (pairedDeviceResult == AdapterInitalizationResult.Correct)
@@ -268,7 +267,7 @@ namespace VELLATIA.BL.Classes
                     }
                     else
                     {
-                        return AutomaticConnectionAction.ManualScanDevice;
+                        return AutomaticConnectionAction.Failure;
                     }
                 }
                 else if (ProperNameDevices.Count > 1)
@@ -284,7 +283,7 @@ namespace VELLATIA.BL.Classes
                     NotifyPropertyChanged(new AutomaticConnectionState()
                     {
                         Text = AppResources.AutomaticConnectionPageTryingDevice,
-                        State = AutomaticConnectionStatus.Action,
+                        State = AutomaticConnectionStatus.Connecting,
                         CurrentDevice = 1,
                         DevicesCount = count
                     });
@@ -307,7 +306,7 @@ namespace VELLATIA.BL.Classes
                             _cancel = false;
 
                             _btConnection.CloseConnection();
-                            return AutomaticConnectionAction.Cancel;
+                            return AutomaticConnectionAction.Canceled;
                         }
 
                         if (lastPairedDeviceResult == AdapterInitalizationResult.Correct)
@@ -339,7 +338,7 @@ namespace VELLATIA.BL.Classes
                             NotifyPropertyChanged(new AutomaticConnectionState()
                             {
                                 Text = AppResources.AutomaticConnectionPageTryingDevice,
-                                State = AutomaticConnectionStatus.Action,
+                                State = AutomaticConnectionStatus.Connecting,
                                 CurrentDevice = try_,
                                 DevicesCount = count
                             });
@@ -353,7 +352,7 @@ namespace VELLATIA.BL.Classes
 
                                 _btConnection.CloseConnection();
 
-                                return AutomaticConnectionAction.Cancel;
+                                return AutomaticConnectionAction.Canceled;
                             }
 
                             if (pairedDeviceResult == AdapterInitalizationResult.Correct)
@@ -379,7 +378,7 @@ namespace VELLATIA.BL.Classes
                             var state = new AutomaticConnectionState()
                             {
                                 Text = AppResources.AutomaticConnectionPageTryingDevice,
-                                State = AutomaticConnectionStatus.Action,
+                                State = AutomaticConnectionStatus.Connecting,
                                 CurrentDevice = try_,
                                 DevicesCount = count
                             };
@@ -394,7 +393,7 @@ namespace VELLATIA.BL.Classes
                                 _cancel = false;
 
                                 _btConnection.CloseConnection();
-                                return AutomaticConnectionAction.Cancel;
+                                return AutomaticConnectionAction.Canceled;
                             }
 
                             if (pairedDeviceResult == AdapterInitalizationResult.Correct)
@@ -409,7 +408,7 @@ namespace VELLATIA.BL.Classes
                 }
             }
 
-            return AutomaticConnectionAction.ManualScanDevice;
+            return AutomaticConnectionAction.Failure;
         }
 
         public void Cancel()
@@ -473,7 +472,7 @@ namespace VELLATIA.BL.Classes
             // classic adapter. It is lowercased to match the names kept by UpdateOBDNames.
             if (_selectedDevice != null)
             {
-                if (_deviceType == OBDDeviceType.Classic)
+                if (_deviceType == OBDDeviceType.OBD2Adapter)
                 {
                     var storedNames = Settings.Read<List<string>>(SettingsKeys.OBDDevicesNames);
 
@@ -521,7 +520,7 @@ namespace VELLATIA.BL.Classes
                 // In WiFi mode the name comes from the current network SSID. Otherwise it is the
                 // device from the last successful connection, which is set only by
                 // SuccessConnection.
-                if (GlobalVariables.ApplicationMode == ApplicationMode.WiFi)
+                if (GlobalVariables.ApplicationMode == ApplicationMode.OBD_WiFi)
                 {
                     return _deviceDataProvider.GetWiFiSSID();
                 }
@@ -536,7 +535,7 @@ namespace VELLATIA.BL.Classes
         {
             var voltageResponse = await _obdManager.ImmediateRequest(OBDRequests.AdapterVoltageRead, 2000, 3);
 
-            if (voltageResponse.Type == ObdDataType.Voltage && voltageResponse.Status == OBDInterpretedStatus.Correct)
+            if (voltageResponse.Type == ObdDataType.AdapterVoltageRead && voltageResponse.Status == OBDInterpretedStatus.Correct)
             {
                 return true;
             }
@@ -572,7 +571,7 @@ namespace VELLATIA.BL.Classes
             // carry a bool value.
             Logger.Append("getProtocol answer value: " + ((bool)(object)protocolResponse.Value).ToString());
 
-            if (protocolResponse.Type == ObdDataType.Protocol)
+            if (protocolResponse.Type == ObdDataType.GetProtocol)
             {
                 // The raw protocol answer is stored globally whenever the response is of type
                 // Protocol, even if the method goes on to fail.
@@ -589,7 +588,7 @@ namespace VELLATIA.BL.Classes
                 {
                     var setProtocolResponse = await _obdManager.ImmediateRequest(OBDRequests.SetProtocolAuto, 2000, 3);
 
-                    if (setProtocolResponse.Type == ObdDataType.SetProtocol && setProtocolResponse.Status == OBDInterpretedStatus.Correct)
+                    if (setProtocolResponse.Type == ObdDataType.SetProtocolAuto && setProtocolResponse.Status == OBDInterpretedStatus.Correct)
                     {
                         return true;
                     }
@@ -634,7 +633,7 @@ namespace VELLATIA.BL.Classes
         {
             // Reset to Classic for every attempt and changed to Smart only after a successful
             // validation. SuccessConnection reads it to decide whether to store the adapter name.
-            _deviceType = OBDDeviceType.Classic;
+            _deviceType = OBDDeviceType.OBD2Adapter;
 
             try
             {
@@ -649,7 +648,7 @@ namespace VELLATIA.BL.Classes
                     if (device.DisplayName == OBDConsts.EcuSmartAdapterDisplayName)
                     {
                         //connecting as SMART
-                        SetAdapterType(OBDDeviceType.Smart);
+                        SetAdapterType(OBDDeviceType.SmartAdapter);
 
                         if (_cancel)
                         {
@@ -681,7 +680,7 @@ namespace VELLATIA.BL.Classes
                             // succeeds. The result is still Correct.
                             _btConnection.CloseConnection();
 
-                            _deviceType = OBDDeviceType.Smart;
+                            _deviceType = OBDDeviceType.SmartAdapter;
 
                             return AdapterInitalizationResult.Correct;
                         }
@@ -689,7 +688,7 @@ namespace VELLATIA.BL.Classes
                     else
                     {
                         //connecting as CLASSIC
-                        SetAdapterType(OBDDeviceType.Classic);
+                        SetAdapterType(OBDDeviceType.OBD2Adapter);
 
                         Logger.Append("connecting succeded, sending AT Z");
 
@@ -944,7 +943,7 @@ namespace VELLATIA.BL.Classes
                 SimpleIoc.Default.Unregister<IOBDTransmission>();
             }
 
-            if (type == OBDDeviceType.Classic)
+            if (type == OBDDeviceType.OBD2Adapter)
             {
                 SimpleIoc.Default.Register<IDataInterpreter, OBDDataInterpreter>();
                 SimpleIoc.Default.Register<IOBDTransmission, OBDTransmission>();

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.LocalizedResources.Resources;
 using VELLATIA.Models;
 using VELLATIA.Models.ApiModels;
@@ -130,6 +130,11 @@ namespace VELLATIA.BL.Classes
                 return messageText;
         }
 
+        // B2B drivers sign in with a personal code and are registered by their company.
+        public Task<string> LogIn(string email, string password) { throw new NotSupportedException(); }
+        public Task<string> Register(RegisterUserModel model) { throw new NotSupportedException(); }
+        public Task<string> Register(string email, string password, string retypedPassword) { throw new NotSupportedException(); }
+
         /// <summary>
         /// Returns an empty string when the request is accepted, otherwise a localized message.
         /// </summary>
@@ -238,7 +243,7 @@ namespace VELLATIA.BL.Classes
             GlobalVariables.CurrentRouteData = null;
             // The next start and the next route page open in normal mode, which asks the new
             // driver to choose a mode.
-            StaticClasses.Settings.Write(SettingsKeys.LastAppliactionMode, ApplicationMode.Normal);
+            StaticClasses.Settings.Write(SettingsKeys.LastAppliactionMode, ApplicationMode.None);
             GlobalVariables.ShouldSelectModeOnNewRoutePage = true;
 
             return true;

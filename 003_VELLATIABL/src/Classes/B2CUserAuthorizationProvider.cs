@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.LocalizedResources.Resources;
 using VELLATIA.Models;
 using VELLATIA.Models.ApiModels;
@@ -184,6 +184,10 @@ namespace VELLATIA.BL.Classes
 			return res;
         }
 
+        // B2C drivers sign in with e-mail and password, and register with RegisterUserModel.
+        public Task<string> LogIn(string personalCode) { throw new NotSupportedException(); }
+        public Task<string> Register(string email, string password, string retypedPassword) { throw new NotSupportedException(); }
+
         public async Task<string> RequestPasswordReset(string email)
         {
             var tryAgainMode = false;
@@ -301,7 +305,7 @@ namespace VELLATIA.BL.Classes
 			GlobalVariables.CurrentRouteData = null;
             // This is written after the resets, so the mode after sign-out is always OBD and the
             // new-route page asks for a mode again.
-            StaticClasses.Settings.Write(SettingsKeys.LastAppliactionMode, ApplicationMode.Obd);
+            StaticClasses.Settings.Write(SettingsKeys.LastAppliactionMode, ApplicationMode.OBD_BT2);
             GlobalVariables.ShouldSelectModeOnNewRoutePage = true;
 
 			return true;

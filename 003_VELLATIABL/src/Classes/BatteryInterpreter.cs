@@ -1,7 +1,7 @@
 using System;
 using VELLATIA.Adapters;
 using VELLATIA.BL.Interfaces;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.LocalizedResources.Resources;
 using VELLATIA.Models;
 

@@ -5,10 +5,10 @@ namespace VELLATIA.BL.Classes
     using System.Threading.Tasks;
     using VELLATIA.BL.Interfaces;
     using VELLATIA.BL.Static;
-    using VELLATIA.BL.Static.StaticClasses;
+    using static VELLATIA.BL.Static.StaticClasses;
     using VELLATIA.BL.Static.Extensions;
     using VELLATIA.Models;
-    using VELLATIA.BL.Static.Resources;
+    using static VELLATIA.BL.Static.Resources;
 
     /// <summary>
     /// Wraps the platform OBD adapter: device filtering, connecting with retries, line-based send,

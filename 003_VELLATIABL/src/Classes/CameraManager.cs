@@ -6,8 +6,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.Models.CustomExceptions;
-using VELLATIA.BL.Static.Resources;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
 using System.ComponentModel;
 
 namespace VELLATIA.BL.Classes
@@ -66,9 +66,9 @@ namespace VELLATIA.BL.Classes
                 if (TurnedOnForThisSession)
                     return true;
                 var recordingMode = Settings.Read<CameraRecordingMode>(SettingsKeys.CameraRecordingMode);
-                if (recordingMode == CameraRecordingMode.Off)
+                if (recordingMode == CameraRecordingMode.Disabled)
                     return false;
-                if (recordingMode == CameraRecordingMode.On)
+                if (recordingMode == CameraRecordingMode.Enabled)
                     return true;
                 return !_batteryAdapter.IsOnBattery;
             }
@@ -132,7 +132,7 @@ namespace VELLATIA.BL.Classes
         {
             // Recording is remembered before stopping, so only a session that was recording
             // resumes in the foreground.
-            if (_appFlowProvider.ApplicationState == ApplicationState.AppWasInBackground || _appFlowProvider.ApplicationState == ApplicationState.AppWasHibernated || _appFlowProvider.ApplicationState == ApplicationState.AppWasTerminated)
+            if (_appFlowProvider.ApplicationState == ApplicationState.Background || _appFlowProvider.ApplicationState == ApplicationState.Deactivated || _appFlowProvider.ApplicationState == ApplicationState.Closing)
             {
                 _applicationStateUpdateInProgress = true;
                 if (_currentState.Recording)
@@ -141,7 +141,7 @@ namespace VELLATIA.BL.Classes
                 await PerformAction(CameraManagerAction.Disposal);
                 _applicationStateUpdateInProgress = false;
             }
-            else if (_appFlowProvider.ApplicationState == ApplicationState.AppWasInForeground && _needToRunAfterBackground)
+            else if (_appFlowProvider.ApplicationState == ApplicationState.BackToActive && _needToRunAfterBackground)
             {
                 // The foreground event can arrive while the background stop and dispose are still
                 // awaited; this waits for them so restart never overlaps teardown.
@@ -405,7 +405,7 @@ namespace VELLATIA.BL.Classes
                     // is already queued; the swap is then abandoned without error.
                     if (_commandQueue.IsInQueue(CameraManagerAction.CameraReload) || _commandQueue.IsInQueue(CameraManagerAction.Disposal) || _commandQueue.IsInQueue(CameraManagerAction.Stop))
                         Logger.Append("[CameraManager:PerformSwap] Disposed exception prevented: disposal on command stack");
-                    else if (AppFlowProvider.WasInBackground || _appFlowProvider.ApplicationState == ApplicationState.AppWasInBackground)
+                    else if (AppFlowProvider.WasInBackground || _appFlowProvider.ApplicationState == ApplicationState.Background)
                     {
                         Logger.Append("[CameraManager:PerformSwap] Disposed exception prevented: application in background");
                         needRecordInvoke = true;
@@ -421,7 +421,7 @@ namespace VELLATIA.BL.Classes
                     // queued or the app is in the background, rethrown otherwise.
                     if (_commandQueue.IsInQueue(CameraManagerAction.CameraReload) || _commandQueue.IsInQueue(CameraManagerAction.Disposal) || _commandQueue.IsInQueue(CameraManagerAction.Stop))
                         Logger.Append("[CameraManager:PerformSwap] Disposed exception prevented: disposal on command stack");
-                    else if (AppFlowProvider.WasInBackground || _appFlowProvider.ApplicationState == ApplicationState.AppWasInBackground)
+                    else if (AppFlowProvider.WasInBackground || _appFlowProvider.ApplicationState == ApplicationState.Background)
                     {
                         Logger.Append("[CameraManager:PerformSwap] Disposed exception prevented: application in background");
                         needRecordInvoke = true;

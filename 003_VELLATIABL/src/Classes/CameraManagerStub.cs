@@ -10,8 +10,7 @@ using VELLATIA.Adapters;
 
 using VELLATIA.Models.ApiModels;
 using VELLATIA.BL.Static;
-using VELLATIA.BL._Other;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 
 #endregion
 

@@ -54,7 +54,7 @@ namespace VELLATIA.BL.Classes
             // The driver id comes from stored settings here, while the frame calls below use
             // GlobalVariables.DriverId.
             var driverId = StaticClasses.Settings.Read<Guid>(Resources.SettingsKeys.DriverId);
-            if (ApplicationConfiguration.DriverStatsModel == DriverStatsModel.Calculated)
+            if (ApplicationConfiguration.DriverStatsModel == DriverStatsModel.Unified)
             {
                 // This call gets an extra 78000 ms on top of the default timeout, far more than
                 // any other request in this class.
@@ -84,7 +84,7 @@ namespace VELLATIA.BL.Classes
         /// </summary>
         public async Task<Dictionary<string, DriverAverageModel>> GetVehicleStatistics(Guid vehicleId)
         {
-            if (ApplicationConfiguration.DriverStatsModel == DriverStatsModel.Calculated)
+            if (ApplicationConfiguration.DriverStatsModel == DriverStatsModel.Unified)
             {
                 Dictionary<string, object> rawdata = await _httpClient.Get<Dictionary<string, object>>("MobileStatistics/Vehicle/" + vehicleId, Resources.Configuration.DefaultApiTimeout + 14000);
                 return DriverAveragesProvider.ConvertStatsToModel(rawdata);

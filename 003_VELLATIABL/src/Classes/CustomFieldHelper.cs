@@ -1,6 +1,6 @@
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.Models;
 using System;
 using System.Linq;
@@ -64,7 +64,7 @@ namespace VELLATIA.BL.Classes
             var api = RefreshValue(_model.Type, true);
             // Trip distance and trip time stay "n/a" until a new route has started, whatever the
             // typed overload produced.
-            if ((_model.Type == CustomFieldType.TripDistance || _model.Type == CustomFieldType.TripTime) && !RouteManager.NewRouteStarted)
+            if ((_model.Type == CustomFieldType.TraveledDistance || _model.Type == CustomFieldType.TripTime) && !RouteManager.NewRouteStarted)
             {
                 return new Tuple<string, CustomFieldDataModel>("n/a", _model);
             }
@@ -72,7 +72,7 @@ namespace VELLATIA.BL.Classes
             // 0.0 reading; otherwise it is unavailable, so the field shows "n/a".
             if (api == null)
             {
-                ObdDataType obdDataType = ObdDataType.EngineCalculatedLoad;
+                ObdDataType obdDataType = ObdDataType.EngineLoad;
                 obdDataType = StaticClasses.UiHelpers.ViewDataConverter.CustomFieldTypeToObdDataType(_model.Type);
 
                 if (GlobalVariables.ApplicationMode.IsOBD())
@@ -103,7 +103,7 @@ namespace VELLATIA.BL.Classes
             }
             if (_model.Type == newDataType)
             {
-                if ((_model.Type == CustomFieldType.TripDistance || _model.Type == CustomFieldType.TripTime) && !RouteManager.NewRouteStarted)
+                if ((_model.Type == CustomFieldType.TraveledDistance || _model.Type == CustomFieldType.TripTime) && !RouteManager.NewRouteStarted)
                 {
                     return new Tuple<string, CustomFieldDataModel>("n/a", _model);
                 }
@@ -115,7 +115,7 @@ namespace VELLATIA.BL.Classes
                     {
                         _value = GetCustomFieldStringedData(_model);
                     }
-                    else if (_model.Kind == CustomFieldKind.AverageTrip)
+                    else if (_model.Kind == CustomFieldKind.TripAverage)
                     {
                         var mdd = GetCustomFieldTripAverageStringedData(_model);
                         // "n/a" is the sentinel for "no fuel-specific trip average". The generic
@@ -139,7 +139,7 @@ namespace VELLATIA.BL.Classes
                             _value = mdd;
                         }
                     }
-                    else if (_model.Kind == CustomFieldKind.AverageOverall)
+                    else if (_model.Kind == CustomFieldKind.Average)
                     {
                         // Overall figures are recomputed only on a call made with initative set.
                         // Other calls return the previous _value unchanged.
@@ -167,11 +167,11 @@ namespace VELLATIA.BL.Classes
                             _value = mdd;
                         }
                     }
-                    else if (_model.Kind == CustomFieldKind.BurnedForTrip)
+                    else if (_model.Kind == CustomFieldKind.ConsumedPerTrip)
                     {
                         _value = GetCustomFieldConsumedForTripStringedData(_model);
                     }
-                    else if (_model.Kind == CustomFieldKind.BurnedOverall)
+                    else if (_model.Kind == CustomFieldKind.Overall)
                     {
                         if (!initative)
                         {
@@ -185,9 +185,9 @@ namespace VELLATIA.BL.Classes
                     }
                     // Fuel units depend on the provider's current units and on the kind. A
                     // burned-fuel value is a volume, not a rate.
-                    if (newDataType == CustomFieldType.Fuel)
+                    if (newDataType == CustomFieldType.FuelBurnt)
                     {
-                        _model.Units = GetFuelConsumptionUnits(_fuelConsumptionProvider.Data.Units, _model.Kind == CustomFieldKind.BurnedForTrip);
+                        _model.Units = GetFuelConsumptionUnits(_fuelConsumptionProvider.Data.Units, _model.Kind == CustomFieldKind.ConsumedPerTrip);
                         // The copy constructor hands callers a new model instance after Units
                         // changes, so a later change to _model does not alter a model already
                         // returned.
@@ -245,7 +245,7 @@ namespace VELLATIA.BL.Classes
                     }
                     return new Tuple<string, CustomFieldDataModel>(_value, _model);
                 }
-                else if (_model.Kind == CustomFieldKind.AverageTrip)
+                else if (_model.Kind == CustomFieldKind.TripAverage)
                 {
                     // A trip average has no meaning before a route has started, so it shows "n/a"
                     // until then.
@@ -310,7 +310,7 @@ namespace VELLATIA.BL.Classes
             {
                 _doubleValue = GetCustomFieldDoubleData(_model);
                 _value = GetCustomFieldStringedData(_model);
-                if (_model.Type == CustomFieldType.Fuel)
+                if (_model.Type == CustomFieldType.FuelBurnt)
                 {
                     _model.Units = GetFuelConsumptionUnits(_fuelConsumptionProvider.Data.Units, false);
                 }
@@ -360,9 +360,9 @@ namespace VELLATIA.BL.Classes
         /// </summary>
         private double GetCustomFieldDoubleData(CustomFieldDataModel t)
         {
-            if (t.Type == CustomFieldType.Fuel)
+            if (t.Type == CustomFieldType.FuelBurnt)
             {
-                if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.KmPerLiter)
+                if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.LPer100km)
                 {
                     if (_fuelConsumptionProvider.Data.ConsumptionPer100km != null)
                     {
@@ -373,7 +373,7 @@ namespace VELLATIA.BL.Classes
                         return 0;
                     }
                 }
-                else if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.LiterPerHour)
+                else if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.LPerHour)
                 {
                     if (_fuelConsumptionProvider.Data.ConsumptionPerHour != null)
                     {
@@ -386,7 +386,7 @@ namespace VELLATIA.BL.Classes
                 }
                 else return 0;
             }
-            else if (t.Type == CustomFieldType.GpsSpeed && GlobalVariables.ApplicationMode == ApplicationMode.GPS)
+            else if (t.Type == CustomFieldType.Speed && GlobalVariables.ApplicationMode == ApplicationMode.GPS)
             {
                 return _units.GetSpeed(_routeManager.CurrentGpsSpeed);
             }
@@ -405,11 +405,11 @@ namespace VELLATIA.BL.Classes
             }
             else
             {
-                if (units == FuelConsumptionUnits.KmPerLiter)
+                if (units == FuelConsumptionUnits.LPer100km)
                 {
                     return _units.GetFuelConsumptionPerDistance();
                 }
-                else if (units == FuelConsumptionUnits.LiterPerHour)
+                else if (units == FuelConsumptionUnits.LPerHour)
                 {
                     return _units.GetFuelConsumptionPerTime(); ;
                 }
@@ -423,7 +423,7 @@ namespace VELLATIA.BL.Classes
         /// </summary>
         private string GetCustomFieldStringedData(CustomFieldDataModel t)
         {
-            if (t.Type == CustomFieldType.Fuel)
+            if (t.Type == CustomFieldType.FuelBurnt)
             {
                 string j = "";
                 string format = t.NumberFormat;
@@ -434,17 +434,17 @@ namespace VELLATIA.BL.Classes
                     j += "~";
                     format = "0";
                 }
-                if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.Stop)
+                if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.DoNotShow)
                 {
                     // The provider states Stop and InProgress replace any "~" prefix. Stop shows
                     // an empty field and InProgress shows "--".
                     j = "";
                 }
-                else if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.InProgress)
+                else if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.Unavaliable)
                 {
                     j = "--";
                 }
-                else if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.LiterPerHour)
+                else if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.LPerHour)
                 {
                     if (_fuelConsumptionProvider.Data.ConsumptionPerHour != null)
                     {
@@ -457,14 +457,14 @@ namespace VELLATIA.BL.Classes
                         j = "";
                     }
                 }
-                else if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.KmPerLiter)
+                else if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.LPer100km)
                 {
                     if (_fuelConsumptionProvider.Data.ConsumptionPer100km != null)
                     {
                         // Under ImperialUk, a zero or missing per-100 km reading shows "∞" instead
                         // of a converted number. Other unit systems show "--" when the reading is
                         // missing.
-                        if (_fuelConsumptionProvider.Data.ConsumptionPer100km.Value == 0 && GlobalVariables.Units == ApplicationUnits.ImperialUk)
+                        if (_fuelConsumptionProvider.Data.ConsumptionPer100km.Value == 0 && GlobalVariables.Units == ApplicationUnits.Imperial)
                         {
                             j += "∞";
                         }
@@ -473,7 +473,7 @@ namespace VELLATIA.BL.Classes
                             j += _units.GetFuelConsumptionPerDistance(_fuelConsumptionProvider.Data.ConsumptionPer100km.Value).ToString(format);
                         }
                     }
-                    else if (GlobalVariables.Units == ApplicationUnits.ImperialUk)
+                    else if (GlobalVariables.Units == ApplicationUnits.Imperial)
                     {
                         j += "∞";
                     }
@@ -484,7 +484,7 @@ namespace VELLATIA.BL.Classes
                 }
                 return j;
             }
-            else if (t.Type == CustomFieldType.TripDistance)
+            else if (t.Type == CustomFieldType.TraveledDistance)
             {
                 return _units.GetDistance(_routeManager.CurrentRouteData.Distance).ToString("0.0");
             }
@@ -494,7 +494,7 @@ namespace VELLATIA.BL.Classes
                 // 1 day 2 h 5 min gives "26:05".
                 return Math.Floor(_routeManager.CurrentRouteData.Duration.TotalHours).ToString("00") + ":" + _routeManager.CurrentRouteData.Duration.Minutes.ToString("00");
             }
-            else if (t.Type == CustomFieldType.GpsSpeed && GlobalVariables.ApplicationMode == ApplicationMode.GPS)
+            else if (t.Type == CustomFieldType.Speed && GlobalVariables.ApplicationMode == ApplicationMode.GPS)
             {
                 // GPS speed is shown as a whole number in the user's speed unit.
                 return _units.GetSpeed(_routeManager.CurrentGpsSpeed).ToString("0");
@@ -514,13 +514,13 @@ namespace VELLATIA.BL.Classes
             {
                 return "n/a";
             }
-            if (t.Type == CustomFieldType.Fuel)
+            if (t.Type == CustomFieldType.FuelBurnt)
             {
                 string j = "";
                 string format = t.NumberFormat;
                 // Units other than the two rate units return an empty string. Because that is not
                 // the "n/a" sentinel, the caller's generic fallback is skipped.
-                if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.LiterPerHour)
+                if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.LPerHour)
                 {
                     try
                     {
@@ -531,7 +531,7 @@ namespace VELLATIA.BL.Classes
                         j = "n/a";
                     }
                 }
-                else if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.KmPerLiter)
+                else if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.LPer100km)
                 {
                     try
                     {
@@ -557,21 +557,21 @@ namespace VELLATIA.BL.Classes
         private string GetCustomFieldTripAverageStringedData(CustomFieldDataModel t)
         {
             string j = "n/a";
-            if (t.Type == CustomFieldType.Fuel)
+            if (t.Type == CustomFieldType.FuelBurnt)
             {
                 try
                 {
                     string format = t.NumberFormat;
                     if (DriverAveragesProvider.CurrentRouteAverages != null)
                     {
-                        if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.LiterPerHour)
+                        if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.LPerHour)
                         {
                             if (DriverAveragesProvider.CurrentRouteAverages.ContainsKey(AveragesNames.FuelConsumptionPerHour))
                             {
                                 j = DriverAveragesProvider.CurrentRouteAverages[AveragesNames.FuelConsumptionPerHour].Value.ToString(format);
                             }
                         }
-                        else if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.KmPerLiter)
+                        else if (_fuelConsumptionProvider.Data.Units == FuelConsumptionUnits.LPer100km)
                         {
                             if (DriverAveragesProvider.CurrentRouteAverages.ContainsKey(AveragesNames.FuelConsumptionPer100km))
                             {
@@ -603,7 +603,7 @@ namespace VELLATIA.BL.Classes
         /// </summary>
         private string GetCustomFieldConsumedForTripStringedData(CustomFieldDataModel t)
         {
-            if (t.Type == CustomFieldType.Fuel || t.Type == CustomFieldType.Fuel2)
+            if (t.Type == CustomFieldType.FuelBurnt || t.Type == CustomFieldType.FuelConsumption)
             {
                 if (_routeManager.CurrentRouteData.FuelBurnt != null)
                 {
@@ -622,7 +622,7 @@ namespace VELLATIA.BL.Classes
 
         private string GetCustomFieldTripStringedData(CustomFieldDataModel t)
         {
-            if (t.Type == CustomFieldType.TripDistance)
+            if (t.Type == CustomFieldType.TraveledDistance)
             {
                 // The raw route distance is used here, without the unit conversion applied in
                 // GetCustomFieldStringedData.
@@ -640,7 +640,7 @@ namespace VELLATIA.BL.Classes
                     return Math.Floor(_routeManager.CurrentRouteData.Duration.TotalHours).ToString("0") + ":" + _routeManager.CurrentRouteData.Duration.Minutes.ToString("00");
                 }
             }
-            else if (t.Type == CustomFieldType.Time)
+            else if (t.Type == CustomFieldType.Clock)
             {
                 // The local wall clock is used, with a 24-hour format, for example "07:04".
                 var now = DateTime.Now;
@@ -666,7 +666,7 @@ namespace VELLATIA.BL.Classes
             {
                 return "n/a";
             }
-            if (t.Type == CustomFieldType.TripDistance)
+            if (t.Type == CustomFieldType.TraveledDistance)
             {
                 try
                 {

@@ -9,12 +9,13 @@ using VELLATIA.Adapters;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
 using VELLATIA.BL.Static.Extensions;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.Models;
 using VELLATIA.Models.ApiModels;
 using VELLATIA.Models.CustomExceptions;
 using GalaSoft.MvvmLight.Ioc;
+using TimeoutException = VELLATIA.Models.CustomExceptions.TimeoutException;
 
 namespace VELLATIA.BL.Classes
 {
@@ -353,7 +354,7 @@ namespace VELLATIA.BL.Classes
                     {
                         if (_alertsProvider.RpmStandingTooHigh)
                         {
-                            await AddNewEventRequest(new RouteEvent { Type = RouteEvents.HighRPMStanding.ToString() });
+                            await AddNewEventRequest(new RouteEvent { Type = RouteEvents.HighRPMVehicleStanding.ToString() });
                         }
                         break;
                     }
@@ -595,7 +596,7 @@ namespace VELLATIA.BL.Classes
                 }
                 else if (OBDManager.DeviceType == OBDDeviceType.SmartAdapter && _obdManager.CurrentSAFrame != null && !_obdManager.CurrentSAFrame.HasGPSData && !_gpsInterpreter.IsAccurate)
                 {
-                    _currentFullDataModel.GpsData.LastTraveledMeters = _obdManager.CurrentSAFrame.AllData[ObdDataType.DistanceSinceCodesCleared];
+                    _currentFullDataModel.GpsData.LastTraveledMeters = _obdManager.CurrentSAFrame.AllData[ObdDataType.SAGPSLastTraveledMeters];
                 }
                 // Dereferences CurrentRouteData when oldGps is true, so that flag must only be set
                 // while a route is present.

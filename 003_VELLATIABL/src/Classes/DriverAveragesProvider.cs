@@ -4,10 +4,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.Models;
 using VELLATIA.Models.ApiModels;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.LocalizedResources;
 
 namespace VELLATIA.BL.Classes
@@ -50,7 +50,7 @@ namespace VELLATIA.BL.Classes
             _averagesObdDataConverter[ObdDataType.FuelPressure] = AveragesNames.FuelPressure;
             _averagesObdDataConverter[ObdDataType.FuelRate] = AveragesNames.FuelRate;
             _averagesObdDataConverter[ObdDataType.AcceleratorPedal] = AveragesNames.AcceleratorPedal;
-            _averagesObdDataConverter[ObdDataType.Voltage] = AveragesNames.Voltage;
+            _averagesObdDataConverter[ObdDataType.AdapterVoltageRead] = AveragesNames.Voltage;
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace VELLATIA.BL.Classes
         {
             // GPS speed stands in for the Speed average only in Road mode. GPSSpeed is kept in
             // every mode.
-            if (GlobalVariables.ApplicationMode == ApplicationMode.Road)
+            if (GlobalVariables.ApplicationMode == ApplicationMode.GPS)
                 ComputeAverage(AveragesNames.Speed, response.Speed);
 
             ComputeAverage(AveragesNames.GPSSpeed, response.Speed);

@@ -1,7 +1,7 @@
 using VELLATIA.BL.Classes;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.Models;
 using VELLATIA.Models.ApiModels;
 using GalaSoft.MvvmLight.Ioc;
@@ -79,7 +79,7 @@ namespace VELLATIA.BL.Classes
         {
             _vehicleDataProvider = vehicleDataProvider;
             _dataSendingController = dataSendingController;
-            TroubleCodeStatus = OBD2TroubleCodesStatus.Unset;
+            TroubleCodeStatus = OBD2TroubleCodesStatus.NotReadYet;
         }
 
         public async Task ErrorsRecieved(OBDInterpretedResponse result, Guid vehicleId)
@@ -92,7 +92,7 @@ namespace VELLATIA.BL.Classes
                     StaticClasses.Logger.Append("[ErrorCodesHandler:ErrorsRecieved] tried to assign codes to null vehicle", LogLevel.Any);
                     return;
                 }
-                if (result.Status == OBDInterpretedStatus.Success)
+                if (result.Status == OBDInterpretedStatus.Correct)
                 {
                     // codeHistory becomes the history minus the codes seen again now; tempHistory
                     // gathers history plus new codes.
@@ -110,9 +110,9 @@ namespace VELLATIA.BL.Classes
                         tempHistory.Add(temp);
                     }
 
-                    // Any successful read leaves the status at Error, even when no codes were
+                    // Any successful read sets the status to Read, even when no codes were
                     // detected.
-                    TroubleCodeStatus = OBD2TroubleCodesStatus.Error;
+                    TroubleCodeStatus = OBD2TroubleCodesStatus.Read;
 
                     // The cast assumes a successful response carries an ObservableCollection of
                     // codes; any other value type throws here.
@@ -171,7 +171,7 @@ namespace VELLATIA.BL.Classes
                 }
                 else
                 {
-                    TroubleCodeStatus = OBD2TroubleCodesStatus.NoData;
+                    TroubleCodeStatus = OBD2TroubleCodesStatus.CannotRead;
                 }
         }
     }

@@ -1,6 +1,6 @@
 using System;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.Models;
 
 namespace VELLATIA.BL.Classes

@@ -28,7 +28,7 @@ namespace VELLATIA.BL.Classes
         /// </summary>
         public void SetFuelType(FuelTypes fuelType)
         {
-            if (fuelType == FuelTypes.Gasoline95 || fuelType == FuelTypes.Gasoline98)
+            if (fuelType == FuelTypes.Gasoline || fuelType == FuelTypes.Gasoline)
             {
                 fuelDensity = 0.705;
                 fuelAirRatio = 14.7;
@@ -51,8 +51,8 @@ namespace VELLATIA.BL.Classes
             _fuelBurntProvider = fuelBurntProvider;
            
             Data = new FuelConsumptionData();
-            Data.Method = FuelConsumptionComputingMethod.None;
-            Data.Units = FuelConsumptionUnits.noUnits;
+            Data.Method = FuelConsumptionComputingMethod.UnknownYet;
+            Data.Units = FuelConsumptionUnits.Unavaliable;
         }
 
         public void Update(ObdData obdData)
@@ -66,8 +66,8 @@ namespace VELLATIA.BL.Classes
                 Data.ConsumptionPerHour = AirFlowMethod(obdData);
             else
             {
-                Data.Method = FuelConsumptionComputingMethod.NotPossible;
-                Data.Units = FuelConsumptionUnits.noUnits;
+                Data.Method = FuelConsumptionComputingMethod.Unavaliable;
+                Data.Units = FuelConsumptionUnits.Unavaliable;
                 Data.ConsumptionPerHour = null;
                 Data.ConsumptionPer100km = null;
                 NotifyNewReading();
@@ -86,21 +86,21 @@ namespace VELLATIA.BL.Classes
                 {
                     if (Data.ConsumptionPer100km != null && (Data.ConsumptionPer100km > 100))
                     {
-                        Data.Units = FuelConsumptionUnits.perHourWhileMoving;
+                        Data.Units = FuelConsumptionUnits.LPerHour;
                     }
                     else
                     {
-                        Data.Units = FuelConsumptionUnits.per100km;
+                        Data.Units = FuelConsumptionUnits.LPer100km;
                     }
                 }
                 else
                 {
-                    Data.Units = FuelConsumptionUnits.perHour;
+                    Data.Units = FuelConsumptionUnits.LPerHour;
                 }
             }
             else
             {
-                Data.Units = FuelConsumptionUnits.perHour;
+                Data.Units = FuelConsumptionUnits.LPerHour;
             }
 
             if (Data.ConsumptionPer100km == null || Double.IsInfinity(Data.ConsumptionPer100km.Value) || Double.IsNaN(Data.ConsumptionPer100km.Value))
@@ -125,7 +125,7 @@ namespace VELLATIA.BL.Classes
 
         private double RawMethod(ObdData obdData)
         {
-            Data.Method = FuelConsumptionComputingMethod.Raw;
+            Data.Method = FuelConsumptionComputingMethod.Straight;
             return obdData.FuelRate.Value;
 
         }
@@ -139,20 +139,20 @@ namespace VELLATIA.BL.Classes
                 {
                     if (obdData.LongFuelTrim != null)
                     {
-                        Data.Method = FuelConsumptionComputingMethod.WithShortAndLongFuelTrim;
+                        Data.Method = FuelConsumptionComputingMethod.FromMassAirflowWithShortAndLongFuelTrim;
                         // Trims are percentages, so a combined trim of +5 scales the
                         // airflow-derived fuel mass by 1.05.
                         consumedFuel = (obdData.Airflow.Value / fuelAirRatio) * ((obdData.ShortFuelTrim.Value + obdData.LongFuelTrim.Value) / 100 + 1);
                     }
                     else
                     {
-                        Data.Method = FuelConsumptionComputingMethod.WithShortFuelTrim;
+                        Data.Method = FuelConsumptionComputingMethod.FromMassAirflowWithShortFuelTrim;
                         consumedFuel = (obdData.Airflow.Value / fuelAirRatio) * (obdData.ShortFuelTrim.Value / 100 + 1);
                     }
                 }
                 else
                 {
-                    Data.Method = FuelConsumptionComputingMethod.WithoutFuelTrim;
+                    Data.Method = FuelConsumptionComputingMethod.FromMassAirflow;
                     consumedFuel = obdData.Airflow.Value / fuelAirRatio;
                 }
 

@@ -1,6 +1,6 @@
 using VELLATIA.Adapters;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.Models;
 using VELLATIA.Models.ApiModels;
 using Newtonsoft.Json;

@@ -5,7 +5,6 @@ using VELLATIA.Adapters;
 using VELLATIA.Models;
 using VELLATIA.BL.Static;
 using GalaSoft.MvvmLight.Ioc;
-using VELLATIA.Models.Internal;
 
 namespace VELLATIA.BL.Classes
 {
@@ -60,7 +59,7 @@ namespace VELLATIA.BL.Classes
                 bool result = await Static.StaticClasses.MessageBox.ShowOkCancel(LocalizedResources.Resources.AppResources.MessageBoxLocationTurnedOffExceptionMsg, LocalizedResources.Resources.AppResources.MessageBoxLocationTurnedOffExceptionCaption);
 
                 if (result) // user selected ok
-                    StaticClasses.Navigation.NavigateToSettings(SystemPages.Options);   
+                    StaticClasses.Navigation.NavigateToSettings(SystemPages.LocationSettigs);   
                 
                 return false;
             }

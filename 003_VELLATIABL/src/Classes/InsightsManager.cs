@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VELLATIA.Models;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.Models.ApiModels;
 
 namespace VELLATIA.BL.Classes
@@ -233,7 +233,7 @@ namespace VELLATIA.BL.Classes
             {
                 typeValue = "Average";
             }
-            else if (type == CustomFieldKind.Burnt)
+            else if (type == CustomFieldKind.ConsumedPerTrip)
             {
                 typeValue = "Burnt";
             }

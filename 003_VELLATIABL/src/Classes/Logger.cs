@@ -2,14 +2,14 @@ using VELLATIA.Adapters;
 using VELLATIA.BL.Classes;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using GalaSoft.MvvmLight.Ioc;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
-namespace VELLATIA.BL.Classes
+namespace VELLATIA.BL.Services
 {
     public class Logger : ILogger
     {

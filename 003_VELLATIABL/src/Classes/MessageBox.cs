@@ -1,11 +1,12 @@
 using System.Threading.Tasks;
 using VELLATIA.Adapters;
+using VELLATIA.BL.Classes;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
 using VELLATIA.LocalizedResources.Resources;
 using VELLATIA.Models;
 
-namespace VELLATIA.BL.Classes
+namespace VELLATIA.BL.Services
 {
     /// <summary>
     /// Thin wrapper over the message box adapter that writes every message to the log before

@@ -1,9 +1,10 @@
 using VELLATIA.Adapters;
+using VELLATIA.BL.Classes;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
 using VELLATIA.Models;
 
-namespace VELLATIA.BL.Classes
+namespace VELLATIA.BL.Services
 {
     /// <summary>
     /// Wraps the navigation service and records the target page before each navigation, so

@@ -1,7 +1,7 @@
 using VELLATIA.Adapters;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.Models;
 using System;
 using System.Collections.Generic;
@@ -41,15 +41,15 @@ namespace VELLATIA.BL.Classes
 
         private IBluetoothAdapter GetAdapterOfType(ApplicationMode type)
         {
-            if (type == ApplicationMode.OBDBluetooth2)
+            if (type == ApplicationMode.OBD_BT2)
             {
                 return _bluetooth2Adapter;
             }
-            else if (type == ApplicationMode.OBDBluetooth4)
+            else if (type == ApplicationMode.OBD_BT4)
             {
                 return _bluetooth4Adapter;
             }
-            else if (type == ApplicationMode.OBDWifi)
+            else if (type == ApplicationMode.OBD_WiFi)
             {
                 return _wifiAdapter;
             }
@@ -79,19 +79,19 @@ namespace VELLATIA.BL.Classes
 
             // Manual is always first, so index 1 is the first OBD type for the platform and
             // becomes the default for _lastOBDType.
-            AllowedAdapterTypes.Add(ApplicationMode.Manual);
+            AllowedAdapterTypes.Add(ApplicationMode.None);
             if (GlobalVariables.CurrentPlatform == MobilePlatform.Android)
             {
-                AllowedAdapterTypes.Add(ApplicationMode.OBDBluetooth2);
+                AllowedAdapterTypes.Add(ApplicationMode.OBD_BT2);
             }
             else if (GlobalVariables.CurrentPlatform == MobilePlatform.IPhone)
             {
-                AllowedAdapterTypes.Add(ApplicationMode.OBDBluetooth4);
-                AllowedAdapterTypes.Add(ApplicationMode.OBDWifi);
+                AllowedAdapterTypes.Add(ApplicationMode.OBD_BT4);
+                AllowedAdapterTypes.Add(ApplicationMode.OBD_WiFi);
             }
             else if (GlobalVariables.CurrentPlatform == MobilePlatform.WP8)
             {
-                AllowedAdapterTypes.Add(ApplicationMode.OBDBluetooth2);
+                AllowedAdapterTypes.Add(ApplicationMode.OBD_BT2);
             }
             else
             {

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.Models;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using System.Globalization;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.BL.Static.Extensions;
 using System.Collections.ObjectModel;
 
@@ -41,7 +41,7 @@ namespace VELLATIA.BL.Classes
             if (data == null)
             {
                 Logger.Append("[DataInterpreter:Run] tried to interpret null data", LogLevel.Any);
-                result.Status = OBDInterpretedStatus.Stopped;
+                result.Status = OBDInterpretedStatus.Error;
                 return result;
             }
             string uppercaseData = data.ToUpper();
@@ -84,10 +84,10 @@ namespace VELLATIA.BL.Classes
                 // Stopped is checked first, so a reply that also carries no-data text is still
                 // reported as Stopped.
                 if (uppercaseData.Contains(OBDConsts.Stopped))
-                    result.Status = OBDInterpretedStatus.Stopped;
+                    result.Status = OBDInterpretedStatus.Error;
 
                 else if (uppercaseData.Contains(OBDConsts.NoData) || uppercaseData.Contains(OBDConsts.Unknown))
-                    result.Status = OBDInterpretedStatus.NoData;
+                    result.Status = OBDInterpretedStatus.Unsupported;
 
                 else
                 {
@@ -101,16 +101,16 @@ namespace VELLATIA.BL.Classes
                     // A null value from Compute, such as a wrong byte count or an unknown type, is
                     // reported as Stopped rather than as Success.
                     if (result.Value != null)
-                        result.Status = OBDInterpretedStatus.Success;
+                        result.Status = OBDInterpretedStatus.Correct;
                     else
-                        result.Status = OBDInterpretedStatus.Stopped;
+                        result.Status = OBDInterpretedStatus.Error;
                 }
                 #endregion
             }
             else
             {
                 Logger.Append("[DataInterpreter:Run] couldnt find type for request " + data, LogLevel.Any);
-                result.Status = OBDInterpretedStatus.Stopped;
+                result.Status = OBDInterpretedStatus.Error;
             }
             #endregion
 
@@ -141,44 +141,44 @@ namespace VELLATIA.BL.Classes
                 if (decData.Count == 3)
                     return decData[decData.Count - 1];
             }
-            else if (type == ObdDataType.OutdoorTemp)
+            else if (type == ObdDataType.AirPressure)
             {
                 if (decData.Count == 3)
                     return (double)decData[decData.Count - 1];
             }
-            else if (type == ObdDataType.CoolantTemp)
+            else if (type == ObdDataType.CoolantTemperature)
             {
                 if (decData.Count == 3)
                     return decData[decData.Count - 1] - 40.0;
             }
-            else if (type == ObdDataType.FuelMAF)
+            else if (type == ObdDataType.Airflow)
             {
                 if (decData.Count == 4)
                     return ((decData[decData.Count - 2] * 256) + (decData[decData.Count - 1])) / 100.0;
             }
             else if (type == ObdDataType.ThrottlePosition || type == ObdDataType.WarmUpsCounter || type == ObdDataType.DistanceWithCCOn || type == ObdDataType.DistanceWithMil
-                || type == ObdDataType.ClearDtc || type == ObdDataType.RelativeThottlePosition || type == ObdDataType.FuelLevel || type == ObdDataType.CommandedEvaporativePurge){
+                || type == ObdDataType.ClearTroubleCodes || type == ObdDataType.RelativeThrottle || type == ObdDataType.FuelLevel || type == ObdDataType.CommandedEvaporativePurge){
                 // These PIDs share one scaling of A*100/255, cut down to an int; 0xFF gives 100
                 // and 0x80 gives 50.
                 if (decData.Count == 3)
                     return (int)((decData[decData.Count - 1] * 100) / 255.0);
             }
-            else if (type == ObdDataType.LoadEngine)
+            else if (type == ObdDataType.EngineLoad)
             {
                 if (decData.Count == 3)
                     return (decData[decData.Count - 1] * 100) / 255.0;
             }
-            else if (type == ObdDataType.EngineRuntime)
+            else if (type == ObdDataType.FuelPressure)
             {
                 if (decData.Count == 3)
                     return decData[decData.Count - 1] * 3.0;
             }
-            else if (type == ObdDataType.TimingAdvance)
+            else if (type == ObdDataType.FuelRate)
             {
                 if (decData.Count == 4)
                     return ((decData[decData.Count - 2] * 256) + (decData[decData.Count - 1])) * 0.05;
             }
-            else if (type == ObdDataType.OxygenSensor)
+            else if (type == ObdDataType.Lambda)
             {
                 if (decData.Count == 6) // 3(header, pid) + 3(voltage, voltage, status)
                     return ((decData[decData.Count - 4] * 256.0) + (decData[decData.Count - 3])) / 32768;
@@ -189,35 +189,35 @@ namespace VELLATIA.BL.Classes
                 {
                     switch (decData[decData.Count - 1])
                     {
-                        case 0x00: return FuelTypes.Gas;
+                        case 0x00: return FuelTypes.Gasoline;
                         case 0x01: return FuelTypes.Diesel;
                         case 0x04: return FuelTypes.Electric;
                         case 0x05: return FuelTypes.Hybrid;
                         // Any code not listed here, including unknown ones, is reported as Gas.
-                        default: return FuelTypes.Gas;
+                        default: return FuelTypes.Gasoline;
                     }
                 }
             }
-            else if (type == ObdDataType.FuelInjectionTiming || type == ObdDataType.AirFuelRatio)
+            else if (type == ObdDataType.ShortFuelTrim || type == ObdDataType.LongFuelTrim)
             {
                 if (decData.Count == 3)
                     return ((decData[decData.Count - 1] - 128) * 100) / 128.0;
             }
-            else if (type == ObdDataType.Latitude)
+            else if (type == ObdDataType.Lat)
             {
                 return GetPositionGpsMock(data);
             }
-            else if (type == ObdDataType.Longitude)
+            else if (type == ObdDataType.Lon)
             {
                 return GetPositionGpsMock(data);
             }
             else if (type == ObdDataType.TroubleCodes)
                 return GetTroubleCodes(data);
 
-            else if (type == ObdDataType.Vin)
+            else if (type == ObdDataType.VIN)
                 return GetVehicleLabel(data);
 
-            else if (type == ObdDataType.Voltage)
+            else if (type == ObdDataType.AdapterVoltageRead)
             {
                 // Splitting on 'V' removes the unit from a reply such as "12.6V". Lines with an AT
                 // echo or the prompt are skipped, and the first piece that parses is returned.
@@ -244,19 +244,19 @@ namespace VELLATIA.BL.Classes
                 Logger.Append("Failed to parse voltage string to double", LogLevel.Any);
                 return null;
             }
-            else if (type == ObdDataType.Version)
+            else if (type == ObdDataType.SoftReset)
             {
                 // Any reply naming one of these adapter families counts as a confirmed version;
                 // otherwise null is returned.
                 if (data.Contains("ELM") || data.Contains("OBD") || data.Contains("STN"))
                     return true;
             }
-            else if (type == ObdDataType.Echo)
+            else if (type == ObdDataType.SetProtocolAuto)
             {
                 if (data.Contains("OK"))
                     return true;
             }
-            else if (type == ObdDataType.Protocol)
+            else if (type == ObdDataType.GetProtocol)
             {
                 // Unlike Version and Echo, Protocol always gives a bool, so a reply without AUTO
                 // counts as a Success with the value false.
@@ -264,7 +264,7 @@ namespace VELLATIA.BL.Classes
                     return true;
                 else return false;
             }
-            else if (type == ObdDataType.SupportJ1 || type == ObdDataType.SupportJ2 || type == ObdDataType.SupportJ3)
+            else if (type == ObdDataType.PidAvaliability20 || type == ObdDataType.PidAvaliability40 || type == ObdDataType.PidAvaliability60)
             {
                 var newData = trimmedHex.Split(' ');
                 // This needs at least six space-separated tokens; the four bitmap bytes come after

@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using VELLATIA.Adapters;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Mocks;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.LocalizedResources.Resources;
 using VELLATIA.Models;
@@ -23,7 +24,7 @@ namespace VELLATIA.BL.Classes
     public class OBDManager : IOBDManager, ITransmittableDevice
     {
 
-        public static OBDDeviceType DeviceType = OBDDeviceType.BT;
+        public static OBDDeviceType DeviceType = OBDDeviceType.OBD2Adapter;
         public static ObdData ObdData = new ObdData();
         public static OBDInterpretedResponse LastInterpretedReading = new OBDInterpretedResponse();
         public static List<OBDRequest> UsedRequests = new List<OBDRequest>();
@@ -181,7 +182,7 @@ namespace VELLATIA.BL.Classes
             var sendObdData = false;
             try
             {
-                if (_obdTransmission.LastReading.Status == OBDResponseStatus.NotRecognized)
+                if (_obdTransmission.LastReading.Status == OBDResponseStatus.Reconnect)
                 {
                     // Stop before restarting, so the renewed transmission rebuilds its request
                     // list from a stopped state.
@@ -207,16 +208,16 @@ namespace VELLATIA.BL.Classes
 
                 // Fault codes go to their own handler. They never touch ObdData or the fail
                 // counts.
-                if (LastInterpretedReading.Type == ObdDataType.ErrorCode || LastInterpretedReading.Type == ObdDataType.PendingErrorCode)
+                if (LastInterpretedReading.Type == ObdDataType.TroubleCodes || LastInterpretedReading.Type == ObdDataType.PendingErrorCode)
                 {
                     await _errorCodesHandler.ErrorsRecieved(LastInterpretedReading, GlobalVariables.Vehicle.Id);
                     return;
                 }
 
 
-                if (LastInterpretedReading.Type == ObdDataType.FuelType || LastInterpretedReading.Type == ObdDataType.ReadFuelType)
+                if (LastInterpretedReading.Type == ObdDataType.FuelType || LastInterpretedReading.Type == ObdDataType.SAGetFuelType)
                 {
-                    FuelTypes type = FuelTypes.NotAvailable;
+                    FuelTypes type = FuelTypes.Unknown;
                     // A missing value falls back to NotAvailable, so alerts, consumption and UI
                     // always receive a fuel type.
                     if (LastInterpretedReading.Value != null)
@@ -230,7 +231,7 @@ namespace VELLATIA.BL.Classes
 
                 // A full package already holds a whole cycle of readings. It triggers cycle
                 // computation directly instead of waiting for the request queue to finish.
-                if (LastInterpretedReading.Type == ObdDataType.FullPackage)
+                if (LastInterpretedReading.Type == ObdDataType.SAGetFrame)
                 {
                     foreach (var response in (LastInterpretedReading.Value as SAInterpretedFrame)
                         .OBDData)
@@ -243,7 +244,7 @@ namespace VELLATIA.BL.Classes
                     return;
                 }
 
-                if (LastInterpretedReading.Type == ObdDataType.SAType)
+                if (LastInterpretedReading.Type == ObdDataType.SAGetFramesFromLast)
                 {
                     var interpretedValue = LastInterpretedReading.Value as List<SAInterpretedFrame>;
                     foreach (var frame in interpretedValue)
@@ -261,20 +262,20 @@ namespace VELLATIA.BL.Classes
                     return;
                 }
 
-                if (LastInterpretedReading.Type == ObdDataType.RawLatitude && BeamNGGpsAdapter.IsEnabled)
+                if (LastInterpretedReading.Type == ObdDataType.Lat && BeamNGGpsAdapter.IsEnabled)
                 {
                     // cannot pass raw value to ObdData class because LastReading.Value is in raw format
-                    if (LastInterpretedReading.Status != OBDInterpretedStatus.Valid)
+                    if (LastInterpretedReading.Status != OBDInterpretedStatus.Correct)
                         return;
                         
                     BeamNGGpsAdapter.UpdateLat((double)LastInterpretedReading.Value);
                     return;
                 }
 
-                if (LastInterpretedReading.Type == ObdDataType.RawLongitude && BeamNGGpsAdapter.IsEnabled)
+                if (LastInterpretedReading.Type == ObdDataType.Lon && BeamNGGpsAdapter.IsEnabled)
                 {
                     // cannot pass raw value to ObdData class because LastReading.Value is in raw format
-                    if (LastInterpretedReading.Status != OBDInterpretedStatus.Valid)
+                    if (LastInterpretedReading.Status != OBDInterpretedStatus.Correct)
                         return;
 
                     BeamNGGpsAdapter.UpdateLon((double)LastInterpretedReading.Value);
@@ -378,7 +379,7 @@ namespace VELLATIA.BL.Classes
             // the UI.
             _dispatcherAdapter.Invoke(() => { NotifyObdConnectionLost(); });
             await _dataSendingController.AddNewEventRequest(
-                new RouteEvent {Type = RouteEvents.NotRunning.ToString()});
+                new RouteEvent {Type = RouteEvents.LostOBDConnection.ToString()});
         }
 
         /// <summary>
@@ -519,7 +520,7 @@ namespace VELLATIA.BL.Classes
                 if (DesiredSpamRequestsFailCounts.ContainsKey(requestType))
                 {
                     RenewRequests();
-                    if (response.Status != OBDResponseStatus.Ok || interpretedResponse.Status != OBDInterpretedStatus.Valid)
+                    if (response.Status != OBDResponseStatus.Correct || interpretedResponse.Status != OBDInterpretedStatus.Correct)
                     {
                         await RequestFailed(requestType);
                         await RequestFailCountCheck(requestType);
@@ -580,8 +581,7 @@ namespace VELLATIA.BL.Classes
                             return;
                         _turnEngineOnMessageShowed = true;
                         _dispatcherAdapter.Invoke(() => StaticClasses.MessageBox.Show(
-                            AppResources.MessageBoxEngineOffTitle,
-                            AppResources.MessageBoxDetectedEngineTurnedOff, AppResources.ButtonOkLabel));
+                            AppResources.MessageBoxDetectedEngineTurnedOff, AppResources.MessageBoxEngineOffTitle));
                         GlobalVariables.EngineTurnedOn = false;
                     }
                     else
@@ -660,7 +660,7 @@ namespace VELLATIA.BL.Classes
                 OBDInterpretedResponse iresponse =
                     await ImmediateRequest(OBDRequests.PidAvaliability20, 2500, 0, true);
 
-                if (iresponse.Status != OBDInterpretedStatus.Valid)
+                if (iresponse.Status != OBDInterpretedStatus.Correct)
                     return null;
 
                 list.AddRange(iresponse.Value as List<int>);
@@ -668,7 +668,7 @@ namespace VELLATIA.BL.Classes
                 iresponse =
                     await ImmediateRequest(OBDRequests.PidAvaliability40, 2500, 0, true);
 
-                if (iresponse.Status != OBDInterpretedStatus.Valid)
+                if (iresponse.Status != OBDInterpretedStatus.Correct)
                 {
                     for (int i = 1; i <= 64; i++)
                     {
@@ -686,7 +686,7 @@ namespace VELLATIA.BL.Classes
                         await
                             ImmediateRequest(OBDRequests.PidAvaliability60, 2500, 0, true);
 
-                    if (iresponse.Status != OBDInterpretedStatus.Valid)
+                    if (iresponse.Status != OBDInterpretedStatus.Correct)
                     {
                         for (int i = 1; i <= 32; i++)
                         {
@@ -720,7 +720,7 @@ namespace VELLATIA.BL.Classes
 
         public async Task<bool> StartTransmission()
         {
-            if (DeviceType == OBDDeviceType.BT)
+            if (DeviceType == OBDDeviceType.OBD2Adapter)
             {
                 if (_obdTransmission == null)
                 {
@@ -738,7 +738,7 @@ namespace VELLATIA.BL.Classes
 
             // Fault codes and fuel type are queued as high priority, so they are read before
             // regular polling.
-            if (DeviceType == OBDDeviceType.BT)
+            if (DeviceType == OBDDeviceType.OBD2Adapter)
             {
                 _obdTransmission.AddHighPriorityRequest(OBDRequests.TroubleCodes);
                 _obdTransmission.AddHighPriorityRequest(OBDRequests.FuelType);
@@ -773,7 +773,7 @@ namespace VELLATIA.BL.Classes
         {
             StaticClasses.Logger.Append(LogLevel.OBD, "[OBDManager:RenewTransmission] called");
 
-            if (DeviceType == OBDDeviceType.BT)
+            if (DeviceType == OBDDeviceType.OBD2Adapter)
             {
                 if (_obdTransmission == null)
                 {

@@ -159,7 +159,7 @@ namespace VELLATIA.BL.Classes
 
                 return new OBDResponse(request as OBDRequest)
                 {
-                    Status = OBDResponseStatus.LostConnection
+                    Status = OBDResponseStatus.Disconnect
                 };
             }
 
@@ -167,7 +167,7 @@ namespace VELLATIA.BL.Classes
             // failure ends as LostConnection, which closes the connection.
             var res = await GetResponse(request, 5, timeoutMs, 1, 1, false);
 
-            if (res.Status == OBDResponseStatus.LostConnection)
+            if (res.Status == OBDResponseStatus.Disconnect)
                 _obdConnection.CloseConnection();
 
             return res;
@@ -182,14 +182,14 @@ namespace VELLATIA.BL.Classes
 
                 return new OBDResponse(request as OBDRequest)
                 {
-                    Status = OBDResponseStatus.LostConnection
+                    Status = OBDResponseStatus.Disconnect
                 };
             }
 
             // Same as ImmediateRequestFast, but it tolerates 3 timeouts and errLimit ERR replies.
             var res = await GetResponse(request, 5, timeoutMs, 3, errLimit, false);
 
-            if (res.Status == OBDResponseStatus.LostConnection)
+            if (res.Status == OBDResponseStatus.Disconnect)
                 _obdConnection.CloseConnection();
 
             return res;
@@ -293,7 +293,7 @@ namespace VELLATIA.BL.Classes
                 {
                     StaticClasses.Logger.Append(LogLevel.OBD, "[OBD_connection:GetResponse] so it timed out");
 
-                    response.Status = OBDResponseStatus.LostConnection;
+                    response.Status = OBDResponseStatus.Disconnect;
                     return response;
                 }
 
@@ -331,7 +331,7 @@ namespace VELLATIA.BL.Classes
                         // the outer catch.
                         if (++timeoutCount > timeoutThreshold)
                         {
-                            response.Status = OBDResponseStatus.LostConnection;
+                            response.Status = OBDResponseStatus.Disconnect;
                             return response; //if its an identifier error (device disconnects) then break and return error
                         }
 
@@ -358,7 +358,7 @@ namespace VELLATIA.BL.Classes
                             {
                                 StaticClasses.Logger.Append(LogLevel.OBD, "[OBD_connection:GetResponse] exceeded timeoutThreshold");
 
-                                response.Status = OBDResponseStatus.LostConnection;
+                                response.Status = OBDResponseStatus.Disconnect;
                                 return response;
                             }
 
@@ -368,7 +368,7 @@ namespace VELLATIA.BL.Classes
                             {
                                 StaticClasses.Logger.Append(LogLevel.OBD, "[OBD_connection:GetResponse] retry of sending the request failed, disconnecting");
 
-                                response.Status = OBDResponseStatus.LostConnection;
+                                response.Status = OBDResponseStatus.Disconnect;
                                 return response;
                             }
                         }
@@ -388,13 +388,13 @@ namespace VELLATIA.BL.Classes
                             {
                                 StaticClasses.Logger.Append(LogLevel.OBD, "[OBD_connection:GetResponse] timeout count exceeded limit, so retrying connection");
 
-                                response.Status = OBDResponseStatus.BusError;
+                                response.Status = OBDResponseStatus.Reconnect;
                                 return response;
                             }
 
                             StaticClasses.Logger.Append(LogLevel.OBD, "[OBD_connection:GetResponse] timeout count exceeded limit, but not allowed to reconnect, disconnecting");
 
-                            response.Status = OBDResponseStatus.LostConnection;
+                            response.Status = OBDResponseStatus.Disconnect;
                             return response;
                         }
                     }
@@ -426,7 +426,7 @@ namespace VELLATIA.BL.Classes
 
                         if (CheckResponseBusError(result.StringResult))
                         {
-                            response.Status = OBDResponseStatus.BusError;
+                            response.Status = OBDResponseStatus.Reconnect;
                             response.Response = result.StringResult;
 
                             return response;
@@ -453,7 +453,7 @@ namespace VELLATIA.BL.Classes
                             LocalizedResources.Resources.AppResources.MessageBoxUnplugReplugCaption));
 
                             response.Response = result.StringResult;
-                            response.Status = OBDResponseStatus.LostConnection;
+                            response.Status = OBDResponseStatus.Disconnect;
 
                             return response;
                         }
@@ -489,7 +489,7 @@ namespace VELLATIA.BL.Classes
                                     _obdConnection.Read(5500, false, request);
                                 }
 
-                                response.Status = OBDResponseStatus.Success;
+                                response.Status = OBDResponseStatus.Correct;
                                 return response;
                             }
                             else
@@ -522,9 +522,9 @@ namespace VELLATIA.BL.Classes
                 // A "broken pipe" message becomes BusError, so the loop treats it as a reconnect
                 // case and not as an immediate disconnect.
                 if (ex.Message.ToLower().Contains("broken pipe"))
-                    return new OBDResponse(request) { Status = OBDResponseStatus.BusError };
+                    return new OBDResponse(request) { Status = OBDResponseStatus.Reconnect };
 
-                return new OBDResponse(request) { Status = OBDResponseStatus.LostConnection };
+                return new OBDResponse(request) { Status = OBDResponseStatus.Disconnect };
             }
         }
 
@@ -610,7 +610,7 @@ namespace VELLATIA.BL.Classes
 
                     OBDResponse response = await GetResponse(_requestQueue[0], 3, 2500, _regularTransmissionTimeoutThreshold);
 
-                    if (response.Status == OBDResponseStatus.LostConnection)
+                    if (response.Status == OBDResponseStatus.Disconnect)
                     {
                         // After a stop has been requested, a lost connection ends the loop quietly
                         // without raising ObdTransmissionLost.
@@ -627,7 +627,7 @@ namespace VELLATIA.BL.Classes
                         _isDataTransmissionRunning = false;
                         return;
                     }
-                    else if (response.Status == OBDResponseStatus.BusError)
+                    else if (response.Status == OBDResponseStatus.Reconnect)
                     {
                         StaticClasses.Logger.Append(LogLevel.OBD, "[OBDTransmission:TransmissionLoop] obd response status reconnect");
                         _reconnectCounter += 1;
@@ -662,7 +662,7 @@ namespace VELLATIA.BL.Classes
 
                     // Only a Success response resets the count. An Error response leaves it
                     // unchanged.
-                    if (_reconnectCounter != 0 && response.Status == OBDResponseStatus.Success) // reset reconnect counter on Success obd response
+                    if (_reconnectCounter != 0 && response.Status == OBDResponseStatus.Correct) // reset reconnect counter on Success obd response
                         _reconnectCounter = 0;
 
                     LastReading = response;

@@ -2,7 +2,7 @@ using System;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.Models;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.Adapters;
 
 namespace VELLATIA.BL.Classes
@@ -65,7 +65,7 @@ namespace VELLATIA.BL.Classes
                 // Either foreground state counts as a return from the background; the flag is
                 // cleared before reconnecting so a second state change does not run Reconnect
                 // again.
-                if (applicationState == ApplicationState.Disconnected || applicationState == ApplicationState.Connected)
+                if (applicationState == ApplicationState.Launched || applicationState == ApplicationState.BackToActive)
                 {
                     _disconnectedWhileBackground = false;
                     Reconnect();

@@ -6,7 +6,7 @@ namespace VELLATIA.BL.Classes
 
     using VELLATIA.Adapters;
     using VELLATIA.BL.Interfaces;
-    using VELLATIA.BL.Static.StaticClasses;
+    using static VELLATIA.BL.Static.StaticClasses;
     using VELLATIA.Models;
 
     using OxyPlot;
@@ -78,7 +78,7 @@ namespace VELLATIA.BL.Classes
             // Create and configure plot line
             this._chartLine = new AreaSeries
                                   {
-                                      Smooth = true, 
+                                      InterpolationAlgorithm = InterpolationAlgorithms.CanonicalSpline, 
                                       Color = OxyColor.FromAColor(185, OxyColors.White), 
                                       StrokeThickness = 2, 
                                       Fill = OxyColor.FromAColor(70, OxyColors.White)

@@ -8,7 +8,7 @@ using VELLATIA.Adapters;
 using Newtonsoft.Json;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.Models.ApiModels;
 namespace VELLATIA.BL.Classes
 {

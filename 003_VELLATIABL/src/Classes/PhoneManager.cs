@@ -1,8 +1,7 @@
 using VELLATIA.BL.Interfaces;
-using VELLATIA.BL.Static.Resources;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.Models.ApiModels;
-using VELLATIA.Models.LocalizedStrings;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -57,7 +57,7 @@ namespace VELLATIA.BL.Classes
                 GlobalVariables.ShouldStartNewRoute != ShouldStartNewRouteStatus.No)
             {
                 StaticClasses.Logger.Append(LogLevel.Data, "[RemainingDataSynchronizer:Start] Method entered.");
-                Status = SynchronizationStatus.Starting;
+                Status = SynchronizationStatus.PreparingSynchronization;
                 PercentageProgress = 0;
                 //Count _startUpRemainingData
                 var startUpRemainingData = _dataSendingController.RemainingRoutes.Count +

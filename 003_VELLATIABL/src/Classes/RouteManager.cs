@@ -2,8 +2,8 @@ using VELLATIA.Adapters;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Mocks;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.LocalizedResources.Resources;
 using VELLATIA.Models;
 using VELLATIA.Models.ApiModels;
@@ -194,7 +194,7 @@ namespace VELLATIA.BL.Classes
 
 		void AppFlowProvider_ApplicationStateChanged(object sender, ApplicationState applicationState)
 		{
-			if (_appFlowProvider.ApplicationState == ApplicationState.Background || _appFlowProvider.ApplicationState == ApplicationState.Closing || _appFlowProvider.ApplicationState == ApplicationState.Disconnected)
+			if (_appFlowProvider.ApplicationState == ApplicationState.Background || _appFlowProvider.ApplicationState == ApplicationState.Closing || _appFlowProvider.ApplicationState == ApplicationState.Deactivated)
 			{
 				SaveStatus();
 			}
@@ -416,7 +416,7 @@ namespace VELLATIA.BL.Classes
 				return false; //skip new route all together since its already started
 			}
 
-			if (GlobalVariables.ApplicationMode == ApplicationMode.Gps && CurrentRouteData.ApiModel.HasObdData)
+			if (GlobalVariables.ApplicationMode == ApplicationMode.GPS && CurrentRouteData.ApiModel.HasObdData)
 			{
 				return true;
 			}

@@ -6,8 +6,8 @@ using System.Linq;
 using VELLATIA.BL.Static.Extensions;
 using VELLATIA.Models;
 using System.Collections.ObjectModel;
-using VELLATIA.BL.Static.StaticClasses;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.BL.Interfaces;
 
 namespace VELLATIA.BL.Classes
@@ -62,9 +62,9 @@ namespace VELLATIA.BL.Classes
             {
                 return new AccelerometerData
                 {
-                    X = CurrentFrame.AllData[ObdDataType.AccelerationX],
-                    Y = CurrentFrame.AllData[ObdDataType.AccelerationY],
-                    Z = CurrentFrame.AllData[ObdDataType.AccelerationZ]
+                    X = CurrentFrame.AllData[ObdDataType.SAAccelX],
+                    Y = CurrentFrame.AllData[ObdDataType.SAAccelY],
+                    Z = CurrentFrame.AllData[ObdDataType.SAAccelZ]
                 };
             }
         }
@@ -75,9 +75,9 @@ namespace VELLATIA.BL.Classes
             {
                 return new GyroscopeData
                 {
-                    CumulativeX = CurrentFrame.AllData[ObdDataType.GyroscopeX],
-                    CumulativeY = CurrentFrame.AllData[ObdDataType.GyroscopeY],
-                    CumulativeZ = CurrentFrame.AllData[ObdDataType.GyroscopeZ]
+                    CumulativeX = CurrentFrame.AllData[ObdDataType.SAGyroX],
+                    CumulativeY = CurrentFrame.AllData[ObdDataType.SAGyroY],
+                    CumulativeZ = CurrentFrame.AllData[ObdDataType.SAGyroZ]
                 };
             }
         }
@@ -88,34 +88,34 @@ namespace VELLATIA.BL.Classes
             _allData = new Dictionary<ObdDataType, double>();
             BinaryMap = new Dictionary<ObdDataType, SABinaryInfo>
             {
-                { ObdDataType.DeviceId, new SABinaryInfo(4, 1, true, false, true) },
-                { ObdDataType.TimeStamp, new SABinaryInfo(8, 1, false, false, false) },
-                { ObdDataType.Latitude, new SABinaryInfo(4, 10000, true, false, false)},
-                { ObdDataType.Longitude, new SABinaryInfo(4, 10000, true, false, false) },
+                { ObdDataType.SASequenceId, new SABinaryInfo(4, 1, true, false, true) },
+                { ObdDataType.SATimestamp, new SABinaryInfo(8, 1, false, false, false) },
+                { ObdDataType.SAGPSLatitude, new SABinaryInfo(4, 10000, true, false, false)},
+                { ObdDataType.SAGPSLongitude, new SABinaryInfo(4, 10000, true, false, false) },
                 { ObdDataType.Altitude, new SABinaryInfo(2, 1, true, false, false) },
-                { ObdDataType.TraveledDistance, new SABinaryInfo(4, 1, true, false, true) },
+                { ObdDataType.SAGPSLastTraveledMeters, new SABinaryInfo(4, 1, true, false, true) },
                 { ObdDataType.Speed, new SABinaryInfo(1, 1, true, false, false) },
-                { ObdDataType.EngineRpm, new SABinaryInfo(2, 1, true, true, true)},
+                { ObdDataType.RPM, new SABinaryInfo(2, 1, true, true, true)},
                 { ObdDataType.Speed_OBD, new SABinaryInfo(1, 1, true, true, false) },
                 { ObdDataType.RunTime, new SABinaryInfo(1, 1, true, true, false) },
-                { ObdDataType.EngineCoolantTemp, new SABinaryInfo(2, 100, true, true, true) },
-                { ObdDataType.ThrottlePos, new SABinaryInfo(1, 1, true, true, false) },
+                { ObdDataType.CoolantTemperature, new SABinaryInfo(2, 100, true, true, true) },
+                { ObdDataType.ThrottlePosition, new SABinaryInfo(1, 1, true, true, false) },
                 { ObdDataType.EngineIntakeAirTemp, new SABinaryInfo(1, 1, false, true, false)},
                 { ObdDataType.EngineLoad, new SABinaryInfo(1, 1, true, true, false)},
-                { ObdDataType.MassAirFlow, new SABinaryInfo(2, 100, true, true, true)},
+                { ObdDataType.Airflow, new SABinaryInfo(2, 100, true, true, true)},
                 { ObdDataType.AbsThrottle, new SABinaryInfo(1, 1, true, true, false)},
                 { ObdDataType.FuelLevel, new SABinaryInfo(2, 10000, true, true, true)},
                 { ObdDataType.Consumption, new SABinaryInfo(1, 1, true, true, false)},
-                { ObdDataType.ConsumptionPerHour, new SABinaryInfo(1, 1, true, true, false)},
+                { ObdDataType.FuelRate, new SABinaryInfo(1, 1, true, true, false)},
                 { ObdDataType.AdvancedTiming, new SABinaryInfo(1, 0, true, true, false)},
                 { ObdDataType.CommandedEgr, new SABinaryInfo(1, 1, true, true, false)},
-                { ObdDataType.ClosedLoopLongTermFuelTrimBank1, new SABinaryInfo(2, 200, true, true, true)},
-                { ObdDataType.AccelerationX, new SABinaryInfo(2, 1000, true, false, false)},
-                { ObdDataType.AccelerationY, new SABinaryInfo(2, 1000, true, false, false)},
-                { ObdDataType.AccelerationZ, new SABinaryInfo(2, 1000, true, false, false)},
-                { ObdDataType.GyroscopeX, new SABinaryInfo(2, 1000, true, false, false)},
-                { ObdDataType.GyroscopeY, new SABinaryInfo(2, 1000, true, false, false)},
-                { ObdDataType.GyroscopeZ, new SABinaryInfo(2, 1000, true, false, false)},
+                { ObdDataType.LongFuelTrim, new SABinaryInfo(2, 200, true, true, true)},
+                { ObdDataType.SAAccelX, new SABinaryInfo(2, 1000, true, false, false)},
+                { ObdDataType.SAAccelY, new SABinaryInfo(2, 1000, true, false, false)},
+                { ObdDataType.SAAccelZ, new SABinaryInfo(2, 1000, true, false, false)},
+                { ObdDataType.SAGyroX, new SABinaryInfo(2, 1000, true, false, false)},
+                { ObdDataType.SAGyroY, new SABinaryInfo(2, 1000, true, false, false)},
+                { ObdDataType.SAGyroZ, new SABinaryInfo(2, 1000, true, false, false)},
                 { ObdDataType.GsmStrength, new SABinaryInfo(1, 1, true, false, false)}
             };
             _saSynchronizer = saSynchronizer;
@@ -129,7 +129,7 @@ namespace VELLATIA.BL.Classes
             if (data == null)
             {
                 Logger.Append("[DataInterpreter:Run] tried to interpret null data", LogLevel.Any);
-                toReturn.Status = OBDInterpretedStatus.NoData;
+                toReturn.Status = OBDInterpretedStatus.Unsupported;
                 return toReturn;
             }
 
@@ -142,7 +142,7 @@ namespace VELLATIA.BL.Classes
             else
             {
                 Logger.Append("[DataInterpreter:Run] couldnt find type for request " + data, LogLevel.Any);
-                toReturn.Status = OBDInterpretedStatus.NoData;
+                toReturn.Status = OBDInterpretedStatus.Unsupported;
             }
             return toReturn;
         }
@@ -153,7 +153,7 @@ namespace VELLATIA.BL.Classes
             data = data.TrimEnd('>');
             // Replies are space-separated tokens with a trailing '>' prompt already stripped.
             string[] lines = data.Split(' ');
-            if (type == ObdDataType.SmartApp10 || type == ObdDataType.SmartApp20Binary)
+            if (type == ObdDataType.SAGetFramesRange || type == ObdDataType.SAGetFramesFromLast)
             {
                 // For the two SmartApp stream types, tokens 0 and 1 are dropped and the rest are
                 // joined back with spaces into one item, because binary payload bytes may
@@ -189,7 +189,7 @@ namespace VELLATIA.BL.Classes
                 }
             }
 
-            if (type == ObdDataType.EcuSmartApp)
+            if (type == ObdDataType.SAValidate)
             {
                 // The handshake must have exactly three items: the validation message, the mode
                 // flag ("0" means live data) and the vehicle tag. The static state is changed only
@@ -225,7 +225,7 @@ namespace VELLATIA.BL.Classes
                 if (items.Count == 1)
                 {
                     // Fuel type matching is exact and case-sensitive. Anything unrecognised maps
-                    // to FuelTypes.None.
+                    // to FuelTypes.Unknown.
                     if (items[0] == "Gasoline")
                         return FuelTypes.Gasoline;
                     else if (items[0] == "Diesel")
@@ -233,11 +233,11 @@ namespace VELLATIA.BL.Classes
                     else if (items[0] == "LPG")
                         return FuelTypes.LPG;
                     else
-                        return FuelTypes.None;
+                        return FuelTypes.Unknown;
                 }
 
             }
-            else if (type == ObdDataType.SmartApp20Ascii)
+            else if (type == ObdDataType.SAGetFrame)
             {
                 if (items.Count == 1)
                 {
@@ -257,7 +257,7 @@ namespace VELLATIA.BL.Classes
 
                 }
             }
-            else if (type == ObdDataType.SmartApp10)
+            else if (type == ObdDataType.SAGetFramesRange)
             {
                 List<SAInterpretedFrame> resultOfOperation = new List<SAInterpretedFrame>();
                 bool overrideCacheForFirst = true;
@@ -265,7 +265,7 @@ namespace VELLATIA.BL.Classes
                 {
                     // The payload is cut into fixed 60-character packages. A trailing shorter
                     // piece is ignored.
-                    List<string> packages = item.SplitInParts(_packageLength);
+                    List<string> packages = item.SplitInParts(_packageLength).ToList();
                     foreach (string package in packages)
                     {
                         if (package.Length == _packageLength)
@@ -288,13 +288,13 @@ namespace VELLATIA.BL.Classes
                 }
                 return resultOfOperation;
             }
-            else if (type == ObdDataType.SmartApp20Binary)
+            else if (type == ObdDataType.SAGetFramesFromLast)
             {
                 List<SAInterpretedFrame> resultOfOperation = new List<SAInterpretedFrame>();
                 bool overrideCacheForFirst = true;
                 foreach (string item in items)
                 {
-                    List<string> packages = item.SplitInParts(_packageLength);
+                    List<string> packages = item.SplitInParts(_packageLength).ToList();
                     foreach (string package in packages)
                     {
                         if (package.Length == _packageLength)
@@ -320,7 +320,7 @@ namespace VELLATIA.BL.Classes
                     _saSynchronizer.NotifyNewFrame(CurrentFrame);
                 return resultOfOperation;
             }
-            else if (type == ObdDataType.SmartAppDeviceId)
+            else if (type == ObdDataType.SAGetCurrentFrameId)
             {
                 if (items.Count == 1)
                 {
@@ -418,7 +418,7 @@ namespace VELLATIA.BL.Classes
                 }
                 else
                 {
-                    if (binaryPart.Key == ObdDataType.TimeStamp)
+                    if (binaryPart.Key == ObdDataType.SATimestamp)
                     {
                         // The raw value is taken as milliseconds and multiplied by 10000 to get
                         // .NET ticks of 100 ns each. For example, 1000 ms becomes 10,000,000
@@ -460,7 +460,7 @@ namespace VELLATIA.BL.Classes
                         {
                             Type = binaryPart.Key,
                             Value = value,
-                            Status = OBDInterpretedStatus.Success
+                            Status = OBDInterpretedStatus.Correct
                         });
                         newFrame.HasOBDData = true;
                     }
@@ -470,11 +470,11 @@ namespace VELLATIA.BL.Classes
                         {
                             Type = binaryPart.Key,
                             Value = 0d,
-                            Status = OBDInterpretedStatus.NoData
+                            Status = OBDInterpretedStatus.Unsupported
                         });
                     }
                 }
-                else if (binaryPart.Key == ObdDataType.Longitude && foundData)
+                else if (binaryPart.Key == ObdDataType.SAGPSLongitude && foundData)
                 {
                     newFrame.HasGPSData = true;
                 }
@@ -491,7 +491,7 @@ namespace VELLATIA.BL.Classes
                 // OBD speed and the frame timestamp.
                 if (!newFrame.HasGPSData)
                 {
-                    newFrame.AllData[ObdDataType.TraveledDistance] = OBDManager.GetLastTraveledDistanceFromSpeed((int)newFrame.AllData[ObdDataType.Speed_OBD], newFrame.TimeStamp);
+                    newFrame.AllData[ObdDataType.SAGPSLastTraveledMeters] = OBDManager.GetLastTraveledDistanceFromSpeed((int)newFrame.AllData[ObdDataType.Speed_OBD], newFrame.TimeStamp);
                 }
                 newFrame.OBDData = interpretedResponses;
                 return newFrame;
@@ -553,34 +553,34 @@ namespace VELLATIA.BL.Classes
         private void ResetAllData()
         {
             _allData = new Dictionary<ObdDataType, double>();
-            _allData[ObdDataType.DeviceId] = 0.0;
-            _allData[ObdDataType.TimeStamp] = 0.0;
-            _allData[ObdDataType.Latitude] = 0.0;
-            _allData[ObdDataType.Longitude] = 0.0;
+            _allData[ObdDataType.SASequenceId] = 0.0;
+            _allData[ObdDataType.SATimestamp] = 0.0;
+            _allData[ObdDataType.SAGPSLatitude] = 0.0;
+            _allData[ObdDataType.SAGPSLongitude] = 0.0;
             _allData[ObdDataType.Altitude] = 0.0;
-            _allData[ObdDataType.TraveledDistance] = 0.0;
+            _allData[ObdDataType.SAGPSLastTraveledMeters] = 0.0;
             _allData[ObdDataType.Speed] = 0.0;
-            _allData[ObdDataType.EngineRpm] = 0.0;
+            _allData[ObdDataType.RPM] = 0.0;
             _allData[ObdDataType.Speed_OBD] = 0.0;
             _allData[ObdDataType.RunTime] = 0.0;
-            _allData[ObdDataType.EngineCoolantTemp] = 0.0;
-            _allData[ObdDataType.ThrottlePos] = 0.0;
+            _allData[ObdDataType.CoolantTemperature] = 0.0;
+            _allData[ObdDataType.ThrottlePosition] = 0.0;
             _allData[ObdDataType.EngineIntakeAirTemp] = 0.0;
             _allData[ObdDataType.EngineLoad] = 0.0;
-            _allData[ObdDataType.MassAirFlow] = 0.0;
+            _allData[ObdDataType.Airflow] = 0.0;
             _allData[ObdDataType.AbsThrottle] = 0.0;
             _allData[ObdDataType.FuelLevel] = 0.0;
             _allData[ObdDataType.Consumption] = 0.0;
-            _allData[ObdDataType.ConsumptionPerHour] = 0.0;
+            _allData[ObdDataType.FuelRate] = 0.0;
             _allData[ObdDataType.AdvancedTiming] = 0.0;
             _allData[ObdDataType.CommandedEgr] = 0.0;
-            _allData[ObdDataType.ClosedLoopLongTermFuelTrimBank1] = 0.0;
-            _allData[ObdDataType.AccelerationX] = 0.0;
-            _allData[ObdDataType.AccelerationY] = 0.0;
-            _allData[ObdDataType.AccelerationZ] = 0.0;
-            _allData[ObdDataType.GyroscopeX] = 0.0;
-            _allData[ObdDataType.GyroscopeY] = 0.0;
-            _allData[ObdDataType.GyroscopeZ] = 0.0;
+            _allData[ObdDataType.LongFuelTrim] = 0.0;
+            _allData[ObdDataType.SAAccelX] = 0.0;
+            _allData[ObdDataType.SAAccelY] = 0.0;
+            _allData[ObdDataType.SAAccelZ] = 0.0;
+            _allData[ObdDataType.SAGyroX] = 0.0;
+            _allData[ObdDataType.SAGyroY] = 0.0;
+            _allData[ObdDataType.SAGyroZ] = 0.0;
             _allData[ObdDataType.GsmStrength] = 0.0;
         }
     }

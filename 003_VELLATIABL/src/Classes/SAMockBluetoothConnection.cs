@@ -1,5 +1,5 @@
 using VELLATIA.BL.Interfaces;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.Models;
 
 using System;

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using VELLATIA.BL.Interfaces;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.LocalizedResources.Resources;
 using VELLATIA.Models;
 using VELLATIA.Models.ApiModels;
@@ -178,7 +178,7 @@ namespace VELLATIA.BL.Classes
                 {
                     var response = await _obdManager.ImmediateRequest(Resources.SARequests.GetCurrentFrameId, 2000, 1, false);
 
-                    if (response.Status != OBDInterpretedStatus.Ok)
+                    if (response.Status != OBDInterpretedStatus.Correct)
                     {
                         return await SetSyncFailed();
                     }
@@ -213,7 +213,7 @@ namespace VELLATIA.BL.Classes
                             {
                                 response = await _obdManager.ImmediateRequest(series[j], 2000, 7, false);
 
-                                if (response.Status == OBDInterpretedStatus.Ok)
+                                if (response.Status == OBDInterpretedStatus.Correct)
                                 {
                                     foreach (SAInterpretedFrame item in (List<SAInterpretedFrame>)response.Value)
                                     {

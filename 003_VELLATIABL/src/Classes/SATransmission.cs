@@ -6,11 +6,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using VELLATIA.BL.Interfaces;
-using VELLATIA.BL.Static.StaticClasses;
-using VELLATIA.Adapters.ECU.ServiceAdapter;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.LocalizedResources;
 using VELLATIA.Models;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using System.Text;
 using VELLATIA.BL.Static.Extensions;
 #if ANDROID_A
@@ -110,11 +109,11 @@ namespace VELLATIA.BL.Classes
             {
                 Logger.Append("[SATransmission:ImmediateRequest] tried to do that while data transmission were running.",
                     LogLevel.Any);
-                return new OBDResponse(request as OBDRequest) { Status = OBDResponseStatus.Fail };
+                return new OBDResponse(request as OBDRequest) { Status = OBDResponseStatus.Error };
             }
 
             var response = await GetResponse(request, errLimit);
-            if (response.Status == OBDResponseStatus.Fail)
+            if (response.Status == OBDResponseStatus.Error)
             {
                 _bluetoothConnection.CloseConnection();
             }
@@ -127,11 +126,11 @@ namespace VELLATIA.BL.Classes
             {
                 Logger.Append("[SATransmission:ImmediateRequest] tried to do that while data transmission were running.",
                     LogLevel.Any);
-                return new OBDResponse(request as OBDRequest) { Status = OBDResponseStatus.Fail };
+                return new OBDResponse(request as OBDRequest) { Status = OBDResponseStatus.Error };
             }
 
             var response = await GetResponse(request,0);
-            if (response.Status == OBDResponseStatus.Fail)
+            if (response.Status == OBDResponseStatus.Error)
             {
                 _bluetoothConnection.CloseConnection();
             }
@@ -190,7 +189,7 @@ namespace VELLATIA.BL.Classes
                     }
                     var response = await GetResponse(request, 6);
 
-                    if (response.Status != OBDResponseStatus.Success) //In case of connection lost
+                    if (response.Status != OBDResponseStatus.Correct) //In case of connection lost
                     {
                         if (this._dataTransmissionThreadRunCondition)
                         {
@@ -231,14 +230,14 @@ namespace VELLATIA.BL.Classes
                 if (Write(request))
                 {
                     var response = await ReadOBDType(request);
-                    if (response.Status == OBDResponseStatus.Success)
+                    if (response.Status == OBDResponseStatus.Correct)
                     {
                         return response;
                     }
                     await Task.Delay(100);
                 }
             }
-            return new OBDResponse(request as OBDRequest) { Status = OBDResponseStatus.Fail };
+            return new OBDResponse(request as OBDRequest) { Status = OBDResponseStatus.Error };
         }
 
         private bool Write(BluetoothRequest request)
@@ -251,21 +250,21 @@ namespace VELLATIA.BL.Classes
         {
 
             OBDResponse obdResponse = new OBDResponse(request as OBDRequest);
-            obdResponse.Status = OBDResponseStatus.Fail;
+            obdResponse.Status = OBDResponseStatus.Error;
             BluetoothResult result = await _obdAdapter.GetInstance().ReadUntilAsync(1500, '>');
             obdResponse.Response = result.StringResult;
             if (!result.TimedOut &&
                 result.StringResult.Contains(request.ExpectedAnswer))
             {
-                obdResponse.Status = OBDResponseStatus.Success;
+                obdResponse.Status = OBDResponseStatus.Correct;
 
                 if (request.IsByteData && CheckCRCCorrect(result.StringResult) == false)
                 {
                     Logger.Append("crc fault",LogLevel.Any);
-                    obdResponse.Status = OBDResponseStatus.Fail;
+                    obdResponse.Status = OBDResponseStatus.Error;
                 }
             }
-            if ((request as OBDRequest).OBDType == ObdDataType.Answer1 || (request as OBDRequest).OBDType == ObdDataType.MapAnswer)
+            if ((request as OBDRequest).OBDType == ObdDataType.SAGetFramesRange || (request as OBDRequest).OBDType == ObdDataType.SAGetFramesFromLast)
             {
                 string toLog = result.StringResult;
                 var splited = result.StringResult.Split(' ');
@@ -274,11 +273,11 @@ namespace VELLATIA.BL.Classes
 
                     toLog = $"{splited[0]} {splited[1]} of length: {result.StringResult.Length}";
                 }
-                Logger.Append("[sa_transmission:read] " + (obdResponse.Status == OBDResponseStatus.Success).ToString() + ": " + toLog + " \r\n", LogLevel.Any);
+                Logger.Append("[sa_transmission:read] " + (obdResponse.Status == OBDResponseStatus.Correct).ToString() + ": " + toLog + " \r\n", LogLevel.Any);
             }
             else
             {
-                Logger.Append("[sa_transmission:read] " + (obdResponse.Status == OBDResponseStatus.Success).ToString() + ": " + result.StringResult + "\r\n", LogLevel.Any);
+                Logger.Append("[sa_transmission:read] " + (obdResponse.Status == OBDResponseStatus.Correct).ToString() + ": " + result.StringResult + "\r\n", LogLevel.Any);
             }
             return obdResponse;
         }

@@ -3,7 +3,7 @@ using VELLATIA.Adapters;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.Models;
 
-namespace VELLATIA.BL.Classes
+namespace VELLATIA.BL.Services
 {
     /// <summary>
     /// Typed access to stored settings that falls back to each key's default value when nothing is

@@ -7,10 +7,9 @@ using Microsoft.AspNet.SignalR.Client;
 using Newtonsoft.Json.Linq;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.Adapters;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.BL.Static;
-using VELLATIA.Models.Device;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using System.IO;
 
 namespace VELLATIA.BL.Classes

@@ -1,13 +1,12 @@
 using VELLATIA.BL.Interfaces;
-using VELLATIA.BL.Static.Resources;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.Models;
 using Microsoft.AspNet.SignalR.Client;
 using System;
 using System.Threading.Tasks;
 using VELLATIA.BL.Static;
 using VELLATIA.Models.ApiModels;
-using VELLATIA.Models.LocalizedStrings;
 using VELLATIA.Adapters;
 
 namespace VELLATIA.BL.Classes
@@ -78,13 +77,13 @@ namespace VELLATIA.BL.Classes
             var connect = false;
             if (_shouldBeConnected && !GlobalVariables.IncognitoMode)
             {
-                if (limit && _internetRecognizer.ConnectionType == InternetConnectionType.Wifi)
+                if (limit && _internetRecognizer.ConnectionType == InternetConnectionType.WiFi)
                 {
                     connect = true;
                 }
                 else if (!limit)
                 {
-                    if (_internetRecognizer.ConnectionType == InternetConnectionType.Wifi || _internetRecognizer.ConnectionType == InternetConnectionType.MobileNetwork)
+                    if (_internetRecognizer.ConnectionType == InternetConnectionType.WiFi || _internetRecognizer.ConnectionType == InternetConnectionType.DataConnection)
                     {
                         connect = true;
                     }

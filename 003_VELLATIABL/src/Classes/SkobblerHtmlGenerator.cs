@@ -2,9 +2,8 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
-using VELLATIA.BL.Infrastructure;
 using VELLATIA.BL.Interfaces;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 
 namespace VELLATIA.BL.Classes
 {

@@ -1,7 +1,6 @@
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.StaticClasses;
-using VELLATIA.Models.ApiModels.Common;
+using static VELLATIA.BL.Static.StaticClasses;
 using System;
 
 namespace VELLATIA.BL.Classes

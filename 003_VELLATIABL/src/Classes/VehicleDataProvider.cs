@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.LocalizedResources.Resources;
 using VELLATIA.Models;
 using VELLATIA.Models.ApiModels;

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using VELLATIA.Adapters;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.LocalizedResources.Resources;
 using VELLATIA.Models;
 

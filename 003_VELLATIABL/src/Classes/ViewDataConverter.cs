@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using VELLATIA.BL.Interfaces;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.Models;
 
-namespace VELLATIA.BL.Classes
+namespace VELLATIA.BL.Services
 {
     /// <summary>
     /// Maps dashboard field types to OBD data types and to the names of their averages.
@@ -18,16 +18,16 @@ namespace VELLATIA.BL.Classes
 
         public ViewDataConverter()
         {
-            _obdToCustomFields.Add(CustomFieldType.Speed, ObdDataType.VehicleSpeed);
-            _obdToCustomFields.Add(CustomFieldType.RPM, ObdDataType.EngineRPM);
-            _obdToCustomFields.Add(CustomFieldType.MassAirFlow, ObdDataType.MassAirFlow);
-            _obdToCustomFields.Add(CustomFieldType.CoolantTemperature, ObdDataType.CoolantTemperature);
-            _obdToCustomFields.Add(CustomFieldType.ThrottlePosition, ObdDataType.ThrottlePosition);
-            _obdToCustomFields.Add(CustomFieldType.Voltage, ObdDataType.ControlModuleVoltage);
-            _obdToCustomFields.Add(CustomFieldType.ShortFuelTrim, ObdDataType.ShortTermFuelTrimBank1);
-            _obdToCustomFields.Add(CustomFieldType.LongFuelTrim, ObdDataType.LongTermFuelTrimBank1);
-            _obdToCustomFields.Add(CustomFieldType.AcceleratorPedal, ObdDataType.RelativeAccelerator);
-            _obdToCustomFields.Add(CustomFieldType.EngineLoad, ObdDataType.CalculatedEngineLoad);
+            _obdToCustomFields.Add(CustomFieldType.Speed, ObdDataType.Speed);
+            _obdToCustomFields.Add(CustomFieldType.RPM, ObdDataType.RPM);
+            _obdToCustomFields.Add(CustomFieldType.MAF, ObdDataType.Airflow);
+            _obdToCustomFields.Add(CustomFieldType.Coolant, ObdDataType.CoolantTemperature);
+            _obdToCustomFields.Add(CustomFieldType.Throttle, ObdDataType.ThrottlePosition);
+            _obdToCustomFields.Add(CustomFieldType.Voltage, ObdDataType.AdapterVoltageRead);
+            _obdToCustomFields.Add(CustomFieldType.ShortTrim, ObdDataType.ShortFuelTrim);
+            _obdToCustomFields.Add(CustomFieldType.LongTrim, ObdDataType.LongFuelTrim);
+            _obdToCustomFields.Add(CustomFieldType.Accelerator, ObdDataType.AcceleratorPedal);
+            _obdToCustomFields.Add(CustomFieldType.Load, ObdDataType.EngineLoad);
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace VELLATIA.BL.Classes
             else
             {
                 // Unmapped field types return NotApplicable instead of throwing.
-                return ObdDataType.NotApplicable;
+                return ObdDataType.Unknown;
             }
         }
 
@@ -71,23 +71,23 @@ namespace VELLATIA.BL.Classes
         /// </summary>
         public string CustomFieldTypeToAverageKey(CustomFieldType type)
         {
-            if (type == CustomFieldType.AcceleratorPedal)
+            if (type == CustomFieldType.Accelerator)
             {
                 return AveragesNames.AcceleratorPedal;
             }
-            if (type == CustomFieldType.CoolantTemperature)
+            if (type == CustomFieldType.Coolant)
             {
                 return AveragesNames.CoolantTemperature;
             }
-            if (type == CustomFieldType.EngineLoad)
+            if (type == CustomFieldType.Load)
             {
                 return AveragesNames.EngineLoad;
             }
-            if (type == CustomFieldType.LongFuelTrim)
+            if (type == CustomFieldType.LongTrim)
             {
                 return AveragesNames.LongFuelTrim;
             }
-            if (type == CustomFieldType.MassAirFlow)
+            if (type == CustomFieldType.MAF)
             {
                 return AveragesNames.Airflow;
             }
@@ -95,7 +95,7 @@ namespace VELLATIA.BL.Classes
             {
                 return AveragesNames.RPM;
             }
-            if (type == CustomFieldType.ShortFuelTrim)
+            if (type == CustomFieldType.ShortTrim)
             {
                 return AveragesNames.ShortFuelTrim;
             }
@@ -103,7 +103,7 @@ namespace VELLATIA.BL.Classes
             {
                 return AveragesNames.Speed;
             }
-            if (type == CustomFieldType.ThrottlePosition)
+            if (type == CustomFieldType.Throttle)
             {
                 return AveragesNames.ThrottlePosition;
             }

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using VELLATIA.BL.Enums;
+using VELLATIA.BL.Classes;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.LocalizedResources.Resources;
 using VELLATIA.Models;
 
-namespace VELLATIA.BL.Classes
+namespace VELLATIA.BL.Services
 {
     /// <summary>
     /// Holds the fixed catalogue of dashboard fields in display order, with group headers between
@@ -38,7 +38,7 @@ namespace VELLATIA.BL.Classes
 
             _customFieldsData.Add(new CustomFieldDataModel
             {
-                Type = CustomFieldType.Time,
+                Type = CustomFieldType.Clock,
                 Header = AppResources.SelectItemListItemDateAndTimeTitle,
                 Units = "czas",
                 Index = index++,
@@ -47,13 +47,13 @@ namespace VELLATIA.BL.Classes
                 FieldType = FieldType.Number,
                 AllowedKinds = new List<CustomFieldKind>
                 {
-                    CustomFieldKind.Watch
+                    CustomFieldKind.CurrentTrip
                 }
             });
 
             _customFieldsData.Add(new CustomFieldDataModel
             {
-                Type = CustomFieldType.RouteTime,
+                Type = CustomFieldType.TripTime,
                 Header = AppResources.SelectItemListItemRouteTimeTitle,
                 Units = "czas",
                 NumberFormat = "0.00",
@@ -63,13 +63,13 @@ namespace VELLATIA.BL.Classes
                 FieldType = FieldType.Number,
                 AllowedKinds = new List<CustomFieldKind>
                 {
-                    CustomFieldKind.Watch
+                    CustomFieldKind.CurrentTrip
                 }
             });
 
             _customFieldsData.Add(new CustomFieldDataModel
             {
-                Type = CustomFieldType.RouteDistance,
+                Type = CustomFieldType.TraveledDistance,
                 Header = AppResources.SelectItemListItemRouteDistanceTitle,
                 ShortHeader = "dystans",
                 Units = _units.GetDistance(),
@@ -80,7 +80,7 @@ namespace VELLATIA.BL.Classes
                 FieldType = FieldType.Number,
                 AllowedKinds = new List<CustomFieldKind>
                 {
-                    CustomFieldKind.Watch
+                    CustomFieldKind.CurrentTrip
                 }
             });
 
@@ -89,7 +89,7 @@ namespace VELLATIA.BL.Classes
             _customFieldsData.Add(new CustomFieldDataModel
             {
                 IsListGroupHeader = true,
-                Type = CustomFieldType.RouteOptimizedHeader,
+                Type = CustomFieldType.ListHeaderRoute,
                 Header = AppResources.SelectItemListHeaderRouteOptimized
             });
 
@@ -107,7 +107,7 @@ namespace VELLATIA.BL.Classes
 
             _customFieldsData.Add(new CustomFieldDataModel
             {
-                Type = CustomFieldType.Rpm,
+                Type = CustomFieldType.RPM,
                 Header = AppResources.SelectItemListItemRpmTitle,
                 Units = "r/min",
                 NumberFormat = "0",
@@ -137,13 +137,13 @@ namespace VELLATIA.BL.Classes
                 IsHidden = true, // <- This custom field is hidden.
                 AllowedKinds = new List<CustomFieldKind>
                 {
-                    CustomFieldKind.Gasoline
+                    CustomFieldKind.ConsumedPerTrip
                 }
             });
 
             _customFieldsData.Add(new CustomFieldDataModel
             {
-                Type = CustomFieldType.ThrottlePosition,
+                Type = CustomFieldType.Throttle,
                 Header = AppResources.SelectItemListItemThrottlePositionTitle,
                 ShortHeader = AppResources.SelectItemListItemThrottlePositionTitleShort,
                 Units = "%",
@@ -157,7 +157,7 @@ namespace VELLATIA.BL.Classes
 
             _customFieldsData.Add(new CustomFieldDataModel
             {
-                Type = CustomFieldType.EngineLoad,
+                Type = CustomFieldType.Load,
                 Header = AppResources.SelectItemListItemEngineLoadTitle,
                 Units = "%",
                 NumberFormat = "0",
@@ -170,7 +170,7 @@ namespace VELLATIA.BL.Classes
 
             _customFieldsData.Add(new CustomFieldDataModel
             {
-                Type = CustomFieldType.AcceleratorPedalPosition,
+                Type = CustomFieldType.Accelerator,
                 Header = AppResources.SelectItemListItemAcceleratorPedalPositionTitle,
                 ShortHeader = AppResources.SelectItemListItemAcceleratorPedalPositionTitleShort,
                 Units = "%",
@@ -185,13 +185,13 @@ namespace VELLATIA.BL.Classes
             _customFieldsData.Add(new CustomFieldDataModel
             {
                 IsListGroupHeader = true,
-                Type = CustomFieldType.AdvancedHeader,
+                Type = CustomFieldType.ListHeaderAdvanced,
                 Header = AppResources.SelectItemListHeaderAdvanced,
             });
 
             _customFieldsData.Add(new CustomFieldDataModel
             {
-                Type = CustomFieldType.AirFlow,
+                Type = CustomFieldType.MAF,
                 Header = AppResources.SelectItemListItemAirflowTitle,
                 Units = "g/s",
                 NumberFormat = "0.00",
@@ -204,7 +204,7 @@ namespace VELLATIA.BL.Classes
 
             _customFieldsData.Add(new CustomFieldDataModel
             {
-                Type = CustomFieldType.CoolantTemperature,
+                Type = CustomFieldType.Coolant,
                 Header = AppResources.SelectItemListItemCoolantTemperatureTitle,
                 ShortHeader = AppResources.SelectItemListItemCoolantTemperatureTitleShort,
                 Units = _units.GetTemperature(),
@@ -218,7 +218,7 @@ namespace VELLATIA.BL.Classes
 
             _customFieldsData.Add(new CustomFieldDataModel
             {
-                Type = CustomFieldType.DeviceVoltage,
+                Type = CustomFieldType.Voltage,
                 Header = AppResources.SelectItemListItemVoltageTitle,
                 Units = "V",
                 NumberFormat = "0.0",
@@ -233,7 +233,7 @@ namespace VELLATIA.BL.Classes
             // zero.
             _customFieldsData.Add(new CustomFieldDataModel
             {
-                Type = CustomFieldType.ShortTermFuelTrim,
+                Type = CustomFieldType.ShortTrim,
                 Header = AppResources.SelectItemListItemShortTermFuelTrimTitle,
                 ShortHeader = AppResources.SelectItemListItemShortTermFuelTrimTitleShort,
                 Units = "%",
@@ -248,7 +248,7 @@ namespace VELLATIA.BL.Classes
 
             _customFieldsData.Add(new CustomFieldDataModel
             {
-                Type = CustomFieldType.LongTermFuelTrim,
+                Type = CustomFieldType.LongTrim,
                 Header = AppResources.SelectItemListItemLongTermFuelTrimTitle,
                 ShortHeader = AppResources.SelectItemListItemLongTermFuelTrimTitleShort,
                 Units = "%",
@@ -292,14 +292,14 @@ namespace VELLATIA.BL.Classes
 
                 // Items are only ever disabled here, never re-enabled, so once a list is built in
                 // Gps mode those fields stay disabled in later lists built in another mode.
-                if (Static.GlobalVariables.ApplicationMode == ApplicationMode.Gps)
+                if (Static.GlobalVariables.ApplicationMode == ApplicationMode.GPS)
                 {
                     // In Gps mode only these four types stay selectable; every other entry,
                     // including group headers when withHeaders is true, is marked disabled.
-                    if (list[i].Type != CustomFieldType.RouteDistance &&
-                        list[i].Type != CustomFieldType.RouteTime &&
+                    if (list[i].Type != CustomFieldType.TraveledDistance &&
+                        list[i].Type != CustomFieldType.TripTime &&
                         list[i].Type != CustomFieldType.Speed &&
-                        list[i].Type != CustomFieldType.Time
+                        list[i].Type != CustomFieldType.Clock
                         )
                     {
                         list[i].IsDisabled = true;
@@ -324,13 +324,13 @@ namespace VELLATIA.BL.Classes
         /// </summary>
         public void UpdateFuelType(FuelTypes fuelType)
         {
-            if (fuelType != FuelTypes.DieselFuel)
+            if (fuelType != FuelTypes.Diesel)
             {
                 // The copy is only searched; the models it finds are the stored ones, so the
                 // disabled flag persists.
                 List<CustomFieldDataModel> list = _customFieldsData.ToList();
 
-                CustomFieldDataModel model = list.Find(p => p.Type == CustomFieldType.ThrottlePosition);
+                CustomFieldDataModel model = list.Find(p => p.Type == CustomFieldType.Throttle);
 
                 if (model != null)
                     model.IsDisabled = true;

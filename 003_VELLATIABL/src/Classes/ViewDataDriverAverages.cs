@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using VELLATIA.BL.Enums;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Static.Extensions;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.Models;
 
 namespace VELLATIA.BL.Classes

@@ -5,7 +5,7 @@ using VELLATIA.BL.Static;
 using VELLATIA.Models;
 using System;
 using VELLATIA.LocalizedResources.Resources;
-using AveragesNames = VELLATIA.BL.Static.Resources.AveragesNames;
+using static VELLATIA.BL.Static.Resources;
 
 namespace VELLATIA.BL.Classes
 {
@@ -32,7 +32,7 @@ namespace VELLATIA.BL.Classes
             // models.
             _customFieldsData.Add(new CustomFieldDataModel()
                 {
-                    Type = CustomFieldType.Speedometer,
+                    Type = CustomFieldType.Speed,
                     Header =  AppResources.CustomFieldHeaderSpeed,
                     Units = _units.GetSpeed(),
                     NumberFormat = "0",
@@ -44,7 +44,7 @@ namespace VELLATIA.BL.Classes
 
             _customFieldsData.Add(new CustomFieldDataModel()
                 {
-                    Type = CustomFieldType.Rpm,
+                    Type = CustomFieldType.RPM,
                     Header = AppResources.CustomFieldHeaderRPM,
                     Units = "r/min",
                     NumberFormat = "0",
@@ -69,7 +69,7 @@ namespace VELLATIA.BL.Classes
 
             _customFieldsData.Add(new CustomFieldDataModel() 
                 { 
-                    Type = CustomFieldType.MassAirFlow, 
+                    Type = CustomFieldType.MAF, 
                     Header = AppResources.CustomFieldHeaderMassAirflow, 
                     Units = "g/s", 
                     NumberFormat = "0.00", 
@@ -81,7 +81,7 @@ namespace VELLATIA.BL.Classes
 
             _customFieldsData.Add(new CustomFieldDataModel() 
                 { 
-                    Type = CustomFieldType.CoolantTemp, 
+                    Type = CustomFieldType.Coolant, 
                     Header = AppResources.CustomFieldHeaderCoolantTemperature, 
                     Units = _units.GetTemperature(),    
                     NumberFormat = "0.0", 
@@ -93,7 +93,7 @@ namespace VELLATIA.BL.Classes
 
             _customFieldsData.Add(new CustomFieldDataModel() 
                 { 
-                    Type = CustomFieldType.Throotle, 
+                    Type = CustomFieldType.Throttle, 
                     Header = AppResources.CustomFieldHeaderThrootle, 
                     Units = "%", 
                     NumberFormat = "0", 
@@ -120,7 +120,7 @@ namespace VELLATIA.BL.Classes
             // starting at zero.
             _customFieldsData.Add(new CustomFieldDataModel() 
                 { 
-                    Type = CustomFieldType.STFT, 
+                    Type = CustomFieldType.ShortTrim, 
                     Header = AppResources.CustomFieldHeaderShortTrim, 
                     Units = "%", 
                     NumberFormat = "0.00", 
@@ -134,7 +134,7 @@ namespace VELLATIA.BL.Classes
 
             _customFieldsData.Add(new CustomFieldDataModel() 
                 { 
-                    Type = CustomFieldType.LTFT, 
+                    Type = CustomFieldType.LongTrim, 
                     Header = AppResources.CustomFieldHeaderLongTrim, 
                     Units = "%", 
                     NumberFormat = "0.00", 
@@ -161,7 +161,7 @@ namespace VELLATIA.BL.Classes
 
             _customFieldsData.Add(new CustomFieldDataModel() 
                 { 
-                    Type = CustomFieldType.EngineLoad, 
+                    Type = CustomFieldType.Load, 
                     Header = AppResources.CustomFieldHeaderLoad, 
                     Units = "%", 
                     NumberFormat = "0", 
@@ -186,7 +186,7 @@ namespace VELLATIA.BL.Classes
 
             _customFieldsData.Add(new CustomFieldDataModel()
                 {
-                    Type = CustomFieldType.TraveledTime,
+                    Type = CustomFieldType.TripTime,
                     Header = AppResources.CustomFieldHeaderTripTime,
                     Units = "time",
                     NumberFormat = "0.00",
@@ -199,16 +199,16 @@ namespace VELLATIA.BL.Classes
 
             // Only these ten fields are backed by a single OBD value. Fuel consumption, distance
             // and time have no entry here, so their correspondence check always returns false.
-            _obdToCustomFields.Add(CustomFieldType.Speedometer, ObdDataType.SpeedMS);
-            _obdToCustomFields.Add(CustomFieldType.Rpm, ObdDataType.AverageRPM);
-            _obdToCustomFields.Add(CustomFieldType.MassAirFlow, ObdDataType.MassAirFlow);
-            _obdToCustomFields.Add(CustomFieldType.CoolantTemp, ObdDataType.CoolantTemp);
-            _obdToCustomFields.Add(CustomFieldType.Throotle, ObdDataType.ThroottlePos);
-            _obdToCustomFields.Add(CustomFieldType.Voltage, ObdDataType.Voltage);
-            _obdToCustomFields.Add(CustomFieldType.STFT, ObdDataType.ShortFuelTrim);
-            _obdToCustomFields.Add(CustomFieldType.LTFT, ObdDataType.LongFuelTrim);
-            _obdToCustomFields.Add(CustomFieldType.Accelerator, ObdDataType.AcceleratorDeg);
-            _obdToCustomFields.Add(CustomFieldType.EngineLoad, ObdDataType.EngineLoad);
+            _obdToCustomFields.Add(CustomFieldType.Speed, ObdDataType.Speed);
+            _obdToCustomFields.Add(CustomFieldType.RPM, ObdDataType.RPM);
+            _obdToCustomFields.Add(CustomFieldType.MAF, ObdDataType.Airflow);
+            _obdToCustomFields.Add(CustomFieldType.Coolant, ObdDataType.CoolantTemperature);
+            _obdToCustomFields.Add(CustomFieldType.Throttle, ObdDataType.ThrottlePosition);
+            _obdToCustomFields.Add(CustomFieldType.Voltage, ObdDataType.AdapterVoltageRead);
+            _obdToCustomFields.Add(CustomFieldType.ShortTrim, ObdDataType.ShortFuelTrim);
+            _obdToCustomFields.Add(CustomFieldType.LongTrim, ObdDataType.LongFuelTrim);
+            _obdToCustomFields.Add(CustomFieldType.Accelerator, ObdDataType.AcceleratorPedal);
+            _obdToCustomFields.Add(CustomFieldType.Load, ObdDataType.EngineLoad);
         }
         /// <summary>
         /// True only when the field has a mapping and that mapping equals obdData. Unmapped fields
@@ -400,7 +400,7 @@ namespace VELLATIA.BL.Classes
                 return kindNumber == 0 || kindNumber == 1 || kindNumber == 2 || kindNumber == 3;
             if (fieldType == CustomFieldType.TripEstimateTime)
                 return kindNumber == 3;
-            else if(fieldType == CustomFieldType.TraveledDistance || fieldType == CustomFieldType.TraveledTime)
+            else if(fieldType == CustomFieldType.TraveledDistance || fieldType == CustomFieldType.TripTime)
                 return kindNumber == 4 || kindNumber == 5;
 
             return false;
@@ -414,21 +414,21 @@ namespace VELLATIA.BL.Classes
         {
             if (type == CustomFieldType.Accelerator)
                 return AveragesNames.AcceleratorPedal;
-            if (type == CustomFieldType.CoolantTemp)
+            if (type == CustomFieldType.Coolant)
                 return AveragesNames.CoolantTemperature;
-            if (type == CustomFieldType.EngineLoad)
+            if (type == CustomFieldType.Load)
                 return AveragesNames.EngineLoad;
-            if (type == CustomFieldType.LTFT)
+            if (type == CustomFieldType.LongTrim)
                 return AveragesNames.LongFuelTrim;
-            if (type == CustomFieldType.MassAirFlow)
+            if (type == CustomFieldType.MAF)
                 return AveragesNames.Airflow;
-            if (type == CustomFieldType.Rpm)
+            if (type == CustomFieldType.RPM)
                 return AveragesNames.RPM;
-            if (type == CustomFieldType.STFT)
+            if (type == CustomFieldType.ShortTrim)
                 return AveragesNames.ShortFuelTrim;
-            if (type == CustomFieldType.Speedometer)
+            if (type == CustomFieldType.Speed)
                 return AveragesNames.Speed;
-            if (type == CustomFieldType.Throotle)
+            if (type == CustomFieldType.Throttle)
                 return AveragesNames.ThrottlePosition;
             if (type == CustomFieldType.Voltage)
                 return AveragesNames.Voltage;

@@ -1,4 +1,3 @@
-using VELLATIA.BL.Infrastructure;
 using VELLATIA.BL.Interfaces;
 using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;

@@ -3,8 +3,8 @@ using System;
 using VELLATIA.Models;
 using VELLATIA.BL.Classes;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
 
 namespace VELLATIA.BL.Mocks
 {

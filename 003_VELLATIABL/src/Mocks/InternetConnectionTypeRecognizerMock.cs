@@ -11,7 +11,7 @@ namespace VELLATIA.BL.Mocks
             get
             {
                 // Always reports EthernetWiFi, and StateUpdated is never raised.
-                return InternetConnectionType.EthernetWiFi;
+                return InternetConnectionType.WiFi;
             }
         }
 

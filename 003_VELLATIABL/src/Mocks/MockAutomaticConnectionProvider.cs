@@ -4,8 +4,8 @@ namespace VELLATIA.BL.Mocks
     using VELLATIA.BL.Classes;
     using VELLATIA.BL.Interfaces;
     using VELLATIA.BL.Static;
-    using VELLATIA.BL.Static.Resources;
-    using VELLATIA.BL.Static.StaticClasses;
+    using static VELLATIA.BL.Static.Resources;
+    using static VELLATIA.BL.Static.StaticClasses;
     using VELLATIA.LocalizedResources.Resources;
     using VELLATIA.Models;
     using System;
@@ -103,7 +103,7 @@ namespace VELLATIA.BL.Mocks
             //select device mode
             if (_selectedDevice != null)
             {
-                NotifyPropertyChanged(new AutomaticConnectionState() { State = AutomaticConnectionStatus.InProgress, Text = AppResources.AutomaticConnectionPageTryingDevice, CurrentDevice = 1, DevicesCount = 1 });
+                NotifyPropertyChanged(new AutomaticConnectionState() { State = AutomaticConnectionStatus.Connecting, Text = AppResources.AutomaticConnectionPageTryingDevice, CurrentDevice = 1, DevicesCount = 1 });
                 Logger.Append("automatic connection run in select device mode for: " + _selectedDevice.DisplayName + "(" + _selectedDevice.HostName + ")");
 
                 // Manual mode allows 8000 ms, against 2000 ms for automatic tries. In this mock
@@ -127,7 +127,7 @@ namespace VELLATIA.BL.Mocks
                         _cancel = false;
                         return AutomaticConnectionAction.Canceled;
                     }
-                    return AutomaticConnectionAction.Accept;
+                    return AutomaticConnectionAction.Success;
                 }
                 // Clears manual mode whatever happens, so the Refresh returned below runs a normal
                 // discovery. If it stayed set, every refresh would retry the same failing device.
@@ -138,11 +138,11 @@ namespace VELLATIA.BL.Mocks
                     _cancel = false;
                     return AutomaticConnectionAction.Canceled;
                 }
-                return AutomaticConnectionAction.Refresh;
+                return AutomaticConnectionAction.Failure;
             }
 
             Logger.Append("bluetooth is ON, getting devices");
-            NotifyPropertyChanged(new AutomaticConnectionState() { State = AutomaticConnectionStatus.Correct, Text = AppResources.AutomaticConnectionPageDiscoveringDevices });
+            NotifyPropertyChanged(new AutomaticConnectionState() { State = AutomaticConnectionStatus.Searching, Text = AppResources.AutomaticConnectionPageDiscoveringDevices });
             // The delays only simulate the time real discovery and connection take.
             await Task.Delay(1500);
 
@@ -163,7 +163,7 @@ namespace VELLATIA.BL.Mocks
             // to mirror the real discovery flow.
             if (ProperNameDevices.Count == 1)
             {
-                NotifyPropertyChanged(new AutomaticConnectionState() { State = AutomaticConnectionStatus.InProgress, Text = AppResources.AutomaticConnectionPageTryingDevice, CurrentDevice = 1, DevicesCount = 1 });
+                NotifyPropertyChanged(new AutomaticConnectionState() { State = AutomaticConnectionStatus.Connecting, Text = AppResources.AutomaticConnectionPageTryingDevice, CurrentDevice = 1, DevicesCount = 1 });
                 await Task.Delay(1500);
 
                 var result = await PerformAdapterInitalizationMultiTry(ProperNameDevices[0], 2000);
@@ -178,14 +178,14 @@ namespace VELLATIA.BL.Mocks
                     return await SuccessConnection(ProperNameDevices[0]);
                 }
                 //cannot fail or this will be infinite loop
-                return AutomaticConnectionAction.Refresh;
+                return AutomaticConnectionAction.Failure;
             }
 
             if (ProperNameDevices.Count > 1)
             {
                 var devicesNumber = ProperNameDevices.Count;
                 var deviceInProgress = 1;
-                NotifyPropertyChanged(new AutomaticConnectionState() { State = AutomaticConnectionStatus.InProgress, Text = AppResources.AutomaticConnectionPageTryingDevice, CurrentDevice = 1, DevicesCount = devicesNumber });
+                NotifyPropertyChanged(new AutomaticConnectionState() { State = AutomaticConnectionStatus.Connecting, Text = AppResources.AutomaticConnectionPageTryingDevice, CurrentDevice = 1, DevicesCount = devicesNumber });
                 await Task.Delay(1500);
 
                 // Assumes Settings.Read returns a non-null object for this key, because
@@ -231,7 +231,7 @@ namespace VELLATIA.BL.Mocks
 
                 foreach (var device in ProperNameDevices)
                 {
-                    NotifyPropertyChanged(new AutomaticConnectionState() { State = AutomaticConnectionStatus.InProgress, Text = AppResources.AutomaticConnectionPageTryingDevice, CurrentDevice = deviceInProgress, DevicesCount = devicesNumber });
+                    NotifyPropertyChanged(new AutomaticConnectionState() { State = AutomaticConnectionStatus.Connecting, Text = AppResources.AutomaticConnectionPageTryingDevice, CurrentDevice = deviceInProgress, DevicesCount = devicesNumber });
                     var result = await PerformAdapterInitalizationMultiTry(device, 2000);
 
                     if (_cancel)
@@ -246,11 +246,11 @@ namespace VELLATIA.BL.Mocks
                     deviceInProgress++;
                 }
                 //cannot fail or this will be infinite loop
-                return AutomaticConnectionAction.Refresh;
+                return AutomaticConnectionAction.Failure;
             }
             // Reached only when no devices are found. Returning Refresh lets the caller run
             // discovery again.
-            return AutomaticConnectionAction.Refresh;
+            return AutomaticConnectionAction.Failure;
         }
 
         /// <summary>
@@ -346,7 +346,7 @@ namespace VELLATIA.BL.Mocks
 
 
             // Every accepted adapter is treated as an ELM327.
-            _obdManager.SetAdapterType(OBDDeviceType.ELM327);
+            _obdManager.SetAdapterType(OBDDeviceType.OBD2Adapter);
 #pragma warning disable 612
             AcceptedDevice = device;
 #pragma warning restore 612
@@ -354,8 +354,8 @@ namespace VELLATIA.BL.Mocks
             // DisplayName and HostAddress in Run.
             Settings.Write(SettingsKeys.LastSuccessDevice, device);
 
-            NotifyPropertyChanged(new AutomaticConnectionState() { State = AutomaticConnectionStatus.Accepted, Text = device.DisplayName });
-            return AutomaticConnectionAction.Accept;
+            NotifyPropertyChanged(new AutomaticConnectionState() { State = AutomaticConnectionStatus.Success, Text = device.DisplayName });
+            return AutomaticConnectionAction.Success;
         }
 
         /// <summary>
@@ -366,8 +366,8 @@ namespace VELLATIA.BL.Mocks
         private bool PerformVoltageCheckOnConnectedAdapter()
         {
 #pragma warning disable 162 //disable unrechable code inspection, it maybe will be used once someday
-            var result = new OBDInterpretedResponse() { Status = OBDInterpretedStatus.Success ,Type = ObdDataType.BatteryVoltage};
-            if (result.Type == ObdDataType.BatteryVoltage && result.Status == OBDInterpretedStatus.Success)
+            var result = new OBDInterpretedResponse() { Status = OBDInterpretedStatus.Correct ,Type = ObdDataType.AdapterVoltageRead};
+            if (result.Type == ObdDataType.AdapterVoltageRead && result.Status == OBDInterpretedStatus.Correct)
             {
                 return true;
             }

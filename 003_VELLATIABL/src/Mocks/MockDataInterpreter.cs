@@ -5,13 +5,18 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using VELLATIA.BL.Static;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.BL.Classes;
 
 namespace VELLATIA.BL.Mocks
 {
     public class MockDataInterpreter : IDataInterpreter
     {
+        public SAInterpretedFrame CurrentFrame => null;
+        public GpsData CurrentGpsData => null;
+        public AccelerometerData CurrentAccelerometerData => null;
+        public GyroscopeData CurrentGyroscopeData => null;
+
         public MockDataInterpreter()
         {
             // Each queue holds 14 values, one full cycle. The int types and the double types must
@@ -23,7 +28,7 @@ namespace VELLATIA.BL.Mocks
                 { ObdDataType.Load2, new Queue<object>( new List<object>() {  0, 0, 0, 0,120, 110,100, 90,80, 75  ,74 ,72,69,66}) },
                 { ObdDataType.Load3, new Queue<object>( new List<object>() {  40d, 40d, 40d, 40d,40d, 40d,40d, 40d,40d, 40d,40d,40d,40d,40d}) },
                 { ObdDataType.Load4, new Queue<object>( new List<object>() {  60d, 60d, 60d, 60d,60d, 60d,60d, 60d,60d, 60d,60d,60d,60d,60d}) },
-                { ObdDataType.MAF, new Queue<object>( new List<object>() {  12 ,     27 ,     56 ,     82,    12,    27 ,     56 ,     82, 70, 74 , 61 , 48 , 47 , 20}) },
+                { ObdDataType.Airflow, new Queue<object>( new List<object>() {  12 ,     27 ,     56 ,     82,    12,    27 ,     56 ,     82, 70, 74 , 61 , 48 , 47 , 20}) },
                 { ObdDataType.Load5,new Queue<object>( new List<object>() {  70, 70, 70, 70,70, 70,70, 70,70, 70,70,70,70,70}) },
                 { ObdDataType.Load6,new Queue<object>( new List<object>() {  70, 70, 70, 70,70, 70,70, 70,70, 70,70,70,70,70}) },
                 { ObdDataType.Load7,new Queue<object>( new List<object>() {  70,    70,70,70,   70,    70,70,70,   70,    70,70,70,   70,    70}) },
@@ -52,7 +57,7 @@ namespace VELLATIA.BL.Mocks
             if (data == null)
             {
                 StaticClasses.Logger.Append("[DataInterpreter:Run] tried to interpret null data");
-                response.Status = OBDInterpretedStatus.error;
+                response.Status = OBDInterpretedStatus.Error;
                 return response;
             }
 
@@ -103,18 +108,18 @@ namespace VELLATIA.BL.Mocks
                 // request ends in error.
                 if (response.Value != null)
                 {
-                    response.Status = OBDInterpretedStatus.ok;
+                    response.Status = OBDInterpretedStatus.Correct;
                 }
                 else
                 {
-                    response.Status = OBDInterpretedStatus.error;
+                    response.Status = OBDInterpretedStatus.Error;
                 }
 
             }
             else
             {
                 StaticClasses.Logger.Append("[DataInterpreter:Run] couldnt find type for request " + data);
-                response.Status = OBDInterpretedStatus.error;
+                response.Status = OBDInterpretedStatus.Error;
             }
             return response;
         }
@@ -133,7 +138,7 @@ namespace VELLATIA.BL.Mocks
             // callers share one queue per type, so any call for a type advances it for everyone.
             if (type == ObdDataType.Load ||
                 type == ObdDataType.Load2 ||
-                type == ObdDataType.MAF ||
+                type == ObdDataType.Airflow ||
                 type == ObdDataType.Load8 ||
                 type == ObdDataType.Load9 ||
                 type == ObdDataType.Load5 ||
@@ -164,15 +169,15 @@ namespace VELLATIA.BL.Mocks
                 _mockedValues[type].Enqueue(returnValue);
                 return returnValue;
             }
-            if (type == ObdDataType.Fuel)
+            if (type == ObdDataType.FuelType)
             {
                 return FuelTypes.Diesel;
             }
-            if (type == ObdDataType.GPS_Lat)
+            if (type == ObdDataType.Lat)
             {
                 return GetPositionGpsMock( data);
             }
-            if (type == ObdDataType.GPS_Lon)
+            if (type == ObdDataType.Lon)
             {
                 return GetPositionGpsMock( data);
             }
@@ -189,9 +194,9 @@ namespace VELLATIA.BL.Mocks
             {
                 return "MOCKED REQUEST VEHICLE";
             }
-            if (type == ObdDataType.PidSupported_0 ||
-                type == ObdDataType.PidSupported_20 ||
-                type == ObdDataType.PidSupported_40)
+            if (type == ObdDataType.PidAvaliability20 ||
+                type == ObdDataType.PidAvaliability40 ||
+                type == ObdDataType.PidAvaliability60)
             {
                 var list = new List<int>();
                 // Reports PIDs 0 to 31 except 9, a list of 31 entries, and the same list for all

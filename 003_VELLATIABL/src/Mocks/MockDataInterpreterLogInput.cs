@@ -6,8 +6,8 @@ using System.Collections.Generic;
 using VELLATIA.BL.Classes;
 using VELLATIA.BL.Static;
 using VELLATIA.Models;
-using VELLATIA.BL.Static.Resources;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Mocks.Helpers;
 
@@ -24,10 +24,10 @@ namespace VELLATIA.BL.Mocks
 			// These queued values are never read by Compute, which replays _data from the log
 			// instead.
 			_mockedValues = new Dictionary<ObdDataType, Queue<object>> {
-				{ ObdDataType.Rpm, new Queue<object>(new List<object> { 1861, 1892, 1911, 2070, 2111, 2102, 2053, 1940, 1847, 1891 }) },
+				{ ObdDataType.RPM, new Queue<object>(new List<object> { 1861, 1892, 1911, 2070, 2111, 2102, 2053, 1940, 1847, 1891 }) },
 				{ ObdDataType.Speed, new Queue<object>(new List<object> { 67, 68, 72, 73, 75, 75, 74, 72, 69, 66 }) },
-				{ ObdDataType.CoolantTemp, new Queue<object>(new List<object> { 40d, 40d, 40d, 40d, 40d, 40d, 40d, 40d, 40d, 40d }) },
-				{ ObdDataType.Maf, new Queue<object>(new List<object> { 60d, 60d, 60d, 60d, 60d, 60d, 60d, 60d, 60d, 60d }) },
+				{ ObdDataType.CoolantTemperature, new Queue<object>(new List<object> { 40d, 40d, 40d, 40d, 40d, 40d, 40d, 40d, 40d, 40d }) },
+				{ ObdDataType.Airflow, new Queue<object>(new List<object> { 60d, 60d, 60d, 60d, 60d, 60d, 60d, 60d, 60d, 60d }) },
 				{ ObdDataType.ThrottlePosition, new Queue<object>(new List<object> { 12, 27, 56, 82, 70, 74, 61, 48, 47, 20 }) },
 				{ ObdDataType.RunTime, new Queue<object>(new List<object> { 70, 70, 70, 70, 70, 70, 70, 70, 70, 70 }) },
 				{ ObdDataType.DistanceT10, new Queue<object>(new List<object> { 70, 70, 70, 70, 70, 70, 70, 70, 70, 70 }) },
@@ -39,9 +39,9 @@ namespace VELLATIA.BL.Mocks
 				{ ObdDataType.EngineLoad, new Queue<object>(new List<object> { 88d, 88d, 88d, 88d, 88d, 88d, 88d, 88d, 88d, 88d }) },
 				{ ObdDataType.FuelRate, new Queue<object>(new List<object> { 14d, 14d, 14d, 14d, 14d, 14d, 14d, 14d, 14d, 14d }) },
 				{ ObdDataType.Lambda, new Queue<object>(new List<object> { 1444d, 1444d, 1444d, 1444d, 1444d, 1444d, 1444d, 1444d, 1444d, 1444d }) },
-				{ ObdDataType.ShortTermTrim, new Queue<object>(new List<object> { 61d, 61d, 61d, 61d, 61d, 61d, 61d, 61d, 61d, 61d }) },
-				{ ObdDataType.LongTermTrim, new Queue<object>(new List<object> { 61d, 61d, 61d, 61d, 61d, 61d, 61d, 61d, 61d, 61d }) },
-				{ ObdDataType.AdapterVoltage, new Queue<object>(new List<object> { 11d, 11d, 11d, 11.2, 11.4, 11.3, 11.1, 11d, 11d, 11d }) }
+				{ ObdDataType.ShortFuelTrim, new Queue<object>(new List<object> { 61d, 61d, 61d, 61d, 61d, 61d, 61d, 61d, 61d, 61d }) },
+				{ ObdDataType.LongFuelTrim, new Queue<object>(new List<object> { 61d, 61d, 61d, 61d, 61d, 61d, 61d, 61d, 61d, 61d }) },
+				{ ObdDataType.AdapterVoltageRead, new Queue<object>(new List<object> { 11d, 11d, 11d, 11.2, 11.4, 11.3, 11.1, 11d, 11d, 11d }) }
 			};
 			// Starts at -1 so the first advance in Compute lands on row 0; a type other than the
 			// advancing one asked before that indexes -1 and throws.
@@ -60,7 +60,7 @@ namespace VELLATIA.BL.Mocks
 			if (data == null)
 			{
 				Logger.Append("[DataInterpreter:Run] tried to interpret null data", LogLevel.Any);
-				result.Status = OBDInterpretedStatus.Wrong;
+				result.Status = OBDInterpretedStatus.Error;
 				return result;
 			}
 
@@ -103,14 +103,14 @@ namespace VELLATIA.BL.Mocks
 				// Null from Compute, the default for types without a mocked value, marks the
 				// response as Wrong.
 				if (result.Value != null)
-					result.Status = OBDInterpretedStatus.Ok;
+					result.Status = OBDInterpretedStatus.Correct;
 				else
-					result.Status = OBDInterpretedStatus.Wrong;
+					result.Status = OBDInterpretedStatus.Error;
 			}
 			else
 			{
 				Logger.Append("[DataInterpreter:Run] couldnt find type for request " + data, LogLevel.Any);
-				result.Status = OBDInterpretedStatus.Wrong;
+				result.Status = OBDInterpretedStatus.Error;
 			}
 		
 			return result;
@@ -135,7 +135,7 @@ namespace VELLATIA.BL.Mocks
 
 			switch (type)
 			{
-				case ObdDataType.Rpm:
+				case ObdDataType.RPM:
 					return _data[_indexer].RPM;
 				case ObdDataType.Speed:
 					return _data[_indexer].Speed;
@@ -143,9 +143,9 @@ namespace VELLATIA.BL.Mocks
 					return _data[_indexer].ThrottlePosition;
 				case ObdDataType.AcceleratorPedal:
 					return _data[_indexer].AcceleratorPedal;
-				case ObdDataType.CoolantTemp:
+				case ObdDataType.CoolantTemperature:
 					return _data[_indexer].CoolantTemperature;
-				case ObdDataType.Maf:
+				case ObdDataType.Airflow:
 					return _data[_indexer].Airflow;
 				case ObdDataType.EngineLoad:
 					return _data[_indexer].EngineLoad;
@@ -153,17 +153,17 @@ namespace VELLATIA.BL.Mocks
 					return _data[_indexer].FuelRate;
 				case ObdDataType.Lambda:
 					return _data[_indexer].Lambda;
-				case ObdDataType.ShortTermTrim:
+				case ObdDataType.ShortFuelTrim:
 					return _data[_indexer].ShortFuelTrim;
-				case ObdDataType.LongTermTrim:
+				case ObdDataType.LongFuelTrim:
 					return _data[_indexer].LongFuelTrim;
-				case ObdDataType.AdapterVoltage:
+				case ObdDataType.AdapterVoltageRead:
 					return _data[_indexer].AdapterVoltageRead;
 				case ObdDataType.FuelType:
-					return FuelTypes.Petrol;
-				case ObdDataType.PositionGpsLat:
+					return FuelTypes.Gasoline;
+				case ObdDataType.Lat:
 					return GetPositionGpsMock(data);
-				case ObdDataType.PositionGpsLon:
+				case ObdDataType.Lon:
 					return GetPositionGpsMock(data);
 				case ObdDataType.TroubleCodes:
 					var values = new ObservableCollection<OBDTroubleCode>();
@@ -171,7 +171,7 @@ namespace VELLATIA.BL.Mocks
 					values.Add(new OBDTroubleCode { Code = "P2016", Description = "Malfunction malfunction", Timestamp = DateTime.Now });
 					values.Add(new OBDTroubleCode { Code = "P2017", Description = "Malfunction malfunction", Timestamp = DateTime.Now });
 					return values;
-				case ObdDataType.VehicleLabel:
+				case ObdDataType.VIN:
 					return "MOCKED REQUEST VEHICLE";
 				case ObdDataType.SingleFrameSupported:
 					return true;

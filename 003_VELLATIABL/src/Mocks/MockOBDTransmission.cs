@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using VELLATIA.Adapters;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 
 
 
@@ -134,11 +134,11 @@ namespace VELLATIA.BL.Mocks
             if (_isDataTransmissionRunning)
             {
                 Logger.Append(LogLevel.OBD, "[OBDTransmission:SendImmediateAnswerRequestAsync] tried to do that while data transmission were running.");
-                return new OBDResponse(request as OBDRequest) { Status = OBDResponseStatus.FatalError };
+                return new OBDResponse(request as OBDRequest) { Status = OBDResponseStatus.Disconnect };
             }
 
             var tmpResponse = GetResponse(request, lifetime: 5, timeout: timeoutMs, timeoutThreshold: 2);
-            if (tmpResponse.Status == OBDResponseStatus.FatalError)
+            if (tmpResponse.Status == OBDResponseStatus.Disconnect)
             {
                 _threadAdapter.Sleep(300);
             }
@@ -157,7 +157,7 @@ namespace VELLATIA.BL.Mocks
             if (_isDataTransmissionRunning)
             {
                 Logger.Append(LogLevel.OBD, "[OBDTransmission:SendImmediateAnswerRequestAsync] tried to do that while data transmission were running.");
-                return new OBDResponse(request as OBDRequest) { Status = OBDResponseStatus.FatalError };
+                return new OBDResponse(request as OBDRequest) { Status = OBDResponseStatus.Disconnect };
             }
 
             var tmpResponse = GetResponse(request, lifetime: 5, timeout: timeoutMs, timeoutThreshold: 2);
@@ -231,7 +231,7 @@ namespace VELLATIA.BL.Mocks
             if (request == null)
             {
                 Logger.Append(LogLevel.OBD, "[OBD_connection:GetResponse] tried null request...");
-                response.Status = OBDResponseStatus.NotValid;
+                response.Status = OBDResponseStatus.Error;
                 return response;
             }
 
@@ -262,7 +262,7 @@ namespace VELLATIA.BL.Mocks
             catch (Exception e)
             {
                 Logger.Append(LogLevel.OBD, "[OBD_connection:GetResponse_error] main catch:" + e.Message);
-                return new OBDResponse(request as OBDRequest) { Status = OBDResponseStatus.FatalError };
+                return new OBDResponse(request as OBDRequest) { Status = OBDResponseStatus.Disconnect };
             }
         }
 

@@ -8,7 +8,6 @@ using VELLATIA.BL.Static;
 using VELLATIA.Models;
 
 using VELLATIA.BL.Classes;
-using VELLATIA.BL.Providers;
 
 namespace VELLATIA.BL.Mocks
 {
@@ -199,27 +198,27 @@ namespace VELLATIA.BL.Mocks
                     // Each answer is the request's ExpectedAnswer followed by a payload and the
                     // '>' terminator, so callers parsing real adapter output can read it
                     // unchanged. Types not matched here get an empty response but still Success.
-                    if ((request as OBDRequest).OBDType == ObdDataType.CheckOBDVersion)
+                    if ((request as OBDRequest).OBDType == ObdDataType.SAValidate)
                     {
                         response.Response = Resources.SARequests.Validate.ExpectedAnswer + " " + Resources.OBDConsts.EcuSmartAdapterValidationMessage + ">";
                     }
 
-                    if ((request as OBDRequest).OBDType == ObdDataType.GetErrorCodes)
+                    if ((request as OBDRequest).OBDType == ObdDataType.TroubleCodes)
                     {
                         response.Response = Resources.SARequests.GetErrorCodes.ExpectedAnswer + " P1236;P1382;C1247;>";
                     }
 
-                    if ((request as OBDRequest).OBDType == ObdDataType.GetFuelType)
+                    if ((request as OBDRequest).OBDType == ObdDataType.FuelType)
                     {
                         response.Response = Resources.SARequests.GetFuelType.ExpectedAnswer + " Gasoline>";
                     }
 
-                    if ((request as OBDRequest).OBDType == ObdDataType.CurrentData)
+                    if ((request as OBDRequest).OBDType == ObdDataType.SAGetFrame)
                     {
                         response.Response = Resources.SARequests.GetCurrentFrame.ExpectedAnswer + " 1;1;21.5215;52.512213;52;0.010;8;1523;56;51;3.21;1.11;92;32;12.2;42;1.3;0.4;-0.21;1.2;42;0.001;0.000;0.23200;0;0;0;>";
                     }
 
-                    response.Status = OBDResponseStatus.Success;
+                    response.Status = OBDResponseStatus.Correct;
 
                     return response;
                 }

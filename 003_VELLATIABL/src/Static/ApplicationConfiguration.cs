@@ -1,4 +1,3 @@
-using VELLATIA.BL.Helpers;
 using VELLATIA.BL.Interfaces;
 
 namespace VELLATIA.BL.Static

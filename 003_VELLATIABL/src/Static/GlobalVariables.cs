@@ -1,7 +1,6 @@
 using VELLATIA.Models;
 using System;
 using VELLATIA.Models.ApiModels;
-using VELLATIA.Models.BTOBD;
 
 namespace VELLATIA.BL.Static
 {
@@ -88,7 +87,9 @@ namespace VELLATIA.BL.Static
         /// </summary>
         public static string GetApiUrl()
         {
-            if (ApplicationConfiguration.CurrentInstance == Instance.Default)
+            // VELLATIA_API_URL, when set, points the app at another API address.
+            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("VELLATIA_API_URL"))) return Environment.GetEnvironmentVariable("VELLATIA_API_URL");
+            if (ApplicationConfiguration.CurrentInstance == Instance.ROOT)
             {
                 if (ApplicationConfiguration.ApplicationModel == ApplicationModel.B2B)
                     return "http://api-b2b.example";

@@ -11,6 +11,7 @@ namespace VELLATIA.BL.Static
         B2C_MP = 3,
         B2B_MP = 4,
         B2C_SM = 5,
-        B2C_JIVR = 6
+        B2C_JIVR = 6,
+        B2C_GARSALOR = 7
     }
 }

@@ -19,7 +19,6 @@ namespace VELLATIA.BL.Static
         public static SARequests SARequests = new SARequests();
         public static OBDConsts OBDConsts = new OBDConsts();
         public static AveragesNames AveragesNames = new AveragesNames();
-        public static PropertyChangedNames PropertyChangedNames = new PropertyChangedNames();
         public static NavigationParameters NavigationParameters = new NavigationParameters();
     }
 }

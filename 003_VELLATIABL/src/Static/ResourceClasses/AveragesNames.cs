@@ -36,7 +36,7 @@ namespace VELLATIA.BL.Static.ResourceClasses
         /// </summary>
         public AveragesNames()
         {
-            if (ApplicationConfiguration.DriverStatsModel == DriverStatsModel.Legacy)
+            if (ApplicationConfiguration.DriverStatsModel == DriverStatsModel.Classic)
             {
                 TraveledDistance = "TraveledDistance";
                 TraveledTime = "TraveledTime";

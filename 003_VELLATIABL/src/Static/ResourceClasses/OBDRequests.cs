@@ -70,16 +70,16 @@ namespace VELLATIA.BL.Static.ResourceClasses
                 case ObdDataType.AdapterVoltageRead: return AdapterVoltageRead;
                 case ObdDataType.RPM: return RPM;
                 case ObdDataType.Speed: return Speed;
-                case ObdDataType.CoolantTemp: return CoolantTemp;
+                case ObdDataType.CoolantTemperature: return CoolantTemp;
                 case ObdDataType.ThrottlePosition: return ThrottlePosition;
-                case ObdDataType.AirFlow: return AirFlow;
+                case ObdDataType.Airflow: return AirFlow;
                 case ObdDataType.FuelRate: return FuelRate;
                 case ObdDataType.AirPressure: return AirPressure;
                 case ObdDataType.FuelLevel: return FuelLevel;
                 case ObdDataType.Lambda: return Lambda;
                 case ObdDataType.ShortFuelTrim: return ShortFuelTrim;
                 case ObdDataType.LongFuelTrim: return LongFuelTrim;
-                case ObdDataType.AcceleratorD: return AcceleratorD;
+                case ObdDataType.AcceleratorPedal: return AcceleratorD;
                 case ObdDataType.EngineLoad: return EngineLoad;
                 default: return null;
 
@@ -128,9 +128,9 @@ namespace VELLATIA.BL.Static.ResourceClasses
         /// Mode 01 PIDs 0x00, 0x20 and 0x40 each return a 4-byte bitmask of which of the next 32
         /// PIDs the vehicle supports.
         /// </summary>
-        public OBDRequest PidAvaliability20 { get { return new OBDRequest(ObdDataType.PidAvailability20, 0x01, 0x00, 4, 0, 0); } }
-        public OBDRequest PidAvaliability40 { get { return new OBDRequest(ObdDataType.PidAvailability40, 0x01, 0x20, 4, 0, 0); } }
-        public OBDRequest PidAvaliability60 { get { return new OBDRequest(ObdDataType.PidAvailability60, 0x01, 0x40, 4, 0, 0); } }
+        public OBDRequest PidAvaliability20 { get { return new OBDRequest(ObdDataType.PidAvaliability20, 0x01, 0x00, 4, 0, 0); } }
+        public OBDRequest PidAvaliability40 { get { return new OBDRequest(ObdDataType.PidAvaliability40, 0x01, 0x20, 4, 0, 0); } }
+        public OBDRequest PidAvaliability60 { get { return new OBDRequest(ObdDataType.PidAvaliability60, 0x01, 0x40, 4, 0, 0); } }
 
         /// <summary>
         /// The arguments after the PID appear to be the expected data length in bytes and then two
@@ -139,12 +139,12 @@ namespace VELLATIA.BL.Static.ResourceClasses
         private OBDRequest _rpm = new OBDRequest(ObdDataType.RPM, 0x01, 0x0C, 2, 0, 0);
         public OBDRequest RPM { get { return _rpm; } }
         public OBDRequest Speed { get { return new OBDRequest(ObdDataType.Speed, 0x01, 0x0D, 1, 0, 0); } }
-        public OBDRequest CoolantTemp { get { return new OBDRequest(ObdDataType.CoolantTemp, 0x01, 0x05, 1, 60, 0); } }
+        public OBDRequest CoolantTemp { get { return new OBDRequest(ObdDataType.CoolantTemperature, 0x01, 0x05, 1, 60, 0); } }
         /// <summary>
         /// Marked so it is polled only when the user has selected it, unlike the other live values.
         /// </summary>
         public OBDRequest ThrottlePosition { get { return new OBDRequest(ObdDataType.ThrottlePosition, 0x01, 0x11, 1, 0, 0){ReadsOnlyWhenSelected = true} ; } }
-        public OBDRequest AirFlow { get { return new OBDRequest(ObdDataType.AirFlow, 0x01, 0x10, 2, 0, 0); } }
+        public OBDRequest AirFlow { get { return new OBDRequest(ObdDataType.Airflow, 0x01, 0x10, 2, 0, 0); } }
         public OBDRequest FuelRate { get { return new OBDRequest(ObdDataType.FuelRate, 0x01, 0x5E, 2, 0, 0); } }
         public OBDRequest FuelType { get { return new OBDRequest(ObdDataType.FuelType, 0x01, 0x51, 0, 0, 0); } }
         public OBDRequest AirPressure { get { return new OBDRequest(ObdDataType.AirPressure, 0x01, 0x0B, 1, 0, 0); } }
@@ -152,7 +152,7 @@ namespace VELLATIA.BL.Static.ResourceClasses
         public OBDRequest Lambda { get { return new OBDRequest(ObdDataType.Lambda, 0x01, 0x24, 4, 0, 0); } }
         public OBDRequest ShortFuelTrim { get { return new OBDRequest(ObdDataType.ShortFuelTrim, 0x01, 0x06, 1, 0, 0); } }
         public OBDRequest LongFuelTrim { get { return new OBDRequest(ObdDataType.LongFuelTrim, 0x01, 0x07, 1, 60, 0); } }
-        public OBDRequest AcceleratorD { get { return new OBDRequest(ObdDataType.AcceleratorD, 0x01, 0x49, 1, 0, 0); } }
+        public OBDRequest AcceleratorD { get { return new OBDRequest(ObdDataType.AcceleratorPedal, 0x01, 0x49, 1, 0, 0); } }
         public OBDRequest EngineLoad { get { return new OBDRequest(ObdDataType.EngineLoad, 0x01, 0x04, 1, 0, 0); } }
         public OBDRequest FuelPressure { get { return new OBDRequest(ObdDataType.FuelPressure, 0x01, 0x0A, 1, 0, 0); } }
         /// <summary>

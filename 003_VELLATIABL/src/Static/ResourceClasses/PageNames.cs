@@ -1,5 +1,5 @@
-using Resources = VELLATIA.BL.StaticClasses.Resources;
-using VELLATIA.BL.StaticClasses;
+using Resources = VELLATIA.BL.Static.Resources;
+using VELLATIA.BL.Static;
 
 
 namespace VELLATIA.BL.Static.ResourceClasses

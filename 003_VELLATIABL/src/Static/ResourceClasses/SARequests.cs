@@ -2,7 +2,7 @@ using VELLATIA.Models;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Resources = VELLATIA.BL.StaticClasses.Resources;
+using Resources = VELLATIA.BL.Static.Resources;
 
 namespace VELLATIA.BL.Static.ResourceClasses
 {
@@ -40,7 +40,7 @@ namespace VELLATIA.BL.Static.ResourceClasses
                 {
                     userCode = "0";
                 }
-                return new OBDRequest() { Message = "ED:SA:Validate " + userCode + " " + ApplicationConfiguration.SmartAdapterProtocolVersion + ">", ExpectedAnswer = "ED:SA:Validate", OBDType = ObdDataType.SmartAdapterVersion };
+                return new OBDRequest() { Message = "ED:SA:Validate " + userCode + " " + ApplicationConfiguration.SmartAdapterProtocolVersion + ">", ExpectedAnswer = "ED:SA:Validate", OBDType = ObdDataType.SAValidate };
             }
         }
 
@@ -48,7 +48,7 @@ namespace VELLATIA.BL.Static.ResourceClasses
         {
             get
             {
-                return new OBDRequest() { Message = "ED:SA:ResetData>", ExpectedAnswer = "ED:SA:ResetData", OBDType = ObdDataType.SmartAdapterPackageReset };
+                return new OBDRequest() { Message = "ED:SA:ResetData>", ExpectedAnswer = "ED:SA:ResetData", OBDType = ObdDataType.SAResetData };
             }
         }
 
@@ -56,7 +56,7 @@ namespace VELLATIA.BL.Static.ResourceClasses
         {
             get
             {
-                return new OBDRequest() { Message = "ED:SA:GetCurrentFrameId>", ExpectedAnswer = "ED:SA:GetCurrentFrameId", OBDType = ObdDataType.SmartAdapterPackageCurrentID };
+                return new OBDRequest() { Message = "ED:SA:GetCurrentFrameId>", ExpectedAnswer = "ED:SA:GetCurrentFrameId", OBDType = ObdDataType.SAGetCurrentFrameId };
             }
         }
 
@@ -70,14 +70,14 @@ namespace VELLATIA.BL.Static.ResourceClasses
         {
             // Both bounds go in as decimal text, e.g. from 10 to 20 gives "ED:SA:GetFramesRange 10
             // 20>". IsByteData marks the reply as binary rather than a text line.
-            return new OBDRequest() { Message = "ED:SA:GetFramesRange " + from + " " + to + ">", IsByteData = true, ExpectedAnswer = "ED:SA:GetFramesRange", OBDType = ObdDataType.SmartAdapterPackageIDRange };;
+            return new OBDRequest() { Message = "ED:SA:GetFramesRange " + from + " " + to + ">", IsByteData = true, ExpectedAnswer = "ED:SA:GetFramesRange", OBDType = ObdDataType.SAGetFramesRange };;
         }
 
         public OBDRequest GetCurrentFrame
         {
             get
             { 
-                return new OBDRequest() { Message = "ED:SA:GetCurrentFrame>", ExpectedAnswer = "ED:SA:GetCurrentFrame", OBDType = ObdDataType.SmartAdapterPackage };;
+                return new OBDRequest() { Message = "ED:SA:GetCurrentFrame>", ExpectedAnswer = "ED:SA:GetCurrentFrame", OBDType = ObdDataType.SAGetFrame };;
             }
         }
 
@@ -86,7 +86,7 @@ namespace VELLATIA.BL.Static.ResourceClasses
         /// </summary>
         public OBDRequest GetFramesFromLast(long from)
         {
-            return new OBDRequest() { Message = "ED:SA:GetFramesFromLast " + from + ">", IsByteData = true, ExpectedAnswer = "ED:SA:GetFramesFromLast", OBDType = ObdDataType.SmartAdapterPackageIdRangeFromLast };
+            return new OBDRequest() { Message = "ED:SA:GetFramesFromLast " + from + ">", IsByteData = true, ExpectedAnswer = "ED:SA:GetFramesFromLast", OBDType = ObdDataType.SAGetFramesFromLast };
             ;
         }
 
@@ -94,7 +94,7 @@ namespace VELLATIA.BL.Static.ResourceClasses
         {
             get
             {
-                return new OBDRequest() { Message = "ED:SA:GetErrorCodes>", ExpectedAnswer = "ED:SA:GetErrorCodes", OBDType = ObdDataType.SmartAdapterErrorCodes };
+                return new OBDRequest() { Message = "ED:SA:GetErrorCodes>", ExpectedAnswer = "ED:SA:GetErrorCodes", OBDType = ObdDataType.TroubleCodes };
             }
         }
 
@@ -102,7 +102,7 @@ namespace VELLATIA.BL.Static.ResourceClasses
         {
             get
             {
-                return new OBDRequest() { Message = "ED:SA:GetFuelType>", ExpectedAnswer = "ED:SA:GetFuelType", OBDType = ObdDataType.SmartAdapterFuelType };
+                return new OBDRequest() { Message = "ED:SA:GetFuelType>", ExpectedAnswer = "ED:SA:GetFuelType", OBDType = ObdDataType.FuelType };
             }
         }
 

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Reflection;
 using VELLATIA.Models;
 using VELLATIA.Models.ApiModels;
-using VELLATIA.Models.BTOBD;
 
 namespace VELLATIA.BL.Static.ResourceClasses
 {
@@ -35,7 +34,7 @@ namespace VELLATIA.BL.Static.ResourceClasses
         public Setting PersonId { get { return new Setting("5", Guid.Empty); } }
         public Setting RouteId { get { return new Setting("6", Guid.Empty); } }
         public Setting LogIndex { get { return new Setting("7", 0); } }
-        public Setting LastAppliactionMode { get { return new Setting("8", ApplicationMode.DriverLogin); } }
+        public Setting LastAppliactionMode { get { return new Setting("8", ApplicationMode.None); } }
         public Setting PersonalCodeCandidate { get { return new Setting("9", string.Empty); } }
         public Setting AppRunCounter { get { return new Setting("10", 0); } }
 
@@ -127,7 +126,7 @@ namespace VELLATIA.BL.Static.ResourceClasses
         public Setting SALastSynchronizedFrame { get { return new Setting("44", 0L); } }
         public Setting SANeedsCurrentFrameSync { get { return new Setting("44b", false); } }
 
-        public Setting ApplicationUnits { get { return new Setting("45", VELLATIA.Models.ApplicationUnits.Kilometric); } }
+        public Setting ApplicationUnits { get { return new Setting("45", VELLATIA.Models.ApplicationUnits.Metric); } }
 
         public Setting UniqueDeviceId { get { return new Setting("48", string.Empty); } }
 
