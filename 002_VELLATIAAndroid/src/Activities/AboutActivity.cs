@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Adapters.Android.Extensions;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
@@ -9,9 +8,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using VELLATIA.Adapters;
-using VELLATIA.Adapters.Android.NavigationService;
-using VELLATIA.Adapters.Android.Logging;
-using VELLATIA.Support;
+using static VELLATIA.Adapters.Android.NavigationService;
 using VELLATIA.VM;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Helpers;

@@ -2,7 +2,7 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using VELLATIA.Adapters.Android.NavigationService;
+using static VELLATIA.Adapters.Android.NavigationService;
 using GalaSoft.MvvmLight.Helpers;
 using VELLATIA.VM;
 using System.Collections.Generic;

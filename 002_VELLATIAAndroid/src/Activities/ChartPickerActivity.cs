@@ -6,7 +6,7 @@ using VELLATIA.VM;
 using VELLATIA.Models;
 using GalaSoft.MvvmLight.Ioc;
 using VELLATIA.Adapters;
-using VELLATIA.Adapters.Android.NavigationService;
+using static VELLATIA.Adapters.Android.NavigationService;
 using VELLATIA.BL.Static;
 using GalaSoft.MvvmLight.Helpers;
 using VELLATIA.Android;
@@ -158,11 +158,11 @@ namespace VELLATIA.Android.Activities
                 };
             }
 
-            _bindings.Add(this.SetBinding(() => Vm.ApplicationMode).ConvertSourceToTarget(mode => mode == ApplicationMode.GPS ? ViewStates.Visible : ViewStates.Gone, () => GpsModeHelperText.Visibility));
+            _bindings.Add(this.SetBinding(() => Vm.ApplicationMode, () => GpsModeHelperText.Visibility).ConvertSourceToTarget(mode => mode == ApplicationMode.GPS ? ViewStates.Visible : ViewStates.Gone));
             // Only one speed button is visible at a time. A mode that is neither GPS nor OBD hides
             // both.
-            _bindings.Add(this.SetBinding(() => Vm.ApplicationMode).ConvertSourceToTarget(mode => mode.IsOBD() ? ViewStates.Visible : ViewStates.Gone, () => SpeedFieldPickerButton.Visibility));
-            _bindings.Add(this.SetBinding(() => Vm.ApplicationMode).ConvertSourceToTarget(mode => mode == ApplicationMode.GPS ? ViewStates.Visible : ViewStates.Gone, () => SpeedGpsFieldPickerButton.Visibility));
+            _bindings.Add(this.SetBinding(() => Vm.ApplicationMode, () => SpeedFieldPickerButton.Visibility).ConvertSourceToTarget(mode => mode.IsOBD() ? ViewStates.Visible : ViewStates.Gone));
+            _bindings.Add(this.SetBinding(() => Vm.ApplicationMode, () => SpeedGpsFieldPickerButton.Visibility).ConvertSourceToTarget(mode => mode == ApplicationMode.GPS ? ViewStates.Visible : ViewStates.Gone));
 
             ButtonActionBarClose.SetCommand("Click", Vm.GoBackCommand);
         }

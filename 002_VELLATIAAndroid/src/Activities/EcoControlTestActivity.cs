@@ -4,7 +4,7 @@ using Android.Views;
 using Android.Widget;
 using VELLATIA.Adapters;
 using VELLATIA.Adapters.Android;
-using VELLATIA.Adapters.Android.NavigationService;
+using static VELLATIA.Adapters.Android.NavigationService;
 using VELLATIA.Android.UILogic.CustomComponents;
 using GalaSoft.MvvmLight.Ioc;
 using View = Android.Views.View;

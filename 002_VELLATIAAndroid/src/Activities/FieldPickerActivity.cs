@@ -1,5 +1,5 @@
 using Android.App;
-using VELLATIA.Adapters.Android.NavigationService;
+using static VELLATIA.Adapters.Android.NavigationService;
 using System.Collections.Generic;
 using VELLATIA.VM;
 using VELLATIA.Models;

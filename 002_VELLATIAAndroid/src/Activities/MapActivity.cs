@@ -5,17 +5,12 @@ using Android.Graphics;
 using Android.OS;
 using Android.Util;
 using Android.Widget;
-using Com.Skobbler.Ngx;
-using Com.Skobbler.Ngx.Map;
-using Com.Skobbler.Ngx.Navigation;
-using Com.Skobbler.Ngx.Routing;
-using Com.Skobbler.Ngx.Sdktools.Download;
 using Java.Lang;
 using VELLATIA.VM;
 using GalaSoft.MvvmLight.Ioc;
 using VELLATIA.Adapters;
 using VELLATIA.Android.UILogic.CustomComponents;
-using VELLATIA.Adapters.Android.NavigationService;
+using static VELLATIA.Adapters.Android.NavigationService;
 
 namespace VELLATIA.Android.Activities
 {

@@ -16,20 +16,15 @@ using GalaSoft.MvvmLight.Ioc;
 using System.ComponentModel;
 using VELLATIA.Models;
 using VELLATIA.BL.Classes;
-using VELLATIA.BL.Helpers;
 using GalaSoft.MvvmLight.Messaging;
-using Android.Text;
 using VELLATIA.BL.Static;
 using static VELLATIA.BL.Classes.ApplicationModeExtensions;
 using VELLATIA.LocalizedResources.Resources;
-using Android.Text.Style;
 using VELLATIA.Adapters;
 using VELLATIA.VM;
-using VELLATIA.Android.UILogic.UIHelpers;
-using VELLATIA.BL.Static.Resources;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
 using static VELLATIA.VM.StartViewModel;
-using VELLATIA.Android.UILogic.OBDHelper;
 
 
 namespace VELLATIA.Android.Activities

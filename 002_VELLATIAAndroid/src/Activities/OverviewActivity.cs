@@ -3,10 +3,9 @@ using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using Android.Views;
-using Android.Views.InputMethods;
 using Android.Widget;
 using VELLATIA.Adapters;
-using VELLATIA.Adapters.Android.NavigationService;
+using static VELLATIA.Adapters.Android.NavigationService;
 using VELLATIA.BL.Classes;
 using VELLATIA.BL.Static;
 using VELLATIA.LocalizedResources.Resources;
@@ -17,9 +16,9 @@ using GalaSoft.MvvmLight.Helpers;
 using GalaSoft.MvvmLight.Ioc;
 using System.Collections.Generic;
 using System.Linq;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.Android.UILogic;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 
 namespace VELLATIA.Android.Activities
 {

@@ -1,12 +1,10 @@
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
-using Android.Support.V4.Content;
 using Android.Views;
 using Android.Widget;
 using VELLATIA.Adapters.Android;
-using VELLATIA.Adapters.Android.Logging;
-using VELLATIA.Adapters.Android.NavigationService;
+using static VELLATIA.Adapters.Android.NavigationService;
 using VELLATIA.LocalizedResources.Resources;
 using GalaSoft.MvvmLight.Helpers;
 using GalaSoft.MvvmLight.Ioc;

@@ -11,11 +11,9 @@ using VELLATIA.VM;
 using GalaSoft.MvvmLight.Helpers;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
-using VELLATIA.Android.NavigationServices;
-using VELLATIA.Android.Manager;
-using VELLATIA.Adapters.Android.NavigationService;
-using VELLATIA.BL.Static.StaticClasses;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.Adapters.Android.NavigationService;
+using static VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.Adapters;
 
 namespace VELLATIA.Android.Activities

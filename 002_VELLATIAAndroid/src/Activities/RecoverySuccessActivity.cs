@@ -1,7 +1,7 @@
 using Android.App;
 using Android.OS;
 using Android.Widget;
-using VELLATIA.Adapters.Android.NavigationService;
+using static VELLATIA.Adapters.Android.NavigationService;
 using VELLATIA.VM;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Helpers;

@@ -13,7 +13,7 @@ using VELLATIA.Models;
 using VELLATIA.Android.UILogic;
 using Binding = GalaSoft.MvvmLight.Helpers.Binding;
 using GalaSoft.MvvmLight.Command;
-using VELLATIA.Adapters.Android.NavigationService;
+using static VELLATIA.Adapters.Android.NavigationService;
 using Android.Views;
 using VELLATIA.LocalizedResources.Resources;
 
@@ -64,7 +64,7 @@ namespace VELLATIA.Android.Activities
 		/// activity.
 		/// </summary>
 		public SettingsAccountViewModel Vm {
-			get { return VELLATIA.App.Locator.SettingsAccount; }
+			get { return App.Locator.SettingsAccount; }
 		}
 
 		void InitializeBindings()

@@ -8,11 +8,9 @@ using Android.Views;
 using Android.Widget;
 using GalaSoft.MvvmLight.Helpers;
 using VELLATIA.VM;
-using VELLATIA.Adapters.Android.NavigationService;
-using VELLATIA.Adapters.Android.Extensions;
+using static VELLATIA.Adapters.Android.NavigationService;
 using GalaSoft.MvvmLight.Ioc;
 using VELLATIA.Adapters;
-using VELLATIA.Adapters.Android.Logging;
 
 namespace VELLATIA.Android.Activities
 {

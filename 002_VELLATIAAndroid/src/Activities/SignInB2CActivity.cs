@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Adapters.Android.Extensions;
 using Android.App;
 using Android.Content.PM;
 using Android.Graphics;
@@ -8,12 +7,10 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using VELLATIA.Adapters;
-using VELLATIA.Adapters.Android.NavigationService;
+using static VELLATIA.Adapters.Android.NavigationService;
 using VELLATIA.VM;
 using GalaSoft.MvvmLight.Helpers;
-using Android.Views.InputMethods;
 using GalaSoft.MvvmLight.Ioc;
-using VELLATIA.Adapters.Android.Logging;
 
 namespace VELLATIA.Android.Activities
 {

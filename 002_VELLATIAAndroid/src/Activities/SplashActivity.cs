@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Threading.Tasks;
-using Adapters.Android.Extensions;
 using Android.App;
 using Android.Content.PM;
 using Android.Graphics;
@@ -9,8 +8,7 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using VELLATIA.Adapters.Android.Logging;
-using VELLATIA.Adapters.Android.NavigationService;
+using static VELLATIA.Adapters.Android.NavigationService;
 using VELLATIA.Models;
 using LocalyticsXamarin.Android;
 

@@ -7,7 +7,7 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 using VELLATIA.Adapters;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.VM;
 using GalaSoft.MvvmLight.Ioc;
 using Java.Interop;
