@@ -17,6 +17,7 @@ using VELLATIA.Adapters;
 using Debug = System.Diagnostics.Debug;
 using CommonServiceLocator;
 using VELLATIA.Models;
+using TimeoutException = VELLATIA.Models.CustomExceptions.TimeoutException;
 
 namespace VELLATIA.VM
 {
@@ -768,8 +769,8 @@ namespace VELLATIA.VM
             var routeStarted = RouteManager.NewRouteStarted;
 
             var response = await StaticClasses.MessageBox.Show(AppResources.DeleteVehiclePagePopupHeader, AppResources.DeleteVehiclePagePopupContent, AppResources.DeleteVehiclePagePopupCancel, AppResources.DeleteVehiclePagePopupDelete);
-            // Deletion goes ahead for every result except SecondButton.
-            if (response.Button != GlobalMessageBoxResult.SecondButton)
+            // Deletion goes ahead only for the second button, Delete.
+            if (response.Button == 2)
             {
                 ProgressBarVisibility = true;
                 var deleteResult = await _vehicleDataProvider.RemoveVehicle(_currentCar);

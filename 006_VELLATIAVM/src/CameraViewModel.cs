@@ -430,7 +430,7 @@ namespace VELLATIA.VM
         {
             this.ControlInstance().ClearBrush();
 
-            ICameraControlAdapter instance = this._controlInjector.TakeOffInstance<ICameraControlAdapter>();
+            ICameraControlAdapter instance = (ICameraControlAdapter)this._controlInjector.TakeOffInstance<ICameraControlAdapter>();
 
             // The size mode is written to both the returned control and this view model so IsLarge
             // stays in step with UpdateSize.
@@ -466,7 +466,7 @@ namespace VELLATIA.VM
 
         private ICameraControlAdapter ControlInstance()
         {
-            return _controlInjector.GetInstance<ICameraControlAdapter>();
+            return (ICameraControlAdapter)_controlInjector.GetInstance<ICameraControlAdapter>();
         }
 
         /// <summary>

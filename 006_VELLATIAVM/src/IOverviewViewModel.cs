@@ -34,11 +34,5 @@ namespace VELLATIA.VM
 		/// Asynchronous so statistics can be loaded when the screen is shown.
 		/// </summary>
 		Task NavigatedTo();
-
-		string TripStartingDate { get; }
-
-		string TripStartingDateTime { get; }
-
-		string TripEndingDateTime { get; }
 	}
 }

@@ -243,7 +243,7 @@ namespace VELLATIA.VM
 					// Button 1 is the first extra button passed to Show, Settings here; any other
 					// result just closes the box.
 					if (r.Button == 1)
-						Static.StaticClasses.Navigation.NavigateToSettings();
+						Static.StaticClasses.Navigation.NavigateToSettings(SystemPages.OverallSettings);
 				}
 			}
 			else if (result == LocalizedResources.Resources.AppResources.MessageBoxAccountFoundTitle)

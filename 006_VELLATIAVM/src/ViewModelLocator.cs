@@ -47,7 +47,7 @@ namespace VELLATIA.VM
 		{
 			// Must run before any registration or lookup, since every view model property resolves
 			// through ServiceLocator.Current.
-			ServiceLocator.SetLocatorProvider(() => SimpleIoc.Default);
+			ServiceLocator.SetLocatorProvider(() => new SimpleIocServiceLocator());
 
 			//register by application model
 			if(ApplicationConfiguration.ApplicationModel == ApplicationModel.B2B)
