@@ -12,9 +12,8 @@ namespace VELLATIA.Models.CustomExceptions
 	public class NoBluetoothOrBrokenException : Exception
 	{
         /// <summary>
-        /// Only a message-and-inner constructor exists, so callers must always pass an inner
-        /// exception, even if null.
+        /// The inner exception is optional.
         /// </summary>
-        public NoBluetoothOrBrokenException(string message, Exception inner) : base(message, inner) { }
+        public NoBluetoothOrBrokenException(string message, Exception inner = null) : base(message, inner) { }
 	}
 }
