@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using VELLATIA.Adapters.Android.Interfaces;
 using VELLATIA.BL.Classes;
-using VELLATIA.BL.Static.Resources;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
 
 namespace VELLATIA.Adapters.Android
 {
@@ -58,7 +58,7 @@ namespace VELLATIA.Adapters.Android
         public void HandleOnStart()
         {
             _eventsSequence.Add(OnStart);
-            Logger.Append(EventsSequenceString, LogLevel.Error);
+            Logger.Append(EventsSequenceString, LogLevel.Exception);
         }
 
         public void HandleOnStop()
@@ -72,7 +72,7 @@ namespace VELLATIA.Adapters.Android
                 _eventsSequence[eventsCount - 3] == OnStart && _eventsSequence[eventsCount - 2] == OnWindowFocusChangedTrue &&
                 _eventsSequence[eventsCount - 1] == OnWindowFocusChangedFalse)
             {
-                Logger.Append("Back nie wychodzi z appki", LogLevel.Error);
+                Logger.Append("Back nie wychodzi z appki", LogLevel.Exception);
                 ShowToast("Back nie wychodzi z appki");
                 _eventsSequence.Clear();
             }
@@ -83,13 +83,13 @@ namespace VELLATIA.Adapters.Android
                 {
                     _applicationLaunched?.Invoke(this, new ApplicationLaunchedEventArgs() { FirstRun = true });
                     _firstTimeLaunched = false;
-                    Logger.Append("Launched FirstTime", LogLevel.Error);
+                    Logger.Append("Launched FirstTime", LogLevel.Exception);
                     ShowToast("Launched FirstTime");
                 }
                 else
                 {
                     _applicationLaunched?.Invoke(this, new ApplicationLaunchedEventArgs() { FirstRun = false });
-                    Logger.Append("Launched not FirstTime", LogLevel.Error);
+                    Logger.Append("Launched not FirstTime", LogLevel.Exception);
                     ShowToast("Launched not FirstTime");
                 }
                 _eventsSequence.Clear();
@@ -99,38 +99,38 @@ namespace VELLATIA.Adapters.Android
             {
                 _backExited = true;
                 _applicationInBackground?.Invoke(this, EventArgs.Empty);
-                Logger.Append("Back wychodzi z appki", LogLevel.Error);
+                Logger.Append("Back wychodzi z appki", LogLevel.Exception);
                 ShowToast("Back wychodzi z appki");
                 _eventsSequence.Clear();
             }
             else if (eventsCount >= 1 && _eventsSequence[eventsCount - 1] == OnWindowFocusChangedFalse && !_eventsSequence.Contains(Navigating))
             {
                 _applicationInBackground?.Invoke(this, EventArgs.Empty);
-                Logger.Append("Background", LogLevel.Error);
+                Logger.Append("Background", LogLevel.Exception);
                 ShowToast("Background");
                 _eventsSequence.Clear();
             }
             else if (_eventsSequence.Contains(Navigating))
             {
-                Logger.Append("Navigated, Do not clear", LogLevel.Error);
+                Logger.Append("Navigated, Do not clear", LogLevel.Exception);
                 _eventsSequence.Clear();
-                Logger.Append(EventsSequenceString, LogLevel.Error);
+                Logger.Append(EventsSequenceString, LogLevel.Exception);
             }
             else
             {
                 // OnStop is kept as the only entry so a following focus loss can match the OnStop,
                 // focus-lost background pattern.
-                Logger.Append("Clear only", LogLevel.Error);
+                Logger.Append("Clear only", LogLevel.Exception);
                 _eventsSequence.Clear();
                 _eventsSequence.Add(OnStop);
-                Logger.Append(EventsSequenceString, LogLevel.Error);
+                Logger.Append(EventsSequenceString, LogLevel.Exception);
             }
         }
 
         public void HandleGoBack()
         {
             _eventsSequence.Add(OnBackPressed);
-            Logger.Append(EventsSequenceString, LogLevel.Error);
+            Logger.Append(EventsSequenceString, LogLevel.Exception);
         }
 
         public void HandleOnWindowFocusChanged(bool hasFocus)
@@ -138,12 +138,12 @@ namespace VELLATIA.Adapters.Android
             if (hasFocus)
             {
                 _eventsSequence.Add(OnWindowFocusChangedTrue);
-                Logger.Append(EventsSequenceString, LogLevel.Error);
+                Logger.Append(EventsSequenceString, LogLevel.Exception);
             }
             else
             {
                 _eventsSequence.Add(OnWindowFocusChangedFalse);
-                Logger.Append(EventsSequenceString, LogLevel.Error);
+                Logger.Append(EventsSequenceString, LogLevel.Exception);
             }
 
             // The count is read after the append, so the newest entry is the focus change just
@@ -155,7 +155,7 @@ namespace VELLATIA.Adapters.Android
             if (eventsCount >= 2 && _eventsSequence[eventsCount - 2] == OnStop && _eventsSequence[eventsCount - 1] == OnWindowFocusChangedFalse && !_eventsSequence.Contains(Navigating) && !_eventsSequence.Contains(OnBackPressed))
             {
                 _applicationInBackground?.Invoke(this, EventArgs.Empty);
-                Logger.Append("Background", LogLevel.Error);
+                Logger.Append("Background", LogLevel.Exception);
                 ShowToast("Background");
                 _eventsSequence.Clear();
             }
@@ -165,20 +165,20 @@ namespace VELLATIA.Adapters.Android
                 {
                     _applicationLaunched?.Invoke(this, new ApplicationLaunchedEventArgs() { FirstRun = true });
                     _firstTimeLaunched = false;
-                    Logger.Append("Launched FirstTime", LogLevel.Error);
+                    Logger.Append("Launched FirstTime", LogLevel.Exception);
                     ShowToast("Launched FirstTime");
                 }
                 else if (_backExited)
                 {
                     _applicationLaunched?.Invoke(this, new ApplicationLaunchedEventArgs() { FirstRun = false });
                     _backExited = false;
-                    Logger.Append("Launched not FirstTime", LogLevel.Error);
+                    Logger.Append("Launched not FirstTime", LogLevel.Exception);
                     ShowToast("Launched not FirstTime");
                 }
                 else
                 {
                     _applicationActivated?.Invoke(this, EventArgs.Empty);
-                    Logger.Append("Activated", LogLevel.Error);
+                    Logger.Append("Activated", LogLevel.Exception);
                     ShowToast("Activated");
                 }
 
@@ -186,7 +186,7 @@ namespace VELLATIA.Adapters.Android
             }
             else if (eventsCount >= 2 && _eventsSequence[eventsCount - 2] == OnWindowFocusChangedFalse && _eventsSequence[eventsCount - 1] == OnWindowFocusChangedTrue && !_eventsSequence.Contains(Navigating) && !_eventsSequence.Contains(OnBackPressed))
             {
-                Logger.Append("Long Hardware On&Off / Bar top  On&Off / Popup On&Off", LogLevel.Error);
+                Logger.Append("Long Hardware On&Off / Bar top  On&Off / Popup On&Off", LogLevel.Exception);
                 ShowToast("Long Hardware On&Off / Bar top  On&Off / Popup On&Off");
                 _eventsSequence.Clear();
             }
@@ -195,7 +195,7 @@ namespace VELLATIA.Adapters.Android
         public void HandleOnNavigate()
         {
             _eventsSequence.Add(Navigating);
-            Logger.Append(EventsSequenceString, LogLevel.Error);
+            Logger.Append(EventsSequenceString, LogLevel.Exception);
         }
 
         // For test purposes

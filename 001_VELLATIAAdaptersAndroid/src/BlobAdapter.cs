@@ -3,10 +3,11 @@ using System.Threading.Tasks;
 using VELLATIA.Adapters.Android.Interfaces;
 using VELLATIA.BL.Classes;
 using VELLATIA.BL.Interfaces;
-using VELLATIA.BL.Static.Resources;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
 using Microsoft.WindowsAzure.Storage;
 using Microsoft.WindowsAzure.Storage.Blob;
+using LogLevel = VELLATIA.BL.Classes.LogLevel;
 using System;
 
 namespace VELLATIA.Adapters.Android
@@ -72,13 +73,13 @@ namespace VELLATIA.Adapters.Android
 
             try
             {
-                Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Trying to get " + foldername + " folder.", LogLevel.Error);
+                Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Trying to get " + foldername + " folder.", LogLevel.Exception);
                 folder = await _applicationDataAdapter.CurrentLocalFolderGetFolderAsync(foldername);
-                Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Success.", LogLevel.Error);
+                Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Success.", LogLevel.Exception);
             }
             catch
             {
-                Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Failed, folder does not exist.", LogLevel.Error);
+                Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Failed, folder does not exist.", LogLevel.Exception);
                 return true;
             }
 
@@ -89,15 +90,15 @@ namespace VELLATIA.Adapters.Android
             IStorageFileAdapter file;
             try
             {
-                Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Trying to get " + filename + " file.", LogLevel.Error);
+                Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Trying to get " + filename + " file.", LogLevel.Exception);
                 // The file fetched is always FileNames.DataPackages; filename only affects the
                 // uploaded name and log text.
                 file = await folder.GetFileAsync(FileNames.DataPackages);
-                Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Success.", LogLevel.Error);
+                Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Success.", LogLevel.Exception);
             }
             catch
             {
-                Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Failed, file does not exist.", LogLevel.Error);
+                Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Failed, file does not exist.", LogLevel.Exception);
                 file = null;
             }
 
@@ -105,13 +106,13 @@ namespace VELLATIA.Adapters.Android
             {
                 using (Stream fileStream = await file.OpenStreamForRead())
                 {
-                    Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Trying to compress the file.", LogLevel.Error);
+                    Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Trying to compress the file.", LogLevel.Exception);
                     Stream fileResultStream = _zipper.Compress(fileStream, newFilename + ".txt");
-                    Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Trying to upload the file.", LogLevel.Error);
+                    Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Trying to upload the file.", LogLevel.Exception);
                     // The upload result is ignored, so "Upload success" is logged and true
                     // returned even when the upload failed.
                     await SendFile(fileResultStream, newFilename + ".zip", containerName, connectionString);
-                    Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Upload success.", LogLevel.Error);
+                    Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Upload success.", LogLevel.Exception);
                 }
 
                 return true;

@@ -3,17 +3,19 @@ using System.Collections.Generic;
 using System.Diagnostics.Contracts;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Bluetooth;
 using Android.Content;
 using Android.Runtime;
 using VELLATIA.BL.Static.Extensions;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.Models;
 using VELLATIA.Models.CustomExceptions;
 using GalaSoft.MvvmLight.Views;
 using Java.Lang;
+using Java.Util;
 using AndroidBluetoothAdapter = Android.Bluetooth.BluetoothAdapter;
 using Exception = System.Exception;
 using String = System.String;
@@ -59,9 +61,41 @@ namespace VELLATIA.Adapters.Android
             return String.Empty;
         }
 
+        /// <summary>
+        ///     Opens the RFCOMM serial link (Serial Port Profile) to the paired device and the reader and
+        ///     writer on its streams. Any failure closes what was opened and gives false.
+        /// </summary>
+        /// <param name="timeout">timeout in ms for connecting, 0 for none.</param>
+        public async Task<bool> InitalizeConnectionAsync(BluetoothDeviceInfo device, int timeout = 0)
+        {
+            CloseConnection();
+            try
+            {
+                _socket = _adapter.GetRemoteDevice(device.HostAddress).CreateRfcommSocketToServiceRecord(UUID.FromString(_remoteServiceName));
+                var connecting = Task.Run(() => _socket.Connect());
+                await (timeout > 0 ? connecting.TimeoutAfter(timeout) : connecting);
+
+                // One byte per character, so the smart adapter's binary frames pass through the
+                // string reads unchanged.
+                _streamReader = new StreamReader(_socket.InputStream, Encoding.Latin1, false);
+                _streamWriter = new StreamWriter(_socket.OutputStream, Encoding.Latin1);
+                _pendingRead = null;
+                _connectedDevice = device;
+                _isConnected = true;
+                Logger.Append("[BluetoothAdapter:InitalizeConnectionAsync] connected to " + device.DisplayName);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Logger.Append("[BluetoothAdapter:InitalizeConnectionAsync] failed", ex);
+                CloseConnection();
+                return false;
+            }
+        }
+
         public Task<BluetoothResult> ReadUntilAsync(int timeoutMs, char delimeter)
         {
-            throw new NotImplementedException();
+            return Task.Run(() => ReadUntil(timeoutMs, delimeter));
         }
 
         public Task<BluetoothResult> ReadCharAsync(int timeoutMs)
@@ -69,9 +103,50 @@ namespace VELLATIA.Adapters.Android
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        ///     Reads up to and including the delimiter. When the time runs out or the link ends, the
+        ///     text read so far comes back marked as timed out.
+        /// </summary>
         public BluetoothResult ReadUntil(int timeoutMs, char delimeter)
         {
-            throw new NotImplementedException();
+            var text = new StringBuilder();
+            var deadline = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+            try
+            {
+                do
+                {
+                    var read = ReadWithin((int)(deadline - DateTime.UtcNow).TotalMilliseconds);
+                    if (read < 0)
+                    {
+                        return new BluetoothResult(text.ToString(), true);
+                    }
+                    text.Append((char)read);
+                }
+                while (text[text.Length - 1] != delimeter);
+            }
+            catch (System.TimeoutException)
+            {
+                return new BluetoothResult(text.ToString(), true);
+            }
+            return new BluetoothResult(text.ToString(), false);
+        }
+
+        private Task<int> _pendingRead;
+
+        /// <summary>
+        ///     One character (-1 at the end of the link). A read that outlasts its time is kept and
+        ///     handed to the next call, so no character is lost.
+        /// </summary>
+        private int ReadWithin(int timeoutMs)
+        {
+            _pendingRead = _pendingRead ?? Task.Run(() => _streamReader.Read());
+            if (!_pendingRead.Wait(System.Math.Max(timeoutMs, 0)))
+            {
+                throw new System.TimeoutException("reading by bluetooth timed out");
+            }
+            var read = _pendingRead.Result;
+            _pendingRead = null;
+            return read;
         }
 
         public bool IsConnected
@@ -145,7 +220,7 @@ namespace VELLATIA.Adapters.Android
             if (_adapter == null)
             {
                 Logger.Append("[BluetoothAdapter:RefreshStatus] No bluetooth module or it's broken");
-                throw new NoBluetoothOrBrokenException("No bluetooth module or it's broken");
+                throw new NoBluetoothOrBrokenException("No bluetooth module or it's broken", null);
             }
             try
             {
@@ -267,9 +342,12 @@ namespace VELLATIA.Adapters.Android
         }
 
 
+        /// <summary>
+        ///     Whether the link to the adapter is still open.
+        /// </summary>
         public bool Checkout(int timeoutMs)
         {
-            throw new NotImplementedException();
+            return _isConnected && _socket != null && _socket.IsConnected;
         }
 
 
@@ -296,7 +374,15 @@ namespace VELLATIA.Adapters.Android
 
         public BluetoothResult ReadByte(int timeoutMs)
         {
-            throw new System.NotImplementedException();
+            try
+            {
+                var read = ReadWithin(timeoutMs);
+                return read < 0 ? new BluetoothResult(0, true, false) : new BluetoothResult((byte)read, false, false);
+            }
+            catch (System.TimeoutException)
+            {
+                return new BluetoothResult(0, true, false);
+            }
         }
     }
 }

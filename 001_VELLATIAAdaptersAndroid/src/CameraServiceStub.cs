@@ -4,8 +4,6 @@ using Android.Graphics;
 using Android.Hardware;
 using Android.OS;
 using Java.Lang;
-using Java.Net;
-using Environment = Android.OS.Environment;
 
 namespace VELLATIA.Adapters.Android
 {

@@ -8,7 +8,7 @@ using Android.App;
 using System.IO;
 using Android.Content;
 using VELLATIA.Models.ApiModels;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 
 namespace VELLATIA.Adapters.Android
 {

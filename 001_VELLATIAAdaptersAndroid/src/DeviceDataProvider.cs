@@ -2,8 +2,8 @@ using VELLATIA.Models;
 
 using Android.Content;
 using Java.IO;
-using VELLATIA.BL.Static.StaticClasses;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.BL.Static;
 using Java.Interop;
 using Android;

@@ -2,11 +2,10 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.Locations;
-using Android.Nfc;
 using Android.OS;
 using Android.Runtime;
 
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.StaticClasses;
 using Java.Lang;
 using VELLATIA.Models;
 using System;

@@ -4,8 +4,8 @@ using System.Net;
 using System.Threading.Tasks;
 using VELLATIA.BL.Static;
 using VELLATIA.BL.Static.Extensions;
-using VELLATIA.BL.Static.Resources;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
 using VELLATIA.Models;
 using VELLATIA.Models.CustomExceptions;
 using Newtonsoft.Json;
@@ -55,7 +55,7 @@ namespace VELLATIA.Adapters.Android
             {
                 // A timeout alone cannot tell a dead link from a slow server, so the current
                 // connection type decides which exception is thrown.
-                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoConnection)
+                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoneDetected)
                 {
                     throw new NoInternetConnectionException("No internet connection or server is down.", ex);
                 }
@@ -77,7 +77,7 @@ namespace VELLATIA.Adapters.Android
             }
             catch (TimeoutException ex)
             {
-                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoConnection)
+                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoneDetected)
                 {
                     throw new NoInternetConnectionException("No internet connection or server is down.", ex);
                 }
@@ -101,7 +101,7 @@ namespace VELLATIA.Adapters.Android
             }
             catch (TimeoutException ex)
             {
-                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoConnection)
+                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoneDetected)
                 {
                     throw new NoInternetConnectionException("No internet connection or server is down.", ex);
                 }
@@ -123,7 +123,7 @@ namespace VELLATIA.Adapters.Android
             }
             catch (TimeoutException ex)
             {
-                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoConnection)
+                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoneDetected)
                 {
                     throw new NoInternetConnectionException("No internet connection or server is down.", ex);
                 }
@@ -147,7 +147,7 @@ namespace VELLATIA.Adapters.Android
             }
             catch (TimeoutException ex)
             {
-                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoConnection)
+                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoneDetected)
                 {
                     throw new NoInternetConnectionException("No internet connection or server is down.", ex);
                 }
@@ -173,7 +173,7 @@ namespace VELLATIA.Adapters.Android
             }
             catch (TimeoutException ex)
             {
-                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoConnection)
+                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoneDetected)
                 {
                     throw new NoInternetConnectionException("No internet connection or server is down.", ex);
                 }
@@ -207,7 +207,7 @@ namespace VELLATIA.Adapters.Android
             }
             catch (TimeoutException ex)
             {
-                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoConnection)
+                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoneDetected)
                 {
                     throw new NoInternetConnectionException("No internet connection or server is down.", ex);
                 }
@@ -288,7 +288,7 @@ namespace VELLATIA.Adapters.Android
             }
             catch (TimeoutException ex)
             {
-                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoConnection)
+                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoneDetected)
                 {
                     throw new NoInternetConnectionException("No internet connection or server is down.", ex);
                 }
@@ -316,7 +316,7 @@ namespace VELLATIA.Adapters.Android
             }
             catch (TimeoutException ex)
             {
-                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoConnection)
+                if (_internetConnectionTypeRecognizer.ConnectionType == InternetConnectionType.NoneDetected)
                 {
                     throw new NoInternetConnectionException("No internet connection or server is down.", ex);
                 }

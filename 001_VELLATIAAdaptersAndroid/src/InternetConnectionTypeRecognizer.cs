@@ -39,14 +39,14 @@ namespace VELLATIA.Adapters.Android
                     NetworkInfo networkInfo = _connectivityManager.ActiveNetworkInfo;
                     if (networkInfo == null)
                     {
-                        this.ConnectionType = InternetConnectionType.NoConnection;
+                        this.ConnectionType = InternetConnectionType.NoneDetected;
                     }
                     else
                     {
                         switch (networkInfo.Type)
                         {
                             case ConnectivityType.Wifi:
-                                this.ConnectionType = InternetConnectionType.Wifi;
+                                this.ConnectionType = InternetConnectionType.WiFi;
                                 break;
                             case ConnectivityType.Mobile:
                             case ConnectivityType.MobileMms:
@@ -59,10 +59,10 @@ namespace VELLATIA.Adapters.Android
                             case ConnectivityType.Vpn:
                                 // Every non-WiFi network type, including Ethernet, VPN and Dummy,
                                 // is reported as Mobile.
-                                this.ConnectionType = InternetConnectionType.Mobile;
+                                this.ConnectionType = InternetConnectionType.DataConnection;
                                 break;
                             default:
-                                this.ConnectionType = InternetConnectionType.NoConnection;
+                                this.ConnectionType = InternetConnectionType.NoneDetected;
                                 break;
                         }
                     }
@@ -74,14 +74,14 @@ namespace VELLATIA.Adapters.Android
                 NetworkInfo networkInfo = _connectivityManager.ActiveNetworkInfo;
                 if (networkInfo == null)
                 {
-                    this.ConnectionType = InternetConnectionType.NoConnection;
+                    this.ConnectionType = InternetConnectionType.NoneDetected;
                 }
                 else
                 {
                     switch (networkInfo.Type)
                     {
                         case ConnectivityType.Wifi:
-                            this.ConnectionType = InternetConnectionType.Wifi;
+                            this.ConnectionType = InternetConnectionType.WiFi;
                             break;
                         case ConnectivityType.Mobile:
                         case ConnectivityType.MobileMms:
@@ -92,10 +92,10 @@ namespace VELLATIA.Adapters.Android
                         case ConnectivityType.Dummy:
                         case ConnectivityType.Ethernet:
                         case ConnectivityType.Vpn:
-                            this.ConnectionType = InternetConnectionType.Mobile;
+                            this.ConnectionType = InternetConnectionType.DataConnection;
                             break;
                         default:
-                            this.ConnectionType = InternetConnectionType.NoConnection;
+                            this.ConnectionType = InternetConnectionType.NoneDetected;
                             break;
                     }
                 }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using VELLATIA.BL.Classes;
-using VELLATIA.BL.Static.Resources;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
 using LocalyticsXamarin.Android;
 
 namespace VELLATIA.Adapters.Android
@@ -20,7 +20,7 @@ namespace VELLATIA.Adapters.Android
             // Null or empty page names are logged as a warning and never sent to Localytics.
             if (string.IsNullOrEmpty(pageName))
             {
-                Logger.Append("[LocalyticsInsightsProvider:Navigation] tried to add empty string", LogLevel.Warning);
+                Logger.Append("[LocalyticsInsightsProvider:Navigation] tried to add empty string", LogLevel.WrongBehavior);
                 return;
             }
 

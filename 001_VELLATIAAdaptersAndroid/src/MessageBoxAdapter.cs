@@ -2,10 +2,8 @@ using System;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
-using VELLATIA.BL.AdaptersInterfaces;
-using VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.Resources;
 using VELLATIA.Models;
-using GalaSoft.MvvmLight.Threading;
 using GalaSoft.MvvmLight.Views;
 
 namespace VELLATIA.Adapters.Android
@@ -45,7 +43,7 @@ namespace VELLATIA.Adapters.Android
 
             // No dialog can be shown while the app is starting or terminating, so NotSet comes
             // back at once.
-            if (_applicationState == ApplicationState.Terminating || _applicationState == ApplicationState.Starting)
+            if (_applicationState == ApplicationState.Closing || _applicationState == ApplicationState.Starting)
             {
                 return new GlobalMessageBoxResult(MessageBoxResultEnum.NotSet, false);
             }

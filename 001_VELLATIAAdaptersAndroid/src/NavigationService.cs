@@ -196,17 +196,17 @@ namespace VELLATIA.Adapters.Android
 
         public void NavigateToSettings(SystemPages item)
         {
-            if (item == SystemPages.BtSettings)
+            if (item == SystemPages.BluetoothSettings)
             {
                 var intent = new Intent(Settings.ActionBluetoothSettings);
                 ActivityBase.CurrentActivity.StartActivity(intent);
             }
-            else if (item == SystemPages.GpsSettings)
+            else if (item == SystemPages.LocationSettigs)
             {
                 var intent = new Intent(Settings.ActionLocationSourceSettings);
                 ActivityBase.CurrentActivity.StartActivity(intent);
             }
-            else if (item == SystemPages.SettingsApp)
+            else if (item == SystemPages.OverallSettings)
             {
                 var intent = new Intent(Settings.ActionSettings);
                 ActivityBase.CurrentActivity.StartActivity(intent);

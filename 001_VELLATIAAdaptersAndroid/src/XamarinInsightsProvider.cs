@@ -1,7 +1,8 @@
 using System.Collections.Generic;
-using VELLATIA.BL.Static.Resources;
-using VELLATIA.BL.Static.StaticClasses;
+using static VELLATIA.BL.Static.Resources;
+using static VELLATIA.BL.Static.StaticClasses;
 using Xamarin;
+using Insights = Xamarin.Insights;
 
 namespace VELLATIA.Adapters.Android
 {

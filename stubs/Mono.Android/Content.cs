@@ -115,7 +115,15 @@ namespace Android.Content
             return this;
         }
 
-        public override string ToString() => Component != null ? Component.FullName : Action + (Data != null ? " " + Data : "");
+        public Intent SetDataAndType(Android.Net.Uri uri, string type)
+        {
+            Type = type;
+            return SetData(uri);
+        }
+
+        internal string Type { get; private set; }
+
+        public override string ToString() => Component != null ? Component.FullName : Action + (Data != null ? " " + Data : "") + (Type != null ? " " + Type : "");
     }
 
     public class IntentFilter : Java.Lang.Object
