@@ -251,7 +251,8 @@ namespace VELLATIA.Adapters.Android
                 {
                     // Only ConnectFailure is treated as offline here, while GetSpecificException
                     // also includes NameResolutionFailure.
-                    if (webException.Response == null && webException.Status == WebExceptionStatus.ConnectFailure)
+                    if (webException.Response == null && (webException.Status == WebExceptionStatus.ConnectFailure ||
+                        webException.InnerException is System.Net.Http.HttpRequestException))
                     {
                         throw new NoInternetConnectionException("No internet connection or server is down.",
                             webException);
@@ -341,8 +342,10 @@ namespace VELLATIA.Adapters.Android
             {
                 if (webException.Response == null)
                 {
+                    // A refused connection can also arrive as a failed request with no response.
                     if (webException.Status == WebExceptionStatus.ConnectFailure ||
-                        webException.Status == WebExceptionStatus.NameResolutionFailure)
+                        webException.Status == WebExceptionStatus.NameResolutionFailure ||
+                        webException.InnerException is System.Net.Http.HttpRequestException)
                     {
                         return new NoInternetConnectionException("No internet connection or server is down.",
                             webException);

@@ -89,10 +89,6 @@ namespace GalaSoft.MvvmLight.Helpers
             return this;
         }
 
-        /// <summary>A binding of the same source to another target, through the converter.</summary>
-        public Binding<TSource, TNewTarget> ConvertSourceToTarget<TNewTarget>(Func<TSource, TNewTarget> convert, Expression<Func<TNewTarget>> targetPropertyExpression) =>
-            new Binding<TSource, TNewTarget>(_source, targetPropertyExpression, _mode, convert);
-
         /// <summary>Runs the action now and each time the source changes.</summary>
         public Binding<TSource, TTarget> WhenSourceChanges(Action callback)
         {
