@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Threading.Tasks;
+using VELLATIA.Adapters.Android;
+using VELLATIA.BL.Classes;
+using VELLATIA.BL.Mocks;
+using VELLATIA.BL.Static;
+using VELLATIA.Models.ApiModels;
+using VELLATIA.Models.CustomExceptions;
+using Xunit;
+using static VELLATIA.BL.Static.Resources;
+
+namespace VELLATIA.Tests.Api
+{
+    /// <summary>
+    /// The app's API client side (001 HttpClient under 003's connectors, 001 BlobAdapter) against the
+    /// ApiServer and azurite, started on free ports.
+    /// </summary>
+    [Collection("Core services")]
+    public class ApiConnectorTests : IClassFixture<Backend>, IDisposable
+    {
+        private readonly Backend _backend;
+        private readonly B2CApiConnector _b2c;
+        private readonly CommonApiConnector _common;
+
+        public ApiConnectorTests(Backend backend)
+        {
+            _backend = backend;
+            var http = new HttpClient(new InternetConnectionTypeRecognizerMock());
+            _b2c = new B2CApiConnector(http, null);
+            _common = new CommonApiConnector(http, null);
+        }
+
+        // Signs in as B2CUserAuthorizationProvider.LogIn does: the code is the candidate until ids arrive.
+        private async Task<IdsBatch> SignIn()
+        {
+            var code = await _b2c.GetPersonalCode(new GetPersonalCodeModel { Email = Backend.Email, Password = Backend.Password });
+            StaticClasses.Settings.Write(SettingsKeys.PersonalCodeCandidate, code);
+            var ids = await _b2c.SetPersonalCode(code);
+            StaticClasses.Settings.Write(SettingsKeys.DriverId, ids.Ids["driver"]);
+            return ids;
+        }
+
+        [Fact]
+        public async Task SignInGivesThePersonalCodeAndIdsAndAWrongPasswordIsRefused()
+        {
+            await Assert.ThrowsAsync<WrongCredentialsException>(() =>
+                _b2c.GetPersonalCode(new GetPersonalCodeModel { Email = Backend.Email, Password = "wrong" }));
+
+            var ids = await SignIn();
+
+            Assert.NotEqual(Guid.Empty, ids.Ids["person"]);
+            Assert.NotEqual(Guid.Empty, ids.Ids["company"]);
+            // The code now opens the driver's own data.
+            Assert.Empty(await _b2c.GetVehicles());
+            _backend.Api.WaitForLine("GET /Driver/" + ids.Ids["driver"] + "/Vehicles 200", TimeSpan.FromSeconds(5));
+        }
+
+        [Fact]
+        public async Task AFileUploadedThroughTheBlobAdapterArrives()
+        {
+            await SignIn();
+            var blobs = new BlobAdapter(new ApplicationDataAdapter(), new Zipper(), _common);
+            var name = "2026-01-01_" + Guid.NewGuid().ToString("N") + "_Android.txt";
+
+            Assert.True(await blobs.SendFile(new MemoryStream(Encoding.UTF8.GetBytes("log line")), name, "mobilelogs", null));
+
+            var sas = await _common.GetBlobSasUrl("mobilelogs");
+            var blob = sas.Insert(sas.IndexOf('?'), "/" + name);
+            using (var reader = new System.Net.Http.HttpClient())
+                Assert.Equal("log line", await reader.GetStringAsync(blob));
+        }
+
+        public void Dispose()
+        {
+            StaticClasses.Settings.Reset(SettingsKeys.PersonalCodeCandidate);
+            StaticClasses.Settings.Reset(SettingsKeys.DriverId);
+        }
+    }
+}
