@@ -52,7 +52,6 @@ namespace GalaSoft.MvvmLight.Helpers
     {
         private readonly Expression<Func<TSource>> _source;
         private readonly Func<TSource> _read;
-        private readonly BindingMode _mode;
         private readonly List<(INotifyPropertyChanged Owner, PropertyChangedEventHandler Handler)> _hooks = new List<(INotifyPropertyChanged, PropertyChangedEventHandler)>();
         private readonly List<(Func<object> Owner, string Name)> _path = new List<(Func<object>, string)>();
         private readonly Func<object> _targetOwner;
@@ -65,7 +64,6 @@ namespace GalaSoft.MvvmLight.Helpers
         {
             _source = source;
             _read = source.Compile();
-            _mode = mode;
             _convert = convert;
             for (var e = source.Body as MemberExpression; e != null; e = e.Expression as MemberExpression)
                 _path.Insert(0, (e.Expression == null ? () => null : Getter(e.Expression), e.Member.Name));

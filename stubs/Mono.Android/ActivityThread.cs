@@ -41,7 +41,7 @@ namespace Android.App
             public View View;
         }
 
-        /// <summary>A dialog showing: its title, message and the choices (list items, else buttons) in order.</summary>
+        /// <summary>A dialog showing: its title, message and choices (its list items, then its buttons) in order.</summary>
         public class DialogInfo
         {
             public string Title;
@@ -73,7 +73,8 @@ namespace Android.App
             else Post(action);
         }
 
-        /// <summary>Runs the function on the UI thread and waits for its result (exceptions are rethrown).</summary>
+        /// <summary>Runs the function on the UI thread and waits for its result (exceptions are rethrown); a UI thread
+        /// still busy after 30 s gives a TimeoutException.</summary>
         public static T Invoke<T>(Func<T> function)
         {
             if (IsUiThread) return function();
@@ -83,6 +84,7 @@ namespace Android.App
                 try { done.SetResult(function()); }
                 catch (Exception e) { done.SetException(e); }
             });
+            if (Task.WaitAny(new Task[] { done.Task }, TimeSpan.FromSeconds(30)) < 0) throw new TimeoutException("the UI thread did not answer within 30 s");
             return done.Task.GetAwaiter().GetResult();
         }
 
@@ -222,27 +224,29 @@ namespace Android.App
         {
             Title = s.Dialog.Title,
             Message = s.Dialog.Message,
-            Choices = s.Dialog.Items ?? s.Dialog.Buttons.Select(b => b.Text).ToArray()
+            Choices = (s.Dialog.Items ?? new string[0]).Concat(s.Dialog.Buttons.Select(b => b.Text)).ToArray()
         }).ToList());
 
-        /// <summary>Presses choice n of the newest dialog (its list item n, else its button n) and closes it.</summary>
+        /// <summary>Presses choice n of the newest dialog (as Dialogs lists them) and closes it.</summary>
         public static void AnswerDialog(int n) => Invoke(() =>
         {
             if (Shown.Count == 0) throw new InvalidOperationException("no dialog is showing");
             var dialog = Shown.Last().Dialog;
+            var items = dialog.Items?.Length ?? 0;
+            if (n < 0 || n >= items + dialog.Buttons.Count) throw new ArgumentOutOfRangeException(nameof(n), "the dialog has no choice " + n);
             CloseDialog(dialog);
-            if (dialog.Items != null) dialog.ItemHandler?.Invoke(dialog, new DialogClickEventArgs(dialog.Items.Length > n ? n : throw new ArgumentOutOfRangeException(nameof(n))));
-            else dialog.Buttons[n].Handler?.Invoke(dialog, new DialogClickEventArgs(dialog.Buttons[n].Which));
+            if (n < items) dialog.ItemHandler?.Invoke(dialog, new DialogClickEventArgs(n));
+            else dialog.Buttons[n - items].Handler?.Invoke(dialog, new DialogClickEventArgs(dialog.Buttons[n - items].Which));
         });
 
         // ---- the user's input ----
 
-        /// <summary>The Back key: closes a cancelable dialog, else goes to the activity on top.</summary>
+        /// <summary>The Back key: closes the dialog showing (pressing none of its choices), else goes to the activity on top.</summary>
         public static void Back() => Invoke(() =>
         {
             if (Shown.Count > 0)
             {
-                if (Shown.Last().Dialog.Cancelable) CloseDialog(Shown.Last().Dialog);
+                CloseDialog(Shown.Last().Dialog);
                 return;
             }
             Stack.LastOrDefault()?.OnBackPressed();

@@ -141,7 +141,6 @@ namespace Android.App
         internal readonly List<(string Text, int Which, EventHandler<DialogClickEventArgs> Handler)> Buttons = new List<(string, int, EventHandler<DialogClickEventArgs>)>();
         internal string[] Items;
         internal EventHandler<DialogClickEventArgs> ItemHandler;
-        internal bool Cancelable = true;
 
         /// <summary>The dialog has no views of its own here.</summary>
         public View FindViewById(int id) => null;
@@ -184,12 +183,6 @@ namespace Android.App
             {
                 _dialog.Items = items;
                 _dialog.ItemHandler = handler;
-                return this;
-            }
-
-            public Builder SetCancelable(bool cancelable)
-            {
-                _dialog.Cancelable = cancelable;
                 return this;
             }
 

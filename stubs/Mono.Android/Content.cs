@@ -25,16 +25,17 @@ namespace Android.Content
         public const string LocationService = "location";
         public const string TelephonyService = "phone";
 
-        private static readonly Lazy<string> DataDir = new Lazy<string>(() =>
-        {
-            var dir = Environment.GetEnvironmentVariable("ANDROID_DATA_DIR");
-            if (string.IsNullOrEmpty(dir)) return Directory.CreateTempSubdirectory("android-data-").FullName;
-            Directory.CreateDirectory(dir);
-            return Path.GetFullPath(dir);
-        });
+        private static readonly Lazy<string> TempDir = new Lazy<string>(() => Directory.CreateTempSubdirectory("android-data-").FullName);
 
         /// <summary>The app's private folder: $ANDROID_DATA_DIR, or a new temp folder when unset.</summary>
-        internal static string DataDirectory => DataDir.Value;
+        internal static string DataDirectory
+        {
+            get
+            {
+                var dir = Environment.GetEnvironmentVariable("ANDROID_DATA_DIR");
+                return string.IsNullOrEmpty(dir) ? TempDir.Value : Directory.CreateDirectory(dir).FullName;
+            }
+        }
 
         private static string FilesDir => Directory.CreateDirectory(Path.Combine(DataDirectory, "files")).FullName;
 
