@@ -1,7 +1,8 @@
 // Stand-in for the car behind the OBD-II adapter (a device; see README "ObdAdapter"): a small simulated
 // vehicle whose values are functions of the time since the adapter started. The engine runs all the time;
-// the car drives a 120 s cycle (0 km/h at t=0, 90 km/h at t=60, 0 again at t=120), the coolant warms up,
-// the fuel slowly falls and the position moves from the start point along a fixed heading.
+// the car drives a 72 s cycle (from 0 s accelerate to 60 km/h in 8 s, cruise at 50-70 km/h until 50 s,
+// brake to a stop at 62 s, idle until 72 s), the coolant warms up, the fuel slowly falls and the position
+// moves from the start point along a fixed heading.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -24,7 +25,29 @@ namespace ObdAdapter
         public double StartLat = 52.2297, StartLon = 21.0122;
         public const double HeadingDeg = 60;
 
-        public static double SpeedAt(double t) => 45 - 45 * Math.Cos(2 * Math.PI * t / 120);
+        public const double Cycle = 72;
+
+        public static double SpeedAt(double t)
+        {
+            var c = t % Cycle;
+            if (c < 8) return 7.5 * c;
+            if (c < 50) return 60 + 10 * Math.Sin(2 * Math.PI * (c - 8) / 21);
+            if (c < 62) return 5 * (62 - c);
+            return 0;
+        }
+
+        /// <summary>Kilometres driven from 0 to t (trapezoids of 0.05 s over the part cycle).</summary>
+        public static double DistanceKm(double t)
+        {
+            double Part(double end)
+            {
+                double sum = 0;
+                for (double c = 0; c < end; c += 0.05)
+                    sum += (SpeedAt(c) + SpeedAt(Math.Min(c + 0.05, end))) / 2 * (Math.Min(c + 0.05, end) - c);
+                return sum / 3600;
+            }
+            return Math.Floor(t / Cycle) * Part(Cycle) + Part(t % Cycle);
+        }
 
         public static double RpmAt(double t)
         {
@@ -38,7 +61,7 @@ namespace ObdAdapter
         public VehicleState At(double t)
         {
             var s = new VehicleState { T = t, Speed = Math.Round(SpeedAt(t)), Rpm = Math.Round(RpmAt(t)) };
-            var accel = 45 * 2 * Math.PI / 120 * Math.Sin(2 * Math.PI * t / 120) / 3.6;   // m/s²
+            var accel = (SpeedAt(t + 0.05) - SpeedAt(Math.Max(0, t - 0.05))) / 0.1 / 3.6;   // m/s²
             s.AccelX = accel / 9.81;
             s.Coolant = 90 - 70 * Math.Exp(-t / 300);
             s.Iat = 25 + 5 * (1 - Math.Exp(-t / 600));
@@ -55,7 +78,7 @@ namespace ObdAdapter
             s.O2Volts = Math.Clamp(0.45 - 20 * (s.Lambda - 1), 0.05, 0.9);
             s.Voltage = 14.2 + 0.1 * Math.Sin(t / 10);
             s.FuelPressure = 290 + s.Load;
-            s.DistanceKm = (45 * t - 45 * 120 / (2 * Math.PI) * Math.Sin(2 * Math.PI * t / 120)) / 3600;
+            s.DistanceKm = DistanceKm(t);
             var h = HeadingDeg * Math.PI / 180;
             s.Lat = StartLat + s.DistanceKm * Math.Cos(h) / 111.32;
             s.Lon = StartLon + s.DistanceKm * Math.Sin(h) / (111.32 * Math.Cos(StartLat * Math.PI / 180));
