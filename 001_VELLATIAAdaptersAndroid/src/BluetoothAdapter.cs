@@ -122,7 +122,8 @@ namespace VELLATIA.Adapters.Android
                     }
                     text.Append((char)read);
                 }
-                while (text[text.Length - 1] != delimeter);
+                // A binary reply, "COMMAND LENGTH BYTES", ends LENGTH bytes after its header; its bytes may hold the delimiter.
+                while (text[text.Length - 1] != delimeter || (text.ToString().Split(' ') is var words && words.Length > 2 && int.TryParse(words[1], out var length) && text.Length <= words[0].Length + words[1].Length + 2 + length));
             }
             catch (System.TimeoutException)
             {

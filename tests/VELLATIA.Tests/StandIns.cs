@@ -125,6 +125,12 @@ namespace VELLATIA.Tests
             return StandInProcess.Start("dotnet", "\"" + dll + "\" " + arguments, readyText);
         }
 
+        /// <summary>The ObdAdapter: an ELM327 and a smart adapter on the given ports; extra arguments such as --dtc.</summary>
+        public static StandInProcess ObdAdapter(int elmPort, int saPort, string arguments = "")
+        {
+            return Stub("ObdAdapter", "--elm " + elmPort + " --sa " + saPort + " " + arguments, "ObdAdapter ready");
+        }
+
         /// <summary>azurite's blob service (stubs/azurite, installed by npm ci) keeping its blobs in folder.</summary>
         public static StandInProcess Azurite(int port, string folder)
         {
