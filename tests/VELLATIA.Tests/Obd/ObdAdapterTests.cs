@@ -98,6 +98,8 @@ namespace VELLATIA.Tests.Obd
             Assert.Equal("OBDII", AutomaticConnectionProvider.AcceptedDevice.DisplayName);
             var rpm = await _obdManager.ImmediateRequest(OBDRequests.RPM);
             var speed = await _obdManager.ImmediateRequest(OBDRequests.Speed);
+            // The adapter's console lines come in order, and may come after its replies.
+            _adapter.WaitForLine("] 01 0D => ", TimeSpan.FromSeconds(5));
 
             Assert.Equal(new[] { "AT Z", "AT RV", "AT DP", "01 0C", "AT @2", "01 00", "01 20", "01 40", "01 0C", "01 0D" },
                 _adapter.Lines.Where(l => l.StartsWith("[elm#1] ") && l.Contains(" => "))
