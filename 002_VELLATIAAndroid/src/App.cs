@@ -165,12 +165,12 @@ namespace VELLATIA.Android
 
 		private static async void ApplicationActivated(object sender, EventArgs eventArgs)
 		{
-			await SimpleIoc.Default.GetInstance<IAppFlowProvider>().UpdateApplicationState(ApplicationState.Activated);
+			await SimpleIoc.Default.GetInstance<IAppFlowProvider>().UpdateApplicationState(ApplicationState.BackToActive);
 		}
 
 		private static async void ApplicationLaunched(object sender, EventArgs eventArgs)
 		{
-			await SimpleIoc.Default.GetInstance<IAppFlowProvider>().UpdateApplicationState(ApplicationState.Launching);
+			await SimpleIoc.Default.GetInstance<IAppFlowProvider>().UpdateApplicationState(ApplicationState.Launched);
 		}
 
 		private static void CurrentDomain_UnhandledException(Object sender, UnhandledExceptionEventArgs e)
@@ -186,7 +186,7 @@ namespace VELLATIA.Android
 			// Resolved once and reused for the final logcat dump.
 			var log = SimpleIoc.Default.GetInstance<ILogger> ();
 
-			log.Append (e.ExceptionObject.ToString (), LogLevel.Error);
+			log.Append (e.ExceptionObject.ToString (), LogLevel.Exception);
 
 			if (e.ExceptionObject.ToString ().Contains ("External component has thrown an exception")) {
 				var exception = e.ExceptionObject as System.Runtime.InteropServices.SEHException;
@@ -196,7 +196,7 @@ namespace VELLATIA.Android
 			// Page lookup may itself fail while the app is crashing. The failure is swallowed so
 			// data saving below still runs.
 			try {
-				Logger.Append ("on page: " + Navigation.GetCurrentPage (), LogLevel.Error);
+				Logger.Append ("on page: " + Navigation.GetCurrentPage (), LogLevel.Exception);
 			} catch {
 			}
 
@@ -219,7 +219,7 @@ namespace VELLATIA.Android
 
 			// Attaches the captured logcat text after a separator line so the crash log carries
 			// the platform output too.
-			log.Append ("\n\n||||||||||||||||||||||||||||||||||||||||||||LogCat||||||||||||||||||||||||||||||||||||||||||||\n" + SimpleIoc.Default.GetInstance<LogCatLogger> ().LogcatMessage, LogLevel.Error);
+			log.Append ("\n\n||||||||||||||||||||||||||||||||||||||||||||LogCat||||||||||||||||||||||||||||||||||||||||||||\n" + SimpleIoc.Default.GetInstance<LogCatLogger> ().LogcatMessage, LogLevel.Exception);
 
 			if (System.Diagnostics.Debugger.IsAttached) {
 				System.Diagnostics.Debugger.Break ();
@@ -227,7 +227,7 @@ namespace VELLATIA.Android
 
 			// Marks that the handler ran to the end. Its absence in the log shows which step
 			// failed.
-			Logger.Append ("[unhandled_exception] finished", LogLevel.Error);
+			Logger.Append ("[unhandled_exception] finished", LogLevel.Exception);
 		}
 	}
 }

@@ -91,6 +91,9 @@ namespace Android.Views
         /// <summary>The animation jumps to its end.</summary>
         public void StartAnimation(Animations.Animation animation) => animation.ApplyEnd(this);
 
+        /// <summary>Nothing is laid out here, so a new layout request has nothing to do.</summary>
+        public void RequestLayout() { }
+
         public View FindViewById(int id) => Find(id);
 
         public T FindViewById<T>(int id) where T : View => (T)Find(id);

@@ -104,17 +104,17 @@ namespace VELLATIA.Android.Activities
         private void InitializeDictionary()
         {
             _customFields = new Dictionary<CustomFieldDataModel, CustomField>() {
-                { Vm.ItemDictionary[CustomFieldType.ACCELERATOR_POSITION_D], new CustomField(AcceleratorPedalPositionFieldPickerButton) },
-                { Vm.ItemDictionary[CustomFieldType.AIR_FLOW_RATE], new CustomField(AirflowFieldPickerButton) },
-                { Vm.ItemDictionary[CustomFieldType.ENGINE_COOLANT_TEMPERATURE], new CustomField(CoolantTemperatureFieldPickerButton) },
-                { Vm.ItemDictionary[CustomFieldType.ENGINE_LOAD], new CustomField(EngineLoadFieldPickerButton) },
-                { Vm.ItemDictionary[CustomFieldType.FUEL_CONSOMPTION], new CustomField(FuelConsumptionFieldPickerButton) },
-                { Vm.ItemDictionary[CustomFieldType.LONG_TERM_FUEL_TRIM_BANK1], new CustomField(LongTermFuelTrimFieldPickerButton) },
+                { Vm.ItemDictionary[CustomFieldType.Accelerator], new CustomField(AcceleratorPedalPositionFieldPickerButton) },
+                { Vm.ItemDictionary[CustomFieldType.MAF], new CustomField(AirflowFieldPickerButton) },
+                { Vm.ItemDictionary[CustomFieldType.Coolant], new CustomField(CoolantTemperatureFieldPickerButton) },
+                { Vm.ItemDictionary[CustomFieldType.Load], new CustomField(EngineLoadFieldPickerButton) },
+                { Vm.ItemDictionary[CustomFieldType.FuelBurnt], new CustomField(FuelConsumptionFieldPickerButton) },
+                { Vm.ItemDictionary[CustomFieldType.LongTrim], new CustomField(LongTermFuelTrimFieldPickerButton) },
                 { Vm.ItemDictionary[CustomFieldType.RPM], new CustomField(RPMFieldPickerButton) },
-                { Vm.ItemDictionary[CustomFieldType.SHORT_TERM_FUEL_TRIM_BANK1], new CustomField(ShortTermFuelTrimFieldPickerButton) },
-                { Vm.ItemDictionary[CustomFieldType.SPEED], new CustomField(GlobalVariables.ApplicationMode.IsOBD() ? SpeedFieldPickerButton : SpeedGpsFieldPickerButton) },
-                { Vm.ItemDictionary[CustomFieldType.THROTTLE_POSITION], new CustomField(ThrottlePositionFieldPickerButton) },
-                { Vm.ItemDictionary[CustomFieldType.VOLTAGE], new CustomField(VoltageFieldPickerButton) },
+                { Vm.ItemDictionary[CustomFieldType.ShortTrim], new CustomField(ShortTermFuelTrimFieldPickerButton) },
+                { Vm.ItemDictionary[CustomFieldType.Speed], new CustomField(GlobalVariables.ApplicationMode.IsOBD() ? SpeedFieldPickerButton : SpeedGpsFieldPickerButton) },
+                { Vm.ItemDictionary[CustomFieldType.Throttle], new CustomField(ThrottlePositionFieldPickerButton) },
+                { Vm.ItemDictionary[CustomFieldType.Voltage], new CustomField(VoltageFieldPickerButton) },
             };
         }
 

@@ -46,7 +46,7 @@ namespace VELLATIA.Android.Activities
             ButtonGoToSettings.SetCommand("Click", new RelayCommand(() =>
             {
                 // Opens the system device settings page through the navigation service.
-                Navigation.NavigateToSettings(SystemPages.DeviceSettings);
+                Navigation.NavigateToSettings(SystemPages.BluetoothSettings);
             }));
         }
     }

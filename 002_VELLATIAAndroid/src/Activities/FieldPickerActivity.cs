@@ -87,19 +87,19 @@ namespace VELLATIA.Android.Activities
         {
             var activityCustomFields = new Dictionary<CustomFieldType, CustomField>
             {
-                { CustomFieldType.AcceleratorPedalPosition, new CustomField(AcceleratorPedalPositionFieldPickerButton) },
-                { CustomFieldType.Airflow, new CustomField(AirflowFieldPickerButton) },
-                { CustomFieldType.CoolantTemperature, new CustomField(CoolantTemperatureFieldPickerButton) },
-                { CustomFieldType.DateTime, new CustomField(DateTimeFieldPickerButton) },
-                { CustomFieldType.Distance, new CustomField(DistanceFieldPickerButton) },
-                { CustomFieldType.DrivingTime, new CustomField(DrivingTimeFieldPickerButton) },
-                { CustomFieldType.EngineLoad, new CustomField(EngineLoadFieldPickerButton) },
-                { CustomFieldType.FuelConsumption, new CustomField(FuelConsumptionFieldPickerButton) },
-                { CustomFieldType.LongTermFuelTrim, new CustomField(LongTermFuelTrimFieldPickerButton) },
+                { CustomFieldType.Accelerator, new CustomField(AcceleratorPedalPositionFieldPickerButton) },
+                { CustomFieldType.MAF, new CustomField(AirflowFieldPickerButton) },
+                { CustomFieldType.Coolant, new CustomField(CoolantTemperatureFieldPickerButton) },
+                { CustomFieldType.Clock, new CustomField(DateTimeFieldPickerButton) },
+                { CustomFieldType.TraveledDistance, new CustomField(DistanceFieldPickerButton) },
+                { CustomFieldType.TripTime, new CustomField(DrivingTimeFieldPickerButton) },
+                { CustomFieldType.Load, new CustomField(EngineLoadFieldPickerButton) },
+                { CustomFieldType.FuelBurnt, new CustomField(FuelConsumptionFieldPickerButton) },
+                { CustomFieldType.LongTrim, new CustomField(LongTermFuelTrimFieldPickerButton) },
                 { CustomFieldType.RPM, new CustomField(RPMFieldPickerButton) },
-                { CustomFieldType.ShortTermFuelTrim, new CustomField(ShortTermFuelTrimFieldPickerButton) },
+                { CustomFieldType.ShortTrim, new CustomField(ShortTermFuelTrimFieldPickerButton) },
                 { CustomFieldType.Speed, new CustomField(GlobalVariables.ApplicationMode.IsOBD() ? SpeedFieldPickerButton : SpeedGpsFieldPickerButton) },
-                { CustomFieldType.ThrottlePosition, new CustomField(ThrottlePositionFieldPickerButton) },
+                { CustomFieldType.Throttle, new CustomField(ThrottlePositionFieldPickerButton) },
                 { CustomFieldType.Voltage, new CustomField(VoltageFieldPickerButton) }
             };
 
@@ -151,7 +151,7 @@ namespace VELLATIA.Android.Activities
                         _customFields[pair.Value].Enabled = !pair.Value.IsDisabled;
                         _customFields[pair.Value].Visibility = pair.Value.IsHidden ? ViewStates.Gone : ViewStates.Visible;
 
-                        if (pair.Key == CustomFieldType.FuelConsumption)
+                        if (pair.Key == CustomFieldType.FuelBurnt)
                         {
                             // Only the fuel consumption row shows the description text; other rows
                             // keep whatever visibility the layout gives them.

@@ -272,21 +272,21 @@ namespace VELLATIA.Android.Activities
             //set driving mode name in newRoute
             _bindings.Add(
                 this.SetBinding(() => StartVm.SelectedMode, () => NewRouteListItemDrivingModeName.Text, BindingMode.OneWay)
-                .ConvertSourceToTarget(mode => mode == ApplicationMode.NotSelected ? string.Empty : mode.IsOBD() ? "OBDII" : mode.IsOBD() ? string.Empty : "GPS")
+                .ConvertSourceToTarget(mode => mode == ApplicationMode.None ? string.Empty : mode.IsOBD() ? "OBDII" : mode.IsOBD() ? string.Empty : "GPS")
             );
             // The mode name and the mode title placeholder are mutually exclusive. NotSelected
             // shows the title, and any chosen mode shows the name.
             _bindings.Add(
                 this.SetBinding(() => StartVm.SelectedMode, () => NewRouteListItemDrivingModeName.Visibility, BindingMode.OneWay)
-                .ConvertSourceToTarget(mode => mode == ApplicationMode.NotSelected ? ViewStates.Gone : ViewStates.Visible));
+                .ConvertSourceToTarget(mode => mode == ApplicationMode.None ? ViewStates.Gone : ViewStates.Visible));
             _bindings.Add(
                 this.SetBinding(() => StartVm.SelectedMode, () => NewRouteListItemDrivingModeTitle.Visibility, BindingMode.OneWay)
-                .ConvertSourceToTarget(mode => mode == ApplicationMode.NotSelected ? ViewStates.Visible : ViewStates.Gone));
+                .ConvertSourceToTarget(mode => mode == ApplicationMode.None ? ViewStates.Visible : ViewStates.Gone));
             // Same target and converter as the binding above it, so both apply the same visibility
             // on each change.
             _bindings.Add(
                 this.SetBinding(() => StartVm.SelectedMode, () => NewRouteListItemDrivingModeTitle.Visibility, BindingMode.OneWay)
-                .ConvertSourceToTarget(mode => mode == ApplicationMode.NotSelected ? ViewStates.Visible : ViewStates.Gone));
+                .ConvertSourceToTarget(mode => mode == ApplicationMode.None ? ViewStates.Visible : ViewStates.Gone));
             _bindings.Add(
                 this.SetBinding(() => StartVm.DrivingModeRowCheckBoxVisibility, () => CheckboxDrivingMode.Checked, BindingMode.OneWay));
             //set  ring and  text in newRoute
@@ -320,7 +320,7 @@ namespace VELLATIA.Android.Activities
             // SyncStatusPercent changes, not when SyncStatus changes.
             _bindings.Add(
                 this.SetBinding(() => StartVm.SyncStatusPercent, () => SyncStatusPercentage.Text, BindingMode.OneWay)
-                .ConvertSourceToTarget(i => StartVm.SyncStatus == SynchronizationStatus.InProgress ? $"{i}%" : string.Empty));
+                .ConvertSourceToTarget(i => StartVm.SyncStatus == SynchronizationStatus.Synchronizing ? $"{i}%" : string.Empty));
 
             // This is the only two-way binding, so ticking the box writes IncognitoModeEnabled
             // back. The row's click handler also flips the same flag.

@@ -142,7 +142,7 @@ namespace VELLATIA.Android.UILogic.CustomComponents
             {
                 // The bar height comes from the view model, using a reference control height of
                 // 100 and the timer value. The height is set before the timer value.
-                _idleBar.BarHeight = App.Locator.EcoDrivingControl.GetEngineBarHeightByControlHeight(100, value, VELLATIA.VM.EngineBarAction.Idle);
+                _idleBar.BarHeight = App.Locator.EcoDrivingControl.GetEngineBarHeightByControlHeight(100, value, VELLATIA.VM.EngineBarAction.EngineIdle);
                 _idleBar.TimerValue = value;
             }
         }
