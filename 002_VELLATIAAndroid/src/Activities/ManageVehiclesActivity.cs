@@ -80,6 +80,10 @@ namespace VELLATIA.Android.Activities
             // visible at once if the view model sets both flags.
             _bindings.Add(SetBinding(() => Vm.NoCarsVisibility, () => EmptyStateLinearLayout.Visibility).ConvertSourceToTarget(b => b ? ViewStates.Visible : ViewStates.Gone));
             _bindings.Add(SetBinding(() => Vm.RefreshingVisibility, () => ProgressBarFrameLayout.Visibility).ConvertSourceToTarget(b => b ? ViewStates.Visible : ViewStates.Gone));
+
+            // The view model replaces Vehicles with a new collection when it reloads, so the list is
+            // rebuilt from the new one.
+            _bindings.Add(this.SetBinding(() => Vm.Vehicles).WhenSourceChanges(() => VehicleListView.Adapter = Vm.Vehicles.GetAdapter(GetVehiclesAdapter)));
         }
 
         private View GetVehiclesAdapter(int position, VehicleModel vehicle, View convertView)
