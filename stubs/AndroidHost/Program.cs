@@ -66,7 +66,7 @@ namespace AndroidHost
 
         private static void PrintScreen()
         {
-            Console.WriteLine("activity " + ActivityThread.CurrentActivity?.GetType().Name);
+            Console.WriteLine("activity " + (ActivityThread.CurrentActivity?.GetType().Name ?? "(none: the app has closed)"));
             foreach (var v in ActivityThread.Screen().Where(v => v.Visible && (v.Id != "" || !string.IsNullOrEmpty(v.Text))))
                 Console.WriteLine(new string(' ', 2 * v.Depth) + (v.Id == "" ? "-" : v.Id) + " " + v.Type +
                                   (v.Text != null ? " \"" + v.Text + "\"" : "") +
