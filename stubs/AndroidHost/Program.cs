@@ -76,8 +76,8 @@ namespace AndroidHost
 
         private static void PrintDialog(ActivityThread.DialogInfo d)
         {
-            Console.WriteLine("dialog \"" + d.Title + "\" \"" + d.Message + "\"" +
-                              string.Concat(d.Choices.Select((c, i) => "  [" + i + "] " + c)));
+            Console.WriteLine(("dialog \"" + d.Title + "\" \"" + d.Message + "\"" +
+                               string.Concat(d.Choices.Select((c, i) => "  [" + i + "] " + c))).Replace("\n", " / "));
         }
 
         /// <summary>Prints dialogs and outside intents as they appear, and the UI thread's uncaught errors.</summary>
