@@ -62,8 +62,8 @@ namespace VELLATIA.VM
                 CarSelectionEnabled = false;
             else
                 CarSelectionEnabled = StaticClasses.Navigation.NavigationParameter != NavigationParameters.SelectVehiclePageSelectionDisabled;
-            // Passing false means the server is only asked on the first visit; later visits reuse
-            // the list already held by the view model.
+            // Passing false means the server is only asked on the first visit; later visits take
+            // the provider's list, which the add/edit page reloads after a change.
             await Refresh(false);
             // Written straight to the field rather than through SelectedVehicle, so restoring the
             // highlighted car never runs Connect and never navigates away. When selection is
@@ -118,6 +118,8 @@ namespace VELLATIA.VM
                     RefreshingVisibility = false;
                 }
             }
+            else
+                GetVehiclesFromProvider();
         }
 
         public RelayCommand AddVehicle

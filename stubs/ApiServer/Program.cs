@@ -1,5 +1,5 @@
 // Stand-in for the app's backend API (the server behind GlobalVariables.GetApiUrl()): the endpoints
-// the app's jobs call (003 B2CApiConnector, CommonApiConnector), on this machine. JSON is Newtonsoft's
+// the app's jobs call (003 B2CApiConnector, B2BApiConnector's sign-in, CommonApiConnector), on this machine. JSON is Newtonsoft's
 // with default settings, as the app's HttpClient uses it. Arguments:
 //   --urls http://127.0.0.1:PORT   --user EMAIL:PASSWORD (repeatable)   --data FILE
 //   --min-version VERSION (default 1.0)   --blob-port PORT (azurite's blob port, default 10000)
@@ -106,7 +106,7 @@ app.MapPost("Register", async (HttpContext c) =>
             return Error(400, "Email duplicated.");
         if (!string.IsNullOrEmpty(model.BraneMexLinkId) && store.Accounts.Any(a => a.AdapterId == model.BraneMexLinkId))
             return Error(400, "BraneMexLinkId already exists");
-        var account = store.AddAccount(model.Email.Trim(), Store.NewSecret(8));
+        var account = store.AddAccount(model.Email.Trim(), Store.NewPassword());
         account.Firstname = model.Firstname;
         account.Lastname = model.Lastname;
         account.AdapterId = model.BraneMexLinkId;
@@ -124,7 +124,7 @@ app.MapPost("Account/RequestPasswordReset", async (HttpContext c) =>
         var account = store.FindByEmail(model?.Email);
         if (account == null)
             return Error(400, "Account does not exist.");
-        account.Password = Store.NewSecret(8);
+        account.Password = Store.NewPassword();
         store.Save();
         Console.WriteLine("Password reset for " + account.Email + ", new password: " + account.Password);
         return Results.Ok();
@@ -167,6 +167,15 @@ app.MapPost("Driver/Login", async (HttpContext c) =>
 
 app.MapGet("Driver/{id:guid}/Vehicles", (HttpContext c, Guid id) => ForDriver(c, id, a =>
     Json(store.Vehicles.Where(v => v.DriverProfileId == a.DriverId).Select(store.WithTroubleCodes).ToList())));
+
+// B2B sign-in (003 B2BApiConnector.GetVehicles): the vehicles of the signed-in driver's company, paged form.
+app.MapGet("Company/{id:guid}/Vehicle", (HttpContext c, Guid id) => Authorized(c, a =>
+{
+    if (a.CompanyId != id)
+        return Error(401, "Personal code is incorrect.");
+    var vehicles = store.Vehicles.Where(v => v.CompanyId == id).Select(store.WithTroubleCodes).ToList();
+    return Json(new ApiVehicleModel { Data = vehicles, AllCount = vehicles.Count });
+}));
 
 app.MapGet("Driver/{id:guid}/Statistics", (HttpContext c, Guid id) => ForDriver(c, id, a =>
     Json(store.Statistics(r => r.DriverId == a.DriverId, false))));

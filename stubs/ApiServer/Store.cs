@@ -103,6 +103,9 @@ namespace ApiServer
             return new string(Enumerable.Range(0, length).Select(_ => chars[System.Security.Cryptography.RandomNumberGenerator.GetInt32(chars.Length)]).ToArray());
         }
 
+        // A mailed password passes the app's PasswordValidator (8 to 20 characters, a digit among them).
+        public static string NewPassword() => NewSecret(7) + System.Security.Cryptography.RandomNumberGenerator.GetInt32(10);
+
         public VehicleModel WithTroubleCodes(VehicleModel vehicle)
         {
             vehicle.NewTroubleCodes = ErrorCodes.Where(e => e.VehicleId == vehicle.Id)

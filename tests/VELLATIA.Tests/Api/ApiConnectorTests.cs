@@ -2,10 +2,13 @@ using System;
 using System.IO;
 using System.Text;
 using System.Threading.Tasks;
+using GalaSoft.MvvmLight.Ioc;
 using VELLATIA.Adapters.Android;
 using VELLATIA.BL.Classes;
+using VELLATIA.BL.Interfaces;
 using VELLATIA.BL.Mocks;
 using VELLATIA.BL.Static;
+using VELLATIA.LocalizedResources.Resources;
 using VELLATIA.Models.ApiModels;
 using VELLATIA.Models.CustomExceptions;
 using Xunit;
@@ -58,6 +61,36 @@ namespace VELLATIA.Tests.Api
         }
 
         [Fact]
+        public async Task ACompanyDriverSignsInByPersonalCodeAndGetsTheCompanyVehicles()
+        {
+            var ids = await SignIn();
+            var code = StaticClasses.Settings.Read<string>(SettingsKeys.PersonalCodeCandidate);
+            await _b2c.AddVehicle(new VehicleModel { Manufacturer = "Iveco", Model = "Daily" });
+            var b2b = new B2BApiConnector(new HttpClient(new InternetConnectionTypeRecognizerMock()), new DeviceDataProvider());
+            var vehicles = new VehicleDataProvider(b2b, _common, null);
+            SimpleIoc.Default.Register<IInsightsManager>(() => new InsightsManager(null, null, null));
+            try
+            {
+                var login = new B2BUserAuthorizationProvider(vehicles, new DriverAveragesProvider(_common), b2b, _common, null, null);
+
+                Assert.Equal(AppResources.MessageBoxInvalidLoginCredentialsB2B, await login.LogIn("WRONG-CODE"));
+                Assert.False(login.LoggedIn);
+
+                Assert.Equal("", await login.LogIn(code));
+                Assert.True(login.LoggedIn);
+                Assert.Equal(ids.Ids["mobile"], StaticClasses.Settings.Read<Guid>(SettingsKeys.DeviceId));
+                Assert.Equal("Daily", Assert.Single(vehicles.Vehicles).Model);
+                _backend.Api.WaitForLine("GET /Company/" + ids.Ids["company"] + "/Vehicle 200", TimeSpan.FromSeconds(5));
+            }
+            finally
+            {
+                SimpleIoc.Default.Unregister<IInsightsManager>();
+                foreach (var vehicle in await _b2c.GetVehicles())
+                    await _b2c.RemoveVehicle(vehicle);
+            }
+        }
+
+        [Fact]
         public async Task AFileUploadedThroughTheBlobAdapterArrives()
         {
             await SignIn();
@@ -76,6 +109,7 @@ namespace VELLATIA.Tests.Api
         {
             StaticClasses.Settings.Reset(SettingsKeys.PersonalCodeCandidate);
             StaticClasses.Settings.Reset(SettingsKeys.DriverId);
+            StaticClasses.Settings.Reset(SettingsKeys.PersonalCode);
         }
     }
 }
