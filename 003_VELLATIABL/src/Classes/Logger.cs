@@ -131,7 +131,7 @@ namespace VELLATIA.BL.Services
             
             // A successful upload makes the next file write overwrite the log instead of
             // appending, so uploaded lines are not sent again.
-            _startOver = await _blobAdapter.SendFile(compressedStream,
+            bool sent = _startOver = await _blobAdapter.SendFile(compressedStream,
                 targetFileName + ".zip", "mobilelogs", LogBlobConnectionString);
 
             stream.Dispose();
@@ -151,7 +151,7 @@ namespace VELLATIA.BL.Services
             WriteToLogFile(_deviceData.GetMemoryUsageDataBatch(),
                 LogLevel.EnviornmentInfo);
 
-            return _startOver;
+            return sent;
         }
 
         public async Task<bool> SendConnectionTimeTooLong(TimeSpan time)
