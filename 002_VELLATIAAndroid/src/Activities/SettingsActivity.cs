@@ -59,6 +59,12 @@ namespace VELLATIA.Android.Activities
 			await Vm.NavigatedTo();
 		}
 
+		protected override void OnDestroy()
+		{
+			base.OnDestroy();
+			Vm.NavigatedFrom();
+		}
+
 		/// <summary>
 		/// The view model comes from the shared locator on every access, not from a field of this
 		/// activity.
