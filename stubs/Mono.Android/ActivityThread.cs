@@ -122,6 +122,8 @@ namespace Android.App
         public static void StartApp(Assembly app)
         {
             var launcher = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+            // The process's home is the app's files folder, as on a phone: System.IO.IsolatedStorage keeps its files there.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", System.IO.Path.Combine(Context.DataDirectory, "files"));
             Post(() =>
             {
                 Application.Context.ToString();
