@@ -111,7 +111,8 @@ app.MapPost("Register", async (HttpContext c) =>
         account.Lastname = model.Lastname;
         account.AdapterId = model.BraneMexLinkId;
         store.Save();
-        Console.WriteLine("Registered " + account.Email + ", password: " + account.Password);
+        Console.WriteLine("Registered " + account.Email + " (" + account.Firstname + " " + account.Lastname + ", adapter " +
+                          account.AdapterId + "), password: " + account.Password);
         return Results.Ok();
     }
 });
