@@ -486,13 +486,17 @@ namespace VELLATIA.Adapters.Android
         }
 
         /// <summary>
-        /// async void: callers cannot wait for the log write, and any exception while reading the
-        /// stream is not caught here.
+        /// async void: callers cannot wait for the log write. .NET's WebClient aborts the request
+        /// before it throws, so the body may be cut off; that is logged instead.
         /// </summary>
         private async void LogErrorResponse(Stream responseStream)
         {
-            var result = await new StreamReader(responseStream).ReadToEndAsync();
-            Logger.Append("[HttpClient.LogErrorResponse] response: " + result);
+            try
+            {
+                var result = await new StreamReader(responseStream).ReadToEndAsync();
+                Logger.Append("[HttpClient.LogErrorResponse] response: " + result);
+            }
+            catch (IOException e) { Logger.Append("[HttpClient.LogErrorResponse] response cut off: " + e.Message); }
         }
     }
 }
