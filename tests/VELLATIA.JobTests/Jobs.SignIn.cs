@@ -1,6 +1,7 @@
 using Android.App;
 using GalaSoft.MvvmLight.Ioc;
 using VELLATIA.Adapters;
+using VELLATIA.BL.Static;
 using VELLATIA.LocalizedResources.Resources;
 using VELLATIA.Tests;
 using Xunit;
@@ -112,6 +113,7 @@ namespace VELLATIA.JobTests
             Phone.Tap("signInButton");
             Phone.WaitForActivity("NewRouteActivity");
             Phone.WaitFor("the signed-in menu", () => Phone.View("ListItemCarManager"));
+            Phone.WaitForRequest("GET /MobileStatistics/Driver/" + GlobalVariables.DriverId + " 200");
         }
     }
 }

@@ -130,8 +130,9 @@ namespace VELLATIA.BL.Classes
 
         public async Task DownloadFromApi(bool mustGetFromApi)
         {
-            // Runs at most once per instance, even when the first attempt failed.
-            if (DidTryToDownloadOverallAverages)
+            // Runs at most once per instance, even when the first attempt failed, unless the caller
+            // (a sign-in) must have the signed-in driver's own averages.
+            if (DidTryToDownloadOverallAverages && !mustGetFromApi)
                 return;
 
             DidTryToDownloadOverallAverages = true;
