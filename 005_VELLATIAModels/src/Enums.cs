@@ -209,7 +209,7 @@ namespace VELLATIA.Models
 
     public enum OBDDeviceType
     {
-        OBD2Adapter, SmartAdapter, JIVR, SerialPort, FakeDevice, NoAdapter, SensorcoreOBDII, ThirdParty, BitScope
+        OBD2Adapter, SmartAdapter, JIVR, FakeDevice, NoAdapter, SensorcoreOBDII, ThirdParty, BitScope
     }
 
     /// <summary>

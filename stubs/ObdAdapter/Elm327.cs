@@ -163,7 +163,7 @@ namespace ObdAdapter
                 case 0x2F: return Byte(s.FuelLevel * 255 / 100);
                 case 0x41: return new[] { 0x00, 0x07, 0xE5, 0x00 };
                 case 0x49: return Byte(s.Pedal * 255 / 100);
-                case 0x51: return new[] { _car.Diesel ? 0x04 : 0x01 };
+                case 0x51: return new[] { _car.Diesel ? 0x01 : 0x00 }; // the fuel-type codes as the app reads them
                 case 0x5E: return Word(s.FuelRate * 20);
                 default: return null;
             }

@@ -316,6 +316,13 @@ namespace VELLATIA.Android.Activities
             // Eco-driving updates start on every entry but stop only in OnDestroy, so entering
             // repeatedly calls StartUpdates more than once.
             EcoDrivingVm.StartUpdates();
+            // The camera control is registered once, like the map control below, and hosted in the
+            // camera tab before the view model initialises the camera through it.
+            if (!GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<IControlInjector>().IsRegistered<ICameraControlAdapter>())
+            {
+                App.Locator.CameraControl.RegisterCameraControlInstance(new CameraControl(this));
+            }
+            CameraLinearLayout.AddView((CameraControl)App.Locator.CameraControl.TakeOffMapControlInstance(false));
             await Vm.NavigatedTo();
             FullMenuVm.NavigatedTo();
 

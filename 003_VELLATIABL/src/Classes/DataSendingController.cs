@@ -474,7 +474,7 @@ namespace VELLATIA.BL.Classes
         /// </summary>
         async void ObdRequestQueueFinished(object sender, EventArgs e)
         {
-            if (OBDManager.DeviceType == OBDDeviceType.SerialPort)
+            if (OBDManager.DeviceType == OBDDeviceType.OBD2Adapter)
             {
                 await AddNewRoutePoint(true);
             }
@@ -585,7 +585,7 @@ namespace VELLATIA.BL.Classes
                 {
                     _currentFullDataModel.GpsData.LastTraveledMeters = 0d;
                 }
-                else if (OBDManager.DeviceType == OBDDeviceType.SerialPort && GlobalVariables.CurrentRouteData != null
+                else if (OBDManager.DeviceType == OBDDeviceType.OBD2Adapter && GlobalVariables.CurrentRouteData != null
                     && (!GlobalVariables.CurrentRouteData.HasGpsData || oldGps)
                     && _currentFullDataModel.ObdData != null && _currentFullDataModel.ObdData.Speed != null)
                 {
