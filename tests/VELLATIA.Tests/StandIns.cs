@@ -157,19 +157,22 @@ namespace VELLATIA.Tests
 
         public readonly string BlobFolder = Path.Combine(Path.GetTempPath(), "vellatia-blobs-" + Guid.NewGuid().ToString("N"));
         public readonly StandInProcess Azurite;
-        public readonly StandInProcess Api;
+        public StandInProcess Api { get; private set; }
         public readonly string ApiUrl;
+        private readonly int _apiPort, _blobPort;
+        private readonly string _apiArguments;
 
         public Backend()
         {
-            int blobPort = StandIns.FreePort();
+            int blobPort = _blobPort = StandIns.FreePort();
             Directory.CreateDirectory(BlobFolder);
             Azurite = StandIns.Azurite(blobPort, BlobFolder);
-            int apiPort = StandIns.FreePort();
+            int apiPort = _apiPort = StandIns.FreePort();
             ApiUrl = "http://127.0.0.1:" + apiPort + "/";
+            _apiArguments = "--user " + Email + ":" + Password + " --data \"" + BlobFolder + "-api.json\"";
             try
             {
-                Api = StandIns.ApiServer(apiPort, blobPort, "--user " + Email + ":" + Password);
+                StartApi();
             }
             catch
             {
@@ -179,11 +182,17 @@ namespace VELLATIA.Tests
             Environment.SetEnvironmentVariable("VELLATIA_API_URL", ApiUrl);
         }
 
+        /// <summary>Stops the ApiServer, as when the backend is down; its state stays in its data file.</summary>
+        public void StopApi() => Api.Dispose();
+
+        /// <summary>Starts the ApiServer (again) on its port, from its data file.</summary>
+        public void StartApi() => Api = StandIns.ApiServer(_apiPort, _blobPort, _apiArguments);
+
         public void Dispose()
         {
             Api.Dispose();
             Azurite.Dispose();
-            try { Directory.Delete(BlobFolder, true); } catch (IOException) { }
+            try { Directory.Delete(BlobFolder, true); File.Delete(BlobFolder + "-api.json"); } catch (IOException) { }
         }
     }
 }
