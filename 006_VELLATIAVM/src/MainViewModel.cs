@@ -579,7 +579,8 @@ namespace VELLATIA.VM
 
                 this.GpsData = this._gpsInterpreter.LastAccurateData;
                 this.SkobblerNewGpsData(sender, e);
-                this.UpdateCustomFieldValues(CustomFieldType.Speed);
+                this.UpdateCustomFieldValues(CustomFieldType.TraveledDistance);
+                this.UpdateCustomFieldValues(CustomFieldType.TripTime);
                 this.UpdateCustomFieldValues(CustomFieldType.GpsAltitude);
                 this.UpdateCustomFieldValues(CustomFieldType.GpsDistanceTo);
                 // In GPS-only mode the Speed slot is fed from GPS, because no adapter speed

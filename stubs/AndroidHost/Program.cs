@@ -12,7 +12,7 @@ namespace AndroidHost
     public static class Program
     {
         private const string Help = "commands: screen | tap ID | type ID TEXT | check ID on|off | item LISTID N | dialog N | back | " +
-                                    "gps LAT LON KMH | seek ID N | touch ID down|up | start ACTIVITY | wait SECONDS | quit";
+                                    "gps LAT LON KMH [ACCURACY] | seek ID N | touch ID down|up | start ACTIVITY | wait SECONDS | quit";
 
         public static int Main()
         {
@@ -57,8 +57,8 @@ namespace AndroidHost
                 case "gps":
                     var p = string.Join(' ', w.Skip(1)).Split(' ', StringSplitOptions.RemoveEmptyEntries)
                         .Select(s => double.Parse(s, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-                    if (p.Length != 3) throw new ArgumentException(Help);
-                    ActivityThread.FeedLocation(p[0], p[1], p[2]);
+                    if (p.Length != 3 && p.Length != 4) throw new ArgumentException(Help);
+                    ActivityThread.FeedLocation(p[0], p[1], p[2], p.Length == 4 ? p[3] : 5);
                     break;
                 default: throw new ArgumentException(Help);
             }

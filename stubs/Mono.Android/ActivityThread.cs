@@ -347,9 +347,9 @@ namespace Android.App
 
         // ---- the phone's sensors and network ----
 
-        /// <summary>A GPS fix to the location listeners (speed in km/h; Android reports m/s).</summary>
-        public static void FeedLocation(double latitude, double longitude, double kmh) =>
-            Post(() => Android.Locations.LocationManager.Instance.Deliver(latitude, longitude, (float)(kmh / 3.6)));
+        /// <summary>A GPS fix to the location listeners (speed in km/h; Android reports m/s; accuracy in metres).</summary>
+        public static void FeedLocation(double latitude, double longitude, double kmh, double accuracy = 5) =>
+            Post(() => Android.Locations.LocationManager.Instance.Deliver(latitude, longitude, (float)(kmh / 3.6), (float)accuracy));
 
         /// <summary>The active network (Wi-Fi at start), null for none.</summary>
         public static ConnectivityType? Network { get; private set; } = ConnectivityType.Wifi;

@@ -133,10 +133,10 @@ namespace Android.Locations
         public Location GetLastKnownLocation(string provider) => _last;
 
         /// <summary>The bearing is the direction from the previous fix, in degrees from north.</summary>
-        internal void Deliver(double latitude, double longitude, float speed)
+        internal void Deliver(double latitude, double longitude, float speed, float accuracy)
         {
             var bearing = _last == null ? 0 : (float)((Math.Atan2(longitude - _last.Longitude, latitude - _last.Latitude) * 180 / Math.PI + 360) % 360);
-            _last = new Location { Latitude = latitude, Longitude = longitude, Speed = speed, Bearing = bearing, Accuracy = 5 };
+            _last = new Location { Latitude = latitude, Longitude = longitude, Speed = speed, Bearing = bearing, Accuracy = accuracy };
             List<ILocationListener> listeners;
             lock (_listeners) listeners = _listeners.ToList();
             foreach (var listener in listeners) listener.OnLocationChanged(_last);

@@ -112,17 +112,14 @@ namespace Android.Views
 
         internal void Touch(MotionEventActions action) => _touchListener?.OnTouch(this, new MotionEvent(action));
 
-        /// <summary>Raised once, when the view is first placed in a layout.</summary>
+        /// <summary>Raised each time the view is placed in a layout: each place gives it a new size.</summary>
         protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh) { }
 
         internal void Placed()
         {
-            if (_placed || GetType().GetMethod(nameof(OnSizeChanged), BindingFlags.NonPublic | BindingFlags.Instance).DeclaringType == typeof(View)) return;
-            _placed = true;
+            if (GetType().GetMethod(nameof(OnSizeChanged), BindingFlags.NonPublic | BindingFlags.Instance).DeclaringType == typeof(View)) return;
             ActivityThread.Post(() => OnSizeChanged(1080, 1920, 0, 0));
         }
-
-        private bool _placed;
 
         public interface IOnTouchListener
         {

@@ -302,7 +302,7 @@ namespace VELLATIA.BL.Classes
 			_routeManager.RoutesHistoryData.Clear();
 			_driverAveragesProvider.StartForNewRoute();
 			GlobalVariables.Vehicle = null;
-			GlobalVariables.CurrentRouteData = null;
+			GlobalVariables.CurrentRouteData = new RouteDataModel();
             // This is written after the resets, so the mode after sign-out is always OBD and the
             // new-route page asks for a mode again.
             StaticClasses.Settings.Write(SettingsKeys.LastAppliactionMode, ApplicationMode.OBD_BT2);

@@ -49,7 +49,8 @@ namespace VELLATIA.BL.Classes
             }
         }
 
-        public List<BluetoothRequest> SpamRequestList => throw new NotImplementedException();
+        /// <summary>The smart adapter sends its frames unasked: it polls no requests.</summary>
+        public List<BluetoothRequest> SpamRequestList => new List<BluetoothRequest>();
 
         public event EventHandler ObdTransmissionLost;
         public event EventHandler RecievedDataChanged;
