@@ -282,6 +282,7 @@ namespace VELLATIA.Android.Activities
                                           // points at the same vehicle only while Vm.Vehicles is
                                           // not changed while the dialog is open.
                                           Vm.SelectedVehicle = Vm.Vehicles[i];
+                                          InitializeLists();
                                       },
                                       ApplicationConfiguration.ApplicationModel == ApplicationModel.TalteRo ? AppResources.StartPagePopupCarManager : null, (sender, args) =>
                                       {
@@ -321,8 +322,8 @@ namespace VELLATIA.Android.Activities
         }
 
         /// <summary>
-        /// The adapters are rebuilt on every resume, so the lists bind to the collections the view
-        /// model holds at that time.
+        /// The adapters are rebuilt on every resume and vehicle pick, so the lists bind to the
+        /// collections the view model holds at that time.
         /// </summary>
         protected override async void OnResume()
         {
@@ -339,6 +340,7 @@ namespace VELLATIA.Android.Activities
             RoutesList.OnItemClickListener = this;
             ErrorsCurrentList.Adapter = Vm.SelectedVehicleTroubleCodes.GetAdapter(GetErrorsCurrentAdapter);
             ErrorsRememberedList.Adapter = Vm.SelectedVehicleTroubleCodesHistory.GetAdapter(GetErrorsRememberedAdapter);
+            Vm.NavigatedToErrorCodes();
         }
 
         /// <summary>
