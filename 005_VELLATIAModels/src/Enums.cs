@@ -67,7 +67,7 @@ namespace VELLATIA.Models
         // Readings without a request of their own, the smart adapter's other frame fields and the
         // mocks' keys.
         WarmUpsCounter, DistanceWithCCOn, DistanceWithMil, CommandedEvaporativePurge, ClearTroubleCodes, PendingErrorCode,
-        Altitude, Speed_OBD, RunTime, EngineIntakeAirTemp, AbsThrottle, Consumption, AdvancedTiming, CommandedEgr, GsmStrength,
+        Altitude, SAGPSSpeed, RunTime, EngineIntakeAirTemp, AbsThrottle, Consumption, AdvancedTiming, CommandedEgr, GsmStrength,
         Load, Load2, Load3, Load4, Load5, Load6, Load7, Load8, Load9, Load10, Load11, AmbientAirTemperature,
         PressureEthanol, PressureDiesel, PressureDieselBar, PressureDieselBar2, PressureTank, OBDConnected, BluetoothConnected,
         PortOpen, DistanceT10, DistanceT11, DistanceT12, DistanceHwy, DistanceSinceCC, SingleFrameSupported, SupportMetrics,
@@ -209,7 +209,7 @@ namespace VELLATIA.Models
 
     public enum OBDDeviceType
     {
-        OBD2Adapter, SmartAdapter, JIVR, FakeDevice, NoAdapter, SensorcoreOBDII, ThirdParty, BitScope
+        OBD2Adapter, SmartAdapter, JIVR, FakeDevice, NoAdapter, ThirdParty, BitScope
     }
 
     /// <summary>

@@ -459,7 +459,6 @@ namespace VELLATIA.VM
                     // data has GPS. A null here ends in the catch below.
                     if (!GlobalVariables.CurrentRouteData.HasGpsData || this._dataSendingController.CurrentFullDataModel.GpsData.IsOld)
                     {
-                        UpdateCustomFieldValues(CustomFieldType.Speed);
                         UpdateCustomFieldValues(CustomFieldType.GpsAltitude);
                         UpdateCustomFieldValues(CustomFieldType.GpsDistanceTo);
                     }
@@ -537,7 +536,6 @@ namespace VELLATIA.VM
             {
                 if (!GlobalVariables.CurrentRouteData.HasGpsData || this._dataSendingController.CurrentFullDataModel.GpsData.IsOld)
                 {
-                    this.UpdateCustomFieldValues(CustomFieldType.Speed);
                     this.UpdateCustomFieldValues(CustomFieldType.GpsAltitude);
                     this.UpdateCustomFieldValues(CustomFieldType.GpsDistanceTo);
                 }

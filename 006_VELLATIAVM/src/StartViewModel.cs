@@ -1144,9 +1144,9 @@ namespace VELLATIA.VM
                             GlobalVariables.IncognitoMode = true;
                         }
                         bool result = true;
-                        // SA synchronization happens only with the SensorcoreOBDII adapter. When
-                        // it fails, navigation is blocked and the connection is shown as failed.
-                        if (OBDManager.DeviceType == OBDDeviceType.SensorcoreOBDII) // => we are online if we are connected to sensorcore obd
+                        // SA synchronization happens only with the smart adapter. When it fails,
+                        // navigation is blocked and the connection is shown as failed.
+                        if (OBDManager.DeviceType == OBDDeviceType.SmartAdapter) // => we are online if we are connected to sensorcore obd
                         {
                             SaSynchronizationVisibility = true;
                             result = await _saSynchronizer.Synchronize();

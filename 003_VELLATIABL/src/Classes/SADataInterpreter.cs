@@ -94,9 +94,9 @@ namespace VELLATIA.BL.Classes
                 { ObdDataType.SAGPSLongitude, new SABinaryInfo(4, 10000, true, false, false) },
                 { ObdDataType.Altitude, new SABinaryInfo(2, 1, true, false, false) },
                 { ObdDataType.SAGPSLastTraveledMeters, new SABinaryInfo(4, 1, true, false, true) },
-                { ObdDataType.Speed, new SABinaryInfo(1, 1, true, false, false) },
+                { ObdDataType.SAGPSSpeed, new SABinaryInfo(1, 1, true, false, false) },
                 { ObdDataType.RPM, new SABinaryInfo(2, 1, true, true, true)},
-                { ObdDataType.Speed_OBD, new SABinaryInfo(1, 1, true, true, false) },
+                { ObdDataType.Speed, new SABinaryInfo(1, 1, true, true, false) },
                 { ObdDataType.RunTime, new SABinaryInfo(1, 1, true, true, false) },
                 { ObdDataType.CoolantTemperature, new SABinaryInfo(2, 100, true, true, true) },
                 { ObdDataType.ThrottlePosition, new SABinaryInfo(1, 1, true, true, false) },
@@ -491,7 +491,7 @@ namespace VELLATIA.BL.Classes
                 // OBD speed and the frame timestamp.
                 if (!newFrame.HasGPSData)
                 {
-                    newFrame.AllData[ObdDataType.SAGPSLastTraveledMeters] = OBDManager.GetLastTraveledDistanceFromSpeed((int)newFrame.AllData[ObdDataType.Speed_OBD], newFrame.TimeStamp);
+                    newFrame.AllData[ObdDataType.SAGPSLastTraveledMeters] = OBDManager.GetLastTraveledDistanceFromSpeed((int)newFrame.AllData[ObdDataType.Speed], newFrame.TimeStamp);
                 }
                 newFrame.OBDData = interpretedResponses;
                 return newFrame;
@@ -547,8 +547,9 @@ namespace VELLATIA.BL.Classes
         }
 
         /// <summary>
-        /// Every key in BinaryMap gets a value, so indexers such as the accelerometer and gyroscope
-        /// lookups never miss on a decoded frame.
+        /// Every key in BinaryMap gets a value, and so do the GPS heading and accuracy that a frame
+        /// does not carry (0, unknown), so indexers such as the accelerometer and gyroscope lookups
+        /// and GpsData never miss on a decoded frame.
         /// </summary>
         private void ResetAllData()
         {
@@ -557,11 +558,13 @@ namespace VELLATIA.BL.Classes
             _allData[ObdDataType.SATimestamp] = 0.0;
             _allData[ObdDataType.SAGPSLatitude] = 0.0;
             _allData[ObdDataType.SAGPSLongitude] = 0.0;
+            _allData[ObdDataType.SAGPSHeading] = 0.0;
+            _allData[ObdDataType.SAGPSAccuracy] = 0.0;
             _allData[ObdDataType.Altitude] = 0.0;
             _allData[ObdDataType.SAGPSLastTraveledMeters] = 0.0;
             _allData[ObdDataType.Speed] = 0.0;
             _allData[ObdDataType.RPM] = 0.0;
-            _allData[ObdDataType.Speed_OBD] = 0.0;
+            _allData[ObdDataType.SAGPSSpeed] = 0.0;
             _allData[ObdDataType.RunTime] = 0.0;
             _allData[ObdDataType.CoolantTemperature] = 0.0;
             _allData[ObdDataType.ThrottlePosition] = 0.0;

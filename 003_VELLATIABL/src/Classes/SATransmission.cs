@@ -298,9 +298,9 @@ namespace VELLATIA.BL.Classes
             }
         }
 
+        /// <summary>Every value comes in the frames: a parameter shown on the dashboard adds no request.</summary>
         public void AddSpamRequest(BluetoothRequest request)
         {
-            throw new NotImplementedException();
         }
 
         public void ClearSpamRequests()
