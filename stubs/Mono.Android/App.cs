@@ -138,6 +138,7 @@ namespace Android.App
     {
         internal string Title;
         internal string Message;
+        /// <summary>The buttons shown: Android hides a button whose text is empty.</summary>
         internal readonly List<(string Text, int Which, EventHandler<DialogClickEventArgs> Handler)> Buttons = new List<(string, int, EventHandler<DialogClickEventArgs>)>();
         internal string[] Items;
         internal EventHandler<DialogClickEventArgs> ItemHandler;
@@ -169,13 +170,13 @@ namespace Android.App
 
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler)
             {
-                _dialog.Buttons.Add((text, -1, handler));
+                if (!string.IsNullOrEmpty(text)) _dialog.Buttons.Add((text, -1, handler));
                 return this;
             }
 
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler)
             {
-                _dialog.Buttons.Add((text, -2, handler));
+                if (!string.IsNullOrEmpty(text)) _dialog.Buttons.Add((text, -2, handler));
                 return this;
             }
 
