@@ -218,9 +218,9 @@ namespace VELLATIA.VM
             // StopRouteProcessing stops the adapter transmission, ends the route and stops camera
             // recording. Running it off the UI thread keeps the shutdown overlay responsive.
             await Task.Run(
-                () =>
+                async () =>
                 {
-                    this.StopRouteProcessing();
+                    await this.StopRouteProcessing();
                 });
             this._oxyPlotChart.Clear();
             this._ecoDrivingVm.StopUpdates();
@@ -1503,10 +1503,10 @@ namespace VELLATIA.VM
             }
         }
 
-        private void StopRouteProcessing()
+        private async Task StopRouteProcessing()
         {
             this._obdManager.StopTransmission();
-            this._routeManager.EndRoute(
+            await this._routeManager.EndRoute(
                 true,
                 true);
             // Writing MinValue clears the stored disconnect timestamp once the route has ended.
