@@ -89,6 +89,10 @@ namespace VELLATIA.JobTests
             });
         }
 
+        /// <summary>The dashboard shows the adapter's live values in its quick-view fields (it is connected).</summary>
+        private void WaitForLiveValues() => Phone.WaitFor("live values", () => new[] { "centralFieldTextView", "field1TextView", "field2TextView" }
+            .All(id => double.TryParse(Phone.View(id)?.Text, out _)) ? "" : null);
+
         private static Guid RouteId => GlobalVariables.CurrentRouteData.RouteId;
 
         /// <summary>Back on the dashboard, confirmed: the route ends and the start page shows.</summary>
@@ -125,8 +129,7 @@ namespace VELLATIA.JobTests
             Assert.All(new[] { "] AT Z =>", "] AT RV =>", "] 01 0C =>" }, c => Assert.Contains(Phone.Obd.Lines, l => l.Contains(c)));
 
             StartDrive();
-            Phone.WaitFor("live values", () => new[] { "centralFieldTextView", "field1TextView", "field2TextView" }
-                .All(id => double.TryParse(Phone.View(id)?.Text, out _)) ? "" : null);
+            WaitForLiveValues();
             Phone.WaitFor("chart points", () => App().Main.ChartPlotModel.Series.OfType<DataPointSeries>().Any(s => s.Points.Count > 0) ? "" : null);
             Phone.WaitFor("eco-driving data", () => App().EcoDrivingControl.CurrentData.RPM >= 800 ? "" : null);
 

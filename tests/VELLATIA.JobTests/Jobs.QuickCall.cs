@@ -1,6 +1,7 @@
 using System.Linq;
 using Android.App;
 using VELLATIA.BL.Classes;
+using VELLATIA.BL.Static;
 using Xunit;
 
 namespace VELLATIA.JobTests
@@ -32,8 +33,9 @@ namespace VELLATIA.JobTests
                 ActivityThread.AnswerDialog(1);
             }
             Phone.WaitFor("the start button on", () => Phone.View("ButtonStartDrive")?.Enabled == true ? "" : null);
-            Phone.Tap("ButtonStartDrive");
-            Phone.WaitForActivity("DashboardActivity");
+            StartDrive();
+            // In OBD mode the dashboard connects to the adapter first (leaving it meanwhile starts a second connection).
+            if (GlobalVariables.ApplicationMode.IsOBD()) WaitForLiveValues();
             Phone.Tap("tab:Chart");
             Phone.Tap("chartQuickCallButton");
             Phone.WaitForView("emptyState");
