@@ -1505,7 +1505,7 @@ namespace VELLATIA.VM
 
         private async Task StopRouteProcessing()
         {
-            this._obdManager.StopTransmission();
+            await this._obdManager.StopTransmissionAsync();
             await this._routeManager.EndRoute(
                 true,
                 true);

@@ -43,6 +43,8 @@ namespace VELLATIA.BL.Interfaces
 
         void StopTransmission();
 
+        Task StopTransmissionAsync();
+
         /// <summary>
         /// Sends one request outside the queue; timeout is in milliseconds, errLimit caps retries,
         /// and fast picks a quicker path.
