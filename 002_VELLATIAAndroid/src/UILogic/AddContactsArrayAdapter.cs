@@ -9,7 +9,8 @@ using VELLATIA.VM;
 namespace VELLATIA.Android.UILogic
 {
     /// <summary>
-    /// Lists the phone book's contacts for the add page. The list takes several choices: a tap toggles the row's checked state in the
+    /// Lists the phone book's contacts for the add page (and, through DeleteContactsArrayAdapter, the quick-call
+    /// contacts for the edit mode's selection). The list takes several choices: a tap toggles the row's checked state in the
     /// ListView, marks the row as activated when checked, and then raises ItemClick with its
     /// position, so handlers read CheckedItemPositions after the toggle.
     /// </summary>
@@ -26,10 +27,15 @@ namespace VELLATIA.Android.UILogic
         /// adapter lives.
         /// </summary>
         public AddContactsArrayAdapter(Activity activity, AddContactsViewModel vm, ListView listView)
+            : this(activity, vm.PhoneBookContacts, listView)
+        {
+        }
+
+        protected AddContactsArrayAdapter(Activity activity, IList<PhoneNumber> contacts, ListView listView)
         {
             _activity = activity;
             _listView = listView;
-            _contacts = vm.PhoneBookContacts;
+            _contacts = contacts;
 
             _listView.ChoiceMode = ChoiceMode.Multiple;
             _listView.OnItemClickListener = this;

@@ -55,7 +55,7 @@ namespace VELLATIA.BL.Services
             }
             else
             {
-                // Unmapped field types return NotApplicable instead of throwing.
+                // Unmapped field types return Unknown instead of throwing.
                 return ObdDataType.Unknown;
             }
         }
