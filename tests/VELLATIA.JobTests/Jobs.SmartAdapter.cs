@@ -15,7 +15,7 @@ namespace VELLATIA.JobTests
     {
         /// <summary>
         /// Job 7: paired with the smart adapter, the connection validates it with the personal code; starting the drive
-        /// synchronises the frames it recorded meanwhile (at most 100 a request) into a route that reaches the API
+        /// synchronises the frames it recorded meanwhile (at most 100 a request) into a route, its distance in km, that reaches the API
         /// (register, data, info, the driver's frame id) while the dashboard shows its live frames.
         /// </summary>
         [Fact, Order(400)]
@@ -48,6 +48,11 @@ namespace VELLATIA.JobTests
             int register = lines.Select((l, i) => (l, i)).Where(x => x.l == "POST /Route/Register 200").Skip(registers).First().i;
             Assert.True(lines.IndexOf("POST /Route/" + route + "/Info 200") > register, string.Join("\n", lines));
             Phone.WaitForRequest("POST /Driver/" + GlobalVariables.DriverId + "/Frame 200");
+            // Its distance is km: at most the adapter's top speed (70 km/h) over the frames it sent, one a second.
+            int frames = Phone.Obd.Lines.Where(l => l.Contains("] ED:SA:GetFramesRange "))
+                .Sum(l => int.Parse(Regex.Match(l, @"=> (\d+) frames").Groups[1].Value));
+            Assert.InRange(SimpleIoc.Default.GetInstance<IRouteManager>().RoutesHistoryData[GlobalVariables.Vehicle.Id]
+                .Single(r => r.RouteId == route).Distance, 0.01, frames * 70 / 3600.0);
         }
     }
 }

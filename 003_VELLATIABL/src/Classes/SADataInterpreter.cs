@@ -93,7 +93,7 @@ namespace VELLATIA.BL.Classes
                 { ObdDataType.SAGPSLatitude, new SABinaryInfo(4, 10000, true, false, false)},
                 { ObdDataType.SAGPSLongitude, new SABinaryInfo(4, 10000, true, false, false) },
                 { ObdDataType.Altitude, new SABinaryInfo(2, 1, true, false, false) },
-                { ObdDataType.SAGPSLastTraveledMeters, new SABinaryInfo(4, 1, true, false, true) },
+                { ObdDataType.SAGPSLastTraveledMeters, new SABinaryInfo(4, 1000, true, false, true) }, // metres in the frame, km in the route
                 { ObdDataType.SAGPSSpeed, new SABinaryInfo(1, 1, true, false, false) },
                 { ObdDataType.RPM, new SABinaryInfo(2, 1, true, true, true)},
                 { ObdDataType.Speed, new SABinaryInfo(1, 1, true, true, false) },
