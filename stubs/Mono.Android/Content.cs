@@ -1,9 +1,10 @@
 // Stand-in for Android.Content, Android.Content.PM and Android.Content.Res of Xamarin's Mono.Android: the Context
 // with its app files and SharedPreferences on the real disk (under $ANDROID_DATA_DIR, a temp folder when unset),
 // system services, intents, broadcast receivers, package info from the app's AndroidManifest.xml, and resources
-// (strings from Resources/values/strings.xml; drawables and styled attributes are inert).
+// (strings from Resources/values/strings.xml; styled attributes from the layout element; drawables are inert).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -286,20 +287,29 @@ namespace Android.Content.Res
         {
             internal static readonly Theme Instance = new Theme();
 
-            /// <summary>Styled attributes are not read: every value is the caller's default.</summary>
-            public TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TypedArray();
+            /// <summary>Index i holds the value that the view's layout element gives for the attribute with id attrs[i].</summary>
+            public TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) =>
+                new TypedArray((set as Android.Views.LayoutInflater.AttributeSet)?.Element, Android.Views.ResourceTable.AttributeNames(attrs));
         }
     }
 
+    /// <summary>The element's app:NAME attributes by index; the default (or null) where the element doesn't give one.</summary>
     public class TypedArray : Java.Lang.Object
     {
-        public float GetFloat(int index, float defValue) => defValue;
+        private static readonly XNamespace AppNs = "http://schemas.android.com/apk/res-auto";
+        private readonly XElement _element;
+        private readonly string[] _names;
 
-        public string GetString(int index) => null;
+        internal TypedArray(XElement element, string[] names) { _element = element; _names = names; }
 
-        public bool GetBoolean(int index, bool defValue) => defValue;
+        public float GetFloat(int index, float defValue) => GetString(index) is string s ? float.Parse(s, CultureInfo.InvariantCulture) : defValue;
 
-        public Drawable GetDrawable(int index) => null;
+        public string GetString(int index) => _names[index] is string name ? (string)_element?.Attribute(AppNs + name) : null;
+
+        public bool GetBoolean(int index, bool defValue) => GetString(index) is string s ? bool.Parse(s) : defValue;
+
+        /// <summary>A blank placeholder where the element names an @drawable/..., else null.</summary>
+        public Drawable GetDrawable(int index) => GetString(index)?.StartsWith("@drawable/") == true ? new Drawable() : null;
 
         public void Recycle() { }
     }

@@ -277,7 +277,7 @@ namespace Android.Views
             return int.TryParse(new string(value.TakeWhile(char.IsDigit).ToArray()), out var n) ? n : -2;
         }
 
-        private class AttributeSet : Java.Lang.Object, IAttributeSet
+        internal class AttributeSet : Java.Lang.Object, IAttributeSet
         {
             public AttributeSet(XElement element) { Element = element; }
 
@@ -349,6 +349,17 @@ namespace Android.Views
 
         /// <summary>The value of Resource.KIND.NAME, 0 when there is no such field.</summary>
         internal static int Value(string kind, string name) => (int?)Fields(kind).FirstOrDefault(f => f.Name == name)?.GetValue(null) ?? 0;
+
+        /// <summary>The attribute names by index of the Resource.Styleable array holding these ids, from its ARRAY_name index fields.</summary>
+        internal static string[] AttributeNames(int[] attrs)
+        {
+            var array = Resource?.GetNestedType("Styleable")?.GetFields(BindingFlags.Public | BindingFlags.Static)
+                .FirstOrDefault(f => f.FieldType == typeof(int[]) && ((int[])f.GetValue(null)).SequenceEqual(attrs));
+            var names = new string[attrs.Length];
+            foreach (var f in Fields("Styleable").Where(f => array != null && f.Name.StartsWith(array.Name + "_")))
+                names[(int)f.GetValue(null)] = f.Name.Substring(array.Name.Length + 1);
+            return names;
+        }
 
         internal static string GetString(string name)
         {

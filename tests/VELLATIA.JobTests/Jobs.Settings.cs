@@ -61,13 +61,15 @@ namespace VELLATIA.JobTests
             Assert.Equal(index, StaticClasses.Settings.Read<int>(SettingsKeys.LogIndex));
         }
 
-        /// <summary>Job 13: the eco-control test page, which a developer opens: the seek bar sets the rpm, a held button widens its bar and counts.</summary>
+        /// <summary>Job 13: the eco-control test page, which a developer opens: the bars show their names, the seek bar sets the rpm, a held button widens its bar and counts.</summary>
         [Fact, Order(810)]
         public void TheEcoControlTestPageDrivesTheBarsAndCountsWhileAButtonIsHeld()
         {
             ActivityThread.StartActivity("EcoControlTestActivity");
             var control = (EcoDrivingControl)Phone.WaitForView("ecoView").View;
             float Weight(string bar) => ((LinearLayout.LayoutParams)Phone.View(bar).View.LayoutParameters).Weight;
+            Assert.Equal(new[] { "Idle", "Engine braking", "Sudden acceleration", "Sudden braking" },
+                Phone.Screen().Where(v => v.Id == "eco_counter_bar_text_view" || v.Id == "eco_indicator_bar_text_view").Select(v => v.Text));
 
             ActivityThread.Seek("seekBarRpm", 40);
             Assert.Equal("2000", Phone.View("eco_bar_rpm_number").Text);
