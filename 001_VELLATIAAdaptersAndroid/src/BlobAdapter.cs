@@ -109,9 +109,12 @@ namespace VELLATIA.Adapters.Android
                     Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Trying to compress the file.", LogLevel.Exception);
                     Stream fileResultStream = _zipper.Compress(fileStream, newFilename + ".txt");
                     Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Trying to upload the file.", LogLevel.Exception);
-                    // The upload result is ignored, so "Upload success" is logged and true
-                    // returned even when the upload failed.
-                    await SendFile(fileResultStream, newFilename + ".zip", containerName, connectionString);
+                    // A failed upload is logged and reported by returning false.
+                    if (!await SendFile(fileResultStream, newFilename + ".zip", containerName, connectionString))
+                    {
+                        Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Upload failed.", LogLevel.Exception);
+                        return false;
+                    }
                     Logger.Append("[IsoStaticClasses.Logger.SendUnexpectedErrorData] Upload success.", LogLevel.Exception);
                 }
 
