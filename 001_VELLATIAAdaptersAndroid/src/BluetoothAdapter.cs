@@ -80,6 +80,7 @@ namespace VELLATIA.Adapters.Android
                 _streamReader = new StreamReader(_socket.InputStream, Encoding.Latin1, false);
                 _streamWriter = new StreamWriter(_socket.OutputStream, Encoding.Latin1);
                 _pendingRead = null;
+                _pendingPeek = null;
                 _connectedDevice = device;
                 _isConnected = true;
                 Logger.Append("[BluetoothAdapter:InitalizeConnectionAsync] connected to " + device.DisplayName);
@@ -311,17 +312,24 @@ namespace VELLATIA.Adapters.Android
         }
 
         int c;
+        private Task<int> _pendingPeek;
+
         public BluetoothResult ReadChar(int timeoutMs)
         {
             UInt32 load = 0;
             try
             {
-                // Peek runs on a worker so the wait can end after timeoutMs. The worker is not
-                // cancelled and may keep blocking after the timeout.
-                if (!Task.Run(() => { load = (UInt32)_streamReader.Peek(); }).Wait(timeoutMs))
+                // Peek runs on a worker so the wait can end after timeoutMs. On timeout the peek
+                // keeps running and the next call waits for that same peek instead of starting
+                // another one.
+                Task<int> peek = _pendingPeek ?? Task.Run(() => _streamReader.Peek());
+                _pendingPeek = null;
+                if (!peek.Wait(timeoutMs))
                 {
+                    _pendingPeek = peek;
                     throw new System.TimeoutException("streamReader peek method time out.");
                 }
+                load = (UInt32)peek.Result;
             }
             catch (Exception ex)
             {
@@ -354,15 +362,17 @@ namespace VELLATIA.Adapters.Android
 
         public string ReadUnit(int timeoutMs)
         {
-            char ret = '\0';
-            // Reads one char on a worker task. On timeout the read keeps running and may consume
-            // the next character.
-            if (!Task.Run(() => { ret = (char)_streamReader.Read(); }).Wait(timeoutMs))
+            // Reads one char on a worker task. On timeout the read keeps running and the next
+            // call waits for that same read instead of starting another one.
+            Task<int> read = _pendingRead ?? Task.Run(() => _streamReader.Read());
+            _pendingRead = null;
+            if (!read.Wait(timeoutMs))
             {
+                _pendingRead = read;
                 throw new System.TimeoutException("reading char by bluetooth timed out");
             }
 
-            return ret.ToString();
+            return ((char)read.Result).ToString();
         }
 
         public bool SurpressConnectionFailure { get { return false; } set { } }
