@@ -50,9 +50,11 @@ namespace VELLATIA.Adapters.Android
 
         public void OnSurfaceTextureAvailable(global::Android.Graphics.SurfaceTexture surface, int width, int height)
         {
-            // Camera.Open returns null when there is no back-facing camera; the next lines would
-            // then throw.
+            // Camera.Open returns null when there is no back-facing camera; then there is no
+            // preview to show.
             _camera = Camera.Open();
+            if (_camera == null)
+                return;
             _textureView.LayoutParameters = new LinearLayout.LayoutParams(width, height);
 
             try
@@ -71,10 +73,10 @@ namespace VELLATIA.Adapters.Android
 
         public bool OnSurfaceTextureDestroyed(global::Android.Graphics.SurfaceTexture surface)
         {
-            _camera.StopPreview();
+            _camera?.StopPreview();
             // After Release the field still holds the released camera until the next surface
             // becomes available.
-            _camera.Release();
+            _camera?.Release();
             return true;
         }
 
