@@ -51,13 +51,16 @@ namespace VELLATIA.Adapters.Android
             // Due time zero fires the first Tick immediately; a later change to Interval takes
             // effect only on the next Start.
             _timer.Change(TimeSpan.Zero, _interval);
+            _isEnabled = true;
         }
 
         public void Stop()
         {
+            var timer = _timer;
+            _isEnabled = false;
             _dispatcherAdapter.Invoke(delegate
             {
-                _timer.Dispose();
+                timer.Dispose();
             });
             // A fresh timer is created at once, while the old one is disposed later on the UI
             // thread, so Start works again straight after Stop.
