@@ -63,6 +63,7 @@ namespace VELLATIA.Adapters.Android
             _dispatcherAdapter.Invoke(async () =>
             {
                 AlertDialog dial = builder.Show();
+                dial.CancelEvent += (s, e) => tcs.TrySetResult(false);
                 // Hides the platform title divider when the system theme has one.
                 int titleDividerId = Application.Context.Resources.GetIdentifier("titleDivider", "id", "android");
 
@@ -75,7 +76,7 @@ namespace VELLATIA.Adapters.Android
                 ret = true;
             });
 
-            // Polls every 20 ms, with no upper limit, until a button is clicked.
+            // Polls every 20 ms, with no upper limit, until a button is clicked or the dialog is cancelled.
             while (!ret)
             {
                 await Task.Delay(20);

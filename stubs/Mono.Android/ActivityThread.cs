@@ -248,7 +248,7 @@ namespace Android.App
         {
             if (Shown.Count > 0)
             {
-                CloseDialog(Shown.Last().Dialog);
+                Shown.Last().Dialog.Cancel();
                 return;
             }
             Stack.LastOrDefault()?.OnBackPressed();

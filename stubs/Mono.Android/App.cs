@@ -150,6 +150,15 @@ namespace Android.App
 
         public void Dismiss() => ActivityThread.RunOnUiThread(() => ActivityThread.CloseDialog(this));
 
+        /// <summary>Raised when Back closes the dialog with none of its choices pressed.</summary>
+        public event EventHandler CancelEvent;
+
+        internal void Cancel()
+        {
+            ActivityThread.CloseDialog(this);
+            CancelEvent?.Invoke(this, EventArgs.Empty);
+        }
+
         public class Builder
         {
             private readonly AlertDialog _dialog = new AlertDialog();

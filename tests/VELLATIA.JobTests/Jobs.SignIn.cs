@@ -108,6 +108,12 @@ namespace VELLATIA.JobTests
             ActivityThread.AnswerDialog(0);
             Phone.WaitFor("the password cleared", () => Phone.View("password")?.Text == "" ? "" : null);
             Assert.Equal("SignInB2CActivity", Phone.Activity);
+            // Back closes the error as its button does.
+            Phone.Type("password", "wrongpass1");
+            Phone.Tap("signInButton");
+            Phone.WaitForDialog();
+            ActivityThread.Back();
+            Phone.WaitFor("the password cleared", () => Phone.View("password")?.Text == "" ? "" : null);
 
             Phone.Type("password", Backend.Password);
             Phone.Tap("signInButton");
