@@ -92,11 +92,12 @@ namespace VELLATIA.Adapters.Android
         }
 
         /// <summary>
-        /// Disposes the timer but keeps the reference, so a later Start will not create a new one.
+        /// Disposes the timer and clears the reference, so a later Start creates a new one.
         /// </summary>
         public void Stop()
         {
             _timer?.Dispose();
+            _timer = null;
         }
 
         public bool IsLocationServiceTurnedOn()
