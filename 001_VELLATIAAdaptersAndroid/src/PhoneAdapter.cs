@@ -117,6 +117,14 @@ namespace VELLATIA.Adapters.Android
                             // contacts are still read.
                             BL.Static.StaticClasses.Logger.Append("[PhoneAdapter.ReadAllContacts]: Exception while reading contact number", ex);
                         }
+                        finally
+                        {
+                            if (phones != null)
+                            {
+                                ((Activity)ActivityBase.CurrentActivity).StopManagingCursor(phones);
+                                phones.Close();
+                            }
+                        }
                     }
                     while (cursor.MoveToNext());
                 }

@@ -72,6 +72,9 @@ namespace Android.App
         public ICursor ManagedQuery(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) =>
             Android.Provider.ContactsContract.Query(uri, projection, selection, selectionArgs);
 
+        /// <summary>ManagedQuery keeps no list of cursors here, so there is nothing to stop.</summary>
+        public void StopManagingCursor(ICursor cursor) { }
+
         internal void Create()
         {
             LifeState = State.Created;

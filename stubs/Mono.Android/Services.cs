@@ -190,6 +190,7 @@ namespace Android.Database
         bool MoveToFirst();
         bool MoveToNext();
         string GetString(int columnIndex);
+        void Close();
     }
 }
 
@@ -268,6 +269,8 @@ namespace Android.Provider
             public bool MoveToNext() => ++_position < _rows.Count;
 
             public string GetString(int columnIndex) => _rows[_position][columnIndex];
+
+            public void Close() => _rows.Clear();
         }
     }
 }
