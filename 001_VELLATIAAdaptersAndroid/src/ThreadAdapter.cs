@@ -51,9 +51,9 @@ namespace VELLATIA.Adapters.Android
 
         public void UiNotifyPropertyChanged(string propertyName)
         {
-            // Raises PropertyChangingEventArgs on the UI thread and throws if no handler has been
+            // Raises PropertyChangedEventArgs on the UI thread and throws if no handler has been
             // set.
-            _dispatcherAdapter.Invoke(() => { _propertyChanged(null, new PropertyChangingEventArgs(propertyName)); });
+            _dispatcherAdapter.Invoke(() => { _propertyChanged(null, new PropertyChangedEventArgs(propertyName)); });
         }
 
         public void RunInUIThread(Action action)
