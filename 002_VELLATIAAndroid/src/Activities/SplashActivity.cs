@@ -56,8 +56,10 @@ namespace VELLATIA.Android.Activities
 
 			// Unwrap makes the continuation wait for the inner async work, including App.Init, not
 			// just for the outer task to return its task.
-			forFun.Unwrap().GetAwaiter().OnCompleted(() => 
+			var initAwaiter = forFun.Unwrap().GetAwaiter();
+			initAwaiter.OnCompleted(() => 
 			{
+				initAwaiter.GetResult();
 				this.StartActivity(typeof(PostSplashActivity));
 			});
 
