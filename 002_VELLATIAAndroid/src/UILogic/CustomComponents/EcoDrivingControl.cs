@@ -33,6 +33,7 @@ namespace VELLATIA.Android.UILogic.CustomComponents
 
         public EcoDrivingControl(Context context) : base(context)
         {
+            Initialize(context, null);
         }
 
         public EcoDrivingControl(Context context, IAttributeSet attrs) : base(context, attrs)
