@@ -3,6 +3,8 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using Android.App;
+using Android.Graphics;
+using Android.Graphics.Drawables;
 using Android.Net;
 using Android.Widget;
 using GalaSoft.MvvmLight.Ioc;
@@ -73,6 +75,9 @@ namespace VELLATIA.JobTests
 
             ActivityThread.Seek("seekBarRpm", 40);
             Assert.Equal("2000", Phone.View("eco_bar_rpm_number").Text);
+            // The dashboard sets the optimum line after the rpm: moved above it, the red bar turns green.
+            ActivityThread.Invoke(() => control.RpmOptimumValue = 2300);
+            Assert.Equal(Color.ParseColor("#39B54A"), ((ColorDrawable)Phone.View("eco_bar_current_value_line").View.Background).Color);
             ActivityThread.Touch("buttonIdle", true);
             Assert.True(control.IdleEnabled);
             Assert.Equal(new[] { 28f, 9f, 9f }, new[] { Weight("eco_driving_control_idle_bar"), Weight("eco_driving_control_engine_breakign_bar"), Weight("eco_driving_control_sudden_breaking_bar") });

@@ -114,9 +114,16 @@ namespace VELLATIA.Android.UILogic.CustomComponents
             }
             set
             {
+                // The stored values are replaced by markers on the same side of the new line as
+                // they were of the old one, so the setters below detect a crossing.
+                float oldLimit = _averageLineValue + _averageLineValue / 200;
+                float current = _currentValue;
+                float average = _averageValue;
+                _currentValue = current > oldLimit ? float.MaxValue : float.MinValue;
+                _averageValue = average > oldLimit ? float.MaxValue : float.MinValue;
                 _averageLineValue = value;
-                CurrentValue = CurrentValue;
-                AverageValue = AverageValue;
+                CurrentValue = current;
+                AverageValue = average;
             }
         }
 
