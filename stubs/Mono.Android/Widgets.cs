@@ -431,7 +431,7 @@ namespace Android.Webkit
             else Load(null, url);
         }
 
-        public void LoadData(string data, string mimeType, string encoding) => Load(data, "data:" + mimeType);
+        public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Load(data, baseUrl ?? "about:blank");
 
         private void Load(string page, string url)
         {

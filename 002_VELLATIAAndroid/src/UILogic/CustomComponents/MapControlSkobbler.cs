@@ -223,7 +223,7 @@ namespace VELLATIA.Android.UILogic.CustomComponents
         {
             // HasHtmlLoaded turns true as soon as loading is requested, not when the page
             // finishes; the finish is signalled through OnPageFinished.
-            _skobblerWebView.LoadData(htmlCode, "text/html", null);
+            _skobblerWebView.LoadDataWithBaseURL(null, htmlCode, "text/html", "utf-8", null);
             HasHtmlLoaded = true;
         }
 
