@@ -567,9 +567,9 @@ namespace VELLATIA.BL.Classes
             var protocolResponse = await _obdManager.ImmediateRequest(OBDRequests.GetProtocol, 2000, 3);
 
             Logger.Append("getProtocol answer type: " + protocolResponse.Type);
-            // Value is cast to bool both here and below, so a Protocol response is expected to
-            // carry a bool value.
-            Logger.Append("getProtocol answer value: " + ((bool)(object)protocolResponse.Value).ToString());
+            // Value is cast to bool below, so a Protocol response is expected to carry a bool
+            // value.
+            Logger.Append("getProtocol answer value: " + protocolResponse.Value);
 
             if (protocolResponse.Type == ObdDataType.GetProtocol)
             {
