@@ -75,8 +75,14 @@ TrimRawTextToSignificantContent(ref text);
 
 		public void RemoveWhitespaceAndCharsByArray(ref string input, char[] array)
 		{
+			bool inQuotes = false;
 			input = new string(input.ToCharArray()
-				.Where(c => !char.IsWhiteSpace(c) && !array.Contains(c))
+				.Where(c =>
+				{
+					if (c == '\"')
+						inQuotes = !inQuotes;
+					return !(char.IsWhiteSpace(c) && !inQuotes) && !array.Contains(c);
+				})
 				.ToArray());
 		}
 	}
