@@ -84,15 +84,17 @@ namespace VELLATIA.BL.Classes
                 await _vehicleDataProvider.GetVehicleDataFromApi(true);
                 await _driverAveragesProvider.DownloadFromApi(true);
 
-                // The code is stored only after the ids, vehicle data and averages have loaded;
-                // any exception before this line leaves the user signed out.
-                StaticClasses.Settings.Write(SettingsKeys.PersonalCode, personalCode);
                 // The in-memory driver id is updated only after a successful download, so it
-                // matches the stored DriverId from this point on.
+                // matches the stored DriverId from this point on; the frame id request is
+                // addressed by it.
                 GlobalVariables.DriverId = ids.Ids["driver"];
 
                 var inst1 = await _commonApiConnector.GetCurrentSAFrameId();
                 Int64 frameId = inst1;
+
+                // The code is stored only after the ids, vehicle data, averages and frame id have
+                // loaded; any exception before this line leaves the user signed out.
+                StaticClasses.Settings.Write(SettingsKeys.PersonalCode, personalCode);
 
                 // The current package number is taken from the server so the synchronizer carries
                 // on from the server's current frame.
