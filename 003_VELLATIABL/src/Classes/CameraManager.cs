@@ -45,6 +45,7 @@ namespace VELLATIA.BL.Classes
         private int _videoLength = Configuration.VideoLengthSeconds;
         //false means that next swap action will swap to swap2 stream
         private bool _isSwap1 = true;
+        private int _saveGeneration;
 
         //timer related props
         public int TimerCounter { get; private set; }
@@ -224,6 +225,7 @@ namespace VELLATIA.BL.Classes
                 Logger.Append("[CameraManager:StartCamcorder] started");
                 // Recording always begins on swap1; PerformSwap then alternates between the two
                 // files.
+                _isSwap1 = true;
                 _swap1stream = await _swap1file.OpenAsync();
 
                 await _camera.StartRecording(_swap1stream);
@@ -240,7 +242,7 @@ namespace VELLATIA.BL.Classes
         
         public async Task PerformStop()
         {
-            if (!_currentState.Recording)
+            if (!_currentState.Recording && _currentState.SavingState == CameraManagerSavingState.None)
                 return;
 
             // An open save is finished before stopping. FinishSaving calls PerformStart again, and
@@ -299,6 +301,7 @@ namespace VELLATIA.BL.Classes
                     throw new CameraAlreadySavingException("Second saving process began while other saving process were performed", null);
                 }
                 Logger.Append("[CameraManager:PerformSave] started");
+                _saveGeneration++;
                 if (_currentState.Recording)
                 {
                     if (_timer != null)
@@ -334,8 +337,10 @@ namespace VELLATIA.BL.Classes
             var device = _camera;
             // The thumbnail is 100 by 100 and named after the video id, so it can be found from
             // the video entry.
-            var s = await thumbnailFile.OpenStreamForWriteAsync();
-            await device.GetThumbnail(100, 100, s);
+            using (var s = await thumbnailFile.OpenStreamForWriteAsync())
+            {
+                await device.GetThumbnail(100, 100, s);
+            }
             device = null;
         }
 
@@ -469,6 +474,7 @@ namespace VELLATIA.BL.Classes
 
         private async Task TimerAction()
         {
+            var saveGeneration = _saveGeneration;
             // At the end of a segment any pending save is closed first, so the segment being kept
             // is finished before the swap reopens a file.
             if (_currentState.SavingState != CameraManagerSavingState.None)
@@ -477,9 +483,10 @@ namespace VELLATIA.BL.Classes
             // save the swap still runs to rotate to the other file.
             if (_currentState.SavingState != CameraManagerSavingState.DemandSaving)
                 await PerformAction(CameraManagerAction.Swap);
-            // Cleared after both steps so that a timer tick never leaves a saving state set, even
-            // when FinishSaving found nothing to finish.
-            _currentState.SavingState = CameraManagerSavingState.None;
+            // Cleared after both steps, unless a new save began meanwhile, so that a timer tick
+            // never leaves a stale saving state set, even when FinishSaving found nothing to finish.
+            if (_saveGeneration == saveGeneration)
+                _currentState.SavingState = CameraManagerSavingState.None;
         }
 
         private async Task DisposeStreams()
