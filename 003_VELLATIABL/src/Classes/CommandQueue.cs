@@ -19,6 +19,8 @@ namespace VELLATIA.BL.Classes
 		Dictionary<T, Func<Task>> _actions = new Dictionary<T, Func<Task>>();
 		private volatile bool _performing = false;
 		private volatile int _count;
+		private volatile int _taskCount;
+		private volatile bool _taskPerforming = false;
 		private volatile List<T> _commandQueue = new List<T>();
 		private volatile List<Func<Task>> _taskCommandQueue = new List<Func<Task>>();
 		// Lock synchronization object
@@ -41,24 +43,30 @@ namespace VELLATIA.BL.Classes
 
 		public async Task Call(T id)
 		{
+			bool drain;
 			lock (_lock)
 			{
 				_count++;
 				_commandQueue.Add(id);
+				drain = _count == 1;
+				if (drain)
+					_performing = true;
 			}
 
 			// Only the caller that made the count 1 drains the queue; later callers just wait.
-			if (_count == 1)
+			if (drain)
 			{
-				_performing = true;
-
-				while (_count != 0)
+				bool more = true;
+				while (more)
 				{
-					T command = _commandQueue[0];
+					T command;
+					lock (_lock)
+						command = _commandQueue[0];
 					CommandStarted?.Invoke(this, command, true);
 					// Dequeued only after CommandStarted fires, so handlers still see the command
 					// in IsInQueue.
-					_commandQueue.RemoveAt(0);
+					lock (_lock)
+						_commandQueue.RemoveAt(0);
 
 					var success = false;
 					try
@@ -75,9 +83,14 @@ namespace VELLATIA.BL.Classes
 					CommandFinished?.Invoke(this, command, success);
 					// Decremented only after CommandFinished, keeping later callers waiting until
 					// the event runs.
-					_count--;
+					lock (_lock)
+					{
+						_count--;
+						more = _count != 0;
+						if (!more)
+							_performing = false;
+					}
 				}
-				_performing = false;
 			}
 			else
 			{
@@ -91,22 +104,29 @@ namespace VELLATIA.BL.Classes
 
 		public async Task Call(Func<Task> task)
 		{
+			bool drain;
 			lock (_lock)
 			{
-				_count++;
+				_taskCount++;
 				_taskCommandQueue.Add(task);
+				drain = _taskCount == 1;
+				if (drain)
+					_taskPerforming = true;
 			}
 
-			// Shares _count with the id overload, so mixing both can make this loop read the wrong
+			// Keeps its own count apart from the id overload, so this loop reads only its own
 			// list.
-			if (_count == 1)
+			if (drain)
 			{
-				_performing = true;
-
-				while (_count != 0)
+				bool more = true;
+				while (more)
 				{
-					var toExec = _taskCommandQueue[0];
-					_taskCommandQueue.RemoveAt(0);
+					Func<Task> toExec;
+					lock (_lock)
+					{
+						toExec = _taskCommandQueue[0];
+						_taskCommandQueue.RemoveAt(0);
+					}
 					try
 					{
 						await toExec();
@@ -117,13 +137,18 @@ namespace VELLATIA.BL.Classes
 						System.Diagnostics.Debugger.Break();
 					}
 
-					_count--;
+					lock (_lock)
+					{
+						_taskCount--;
+						more = _taskCount != 0;
+						if (!more)
+							_taskPerforming = false;
+					}
 				}
-				_performing = false;
 			}
 			else
 			{
-				while (_performing)
+				while (_taskPerforming)
 					await Task.Delay(50);
 			}
 		}
