@@ -598,7 +598,7 @@ namespace VELLATIA.BL.Classes
         }
 
         /// <summary>
-        /// Fuel burned on the current route, shown with one decimal. It is "n/a" until the route
+        /// Fuel burned on the current route, in the user's units with one decimal. It is "n/a" until the route
         /// records a burned amount.
         /// </summary>
         private string GetCustomFieldConsumedForTripStringedData(CustomFieldDataModel t)
@@ -607,7 +607,7 @@ namespace VELLATIA.BL.Classes
             {
                 if (_routeManager.CurrentRouteData.FuelBurnt != null)
                 {
-                    return _routeManager.CurrentRouteData.FuelBurnt.Value.ToString("0.0");
+                    return _units.GetVolume(_routeManager.CurrentRouteData.FuelBurnt.Value).ToString("0.0");
                 }
                 else
                 {
@@ -624,9 +624,9 @@ namespace VELLATIA.BL.Classes
         {
             if (t.Type == CustomFieldType.TraveledDistance)
             {
-                // The raw route distance is used here, without the unit conversion applied in
+                // The route distance is converted into the user's units, as in
                 // GetCustomFieldStringedData.
-                return _routeManager.CurrentRouteData.Distance.ToString("0.0");
+                return _units.GetDistance(_routeManager.CurrentRouteData.Distance).ToString("0.0");
             }
             else if (t.Type == CustomFieldType.TripTime)
             {
