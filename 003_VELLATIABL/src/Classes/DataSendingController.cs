@@ -224,14 +224,18 @@ namespace VELLATIA.BL.Classes
                 try
                 {
                     // Unlike the other lists, a failure here shows no prompt.
-                    // RemainingCounterImages then keeps whatever value it had before, which is
-                    // null on a first load.
+                    // RemainingCounterImages then keeps whatever value it had before, or an
+                    // empty list on a first load.
                     RemainingCounterImages = await _dataStorer.GetCounterImagesAsync();
                     Logger.Append("[DataSendingController:Constructor] Routes counter images count: " + RemainingCounterImages.Count, LogLevel.Any);
                 }
                 catch (Exception ex)
                 {
                     Logger.Append("[DataSendingController:Constructor] thrown on GetCounterImagesAsync", ex);
+                    if (RemainingCounterImages == null)
+                    {
+                        RemainingCounterImages = new List<CounterImage>();
+                    }
                 }
 
                 try
@@ -598,9 +602,8 @@ namespace VELLATIA.BL.Classes
                 {
                     _currentFullDataModel.GpsData.LastTraveledMeters = _obdManager.CurrentSAFrame.AllData[ObdDataType.SAGPSLastTraveledMeters];
                 }
-                // Dereferences CurrentRouteData when oldGps is true, so that flag must only be set
-                // while a route is present.
-                if (oldGps && GlobalVariables.CurrentRouteData.HasGpsData)
+                // Reads CurrentRouteData when oldGps is true, only while a route is present.
+                if (oldGps && GlobalVariables.CurrentRouteData != null && GlobalVariables.CurrentRouteData.HasGpsData)
                     _currentFullDataModel.GpsData.IsOld = true;
 
                 var fullDataModel = new FullDataModel()
@@ -739,11 +742,10 @@ namespace VELLATIA.BL.Classes
                 Logger.Append("[DataSendingController:AddNewEventRequest] event " + routeEvent.Type + " will not be added due to unhandled exception occured", LogLevel.Any);
                 return;
             }
-            // Dereferences CurrentRouteData without a null check, so an event raised with no
-            // current route throws here.
-            if (GlobalVariables.IncognitoMode || GlobalVariables.CurrentRouteData.RouteId.Equals(Guid.Empty))
+            // An event raised with no current route is dropped here.
+            if (GlobalVariables.IncognitoMode || GlobalVariables.CurrentRouteData == null || GlobalVariables.CurrentRouteData.RouteId.Equals(Guid.Empty))
             {
-                Logger.Append("[DataSendingController:AddNewEventRequest] event " + routeEvent.Type + " will not be added due to incognito mode/routeId: " + GlobalVariables.CurrentRouteData.RouteId, LogLevel.Any);
+                Logger.Append("[DataSendingController:AddNewEventRequest] event " + routeEvent.Type + " will not be added due to incognito mode/routeId: " + (GlobalVariables.CurrentRouteData == null ? "none" : GlobalVariables.CurrentRouteData.RouteId.ToString()), LogLevel.Any);
                 return;
             }
             if (!RouteManager.NewRouteStarted)
@@ -926,6 +928,8 @@ namespace VELLATIA.BL.Classes
                     catch (Exception ex)
                     {
                         Logger.Append(LogLevel.Data, "[DataSendingController.SendAllData] Current SA package number sending failed with:", ex);
+                        _sendingLock = false;
+                        return true;
                     }
                     await SendAllData(false);
                 }
@@ -1071,6 +1075,11 @@ namespace VELLATIA.BL.Classes
                                 "[IsoLogger.SendUnexpectedErrorData] Clear success.",
                                 LogLevel.Any);
                         }
+                        else
+                        {
+                            _sendingLock = false;
+                            return true;
+                        }
                     }
                     catch (Exception ex)
                     {
@@ -1137,6 +1146,11 @@ namespace VELLATIA.BL.Classes
                             Logger.Append(
                                 "[IsoLogger.SendUnexpectedErrorData] Clear success.",
                                 LogLevel.Any);
+                        }
+                        else
+                        {
+                            _sendingLock = false;
+                            return true;
                         }
                     }
                     catch (Exception ex)
@@ -1222,8 +1236,7 @@ namespace VELLATIA.BL.Classes
                     Logger.Append(LogLevel.Data, "[DataSendingController.SaveNonSentData] _fullDataQueueService.SaveNonSentData thrown an exception ",
                         ex);
                 }
-                // Lists can be null only if LoadData never assigned them, for example when reading
-                // counter images failed.
+                // Lists can be null only if LoadData never assigned them.
                 if (RemainingRoutes != null)
                 {
                     Logger.Append(LogLevel.Data, "[DataSendingController.SaveNonSentData] Routes count: " + RemainingRoutes.Count);
