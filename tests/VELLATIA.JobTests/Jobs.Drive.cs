@@ -64,10 +64,10 @@ namespace VELLATIA.JobTests
             ActivityThread.AnswerDialog(0);
         }
 
-        /// <summary>Starts the drive; a car with trouble codes known from an earlier drive gets them shown first (Back).</summary>
+        /// <summary>Starts the drive; the adapter's trouble codes read at its start are shown first (Back).</summary>
         private void StartDrive()
         {
-            bool codesKnown = SimpleIoc.Default.GetInstance<IErrorCodesHandler>().NewTroubleCodes.Count > 0;
+            bool codesKnown = GlobalVariables.ApplicationMode.IsOBD();
             Phone.Tap("ButtonStartDrive");
             if (codesKnown)
             {

@@ -94,8 +94,8 @@ namespace VELLATIA.BL.Classes
                 }
                 if (result.Status == OBDInterpretedStatus.Correct)
                 {
-                    // codeHistory becomes the history minus the codes seen again now; tempHistory
-                    // gathers history plus new codes.
+                    // codeHistory becomes the history and previous new codes minus the codes seen
+                    // again now; tempHistory gathers history plus new codes.
                     List<OBDTroubleCode> codeHistory = new List<OBDTroubleCode>();
                     List<OBDTroubleCode> tempHistory = new List<OBDTroubleCode>();
 
@@ -107,6 +107,7 @@ namespace VELLATIA.BL.Classes
 
                     foreach (OBDTroubleCode temp in toWrite.NewTroubleCodes)
                     {
+                        codeHistory.Add(temp);
                         tempHistory.Add(temp);
                     }
 
@@ -129,9 +130,8 @@ namespace VELLATIA.BL.Classes
                         }
                     }
 
-                    // Read before UpdateCarEngineCodes runs, so this reflects the new codes stored
-                    // from the previous read.
-                    bool anyError = NewTroubleCodes.Count != 0;
+                    // Reflects the codes detected in this read.
+                    bool anyError = detectedCodesList.Count != 0;
 
                     if (detectedCodesList.Count > 0)
                     {
@@ -141,8 +141,7 @@ namespace VELLATIA.BL.Classes
                             // stored new-code list.
                             _dataSendingController.AddNewErrorCodeRequest(c.Code, c.Description);
                         }
-                        // Timestamps are set and navigation happens only when the vehicle already
-                        // had new codes stored.
+                        // Timestamps are set and navigation happens whenever codes were detected.
                         if (anyError)
                         {
                             foreach (OBDTroubleCode c in detectedCodesList)
