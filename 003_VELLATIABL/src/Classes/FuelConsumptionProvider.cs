@@ -35,7 +35,7 @@ namespace VELLATIA.BL.Classes
             }
             else if (fuelType == FuelTypes.Diesel)
             {
-                fuelDensity = 1.664;
+                fuelDensity = 0.832;
                 fuelAirRatio = 14.5;
             }
             else if (fuelType == FuelTypes.LPG)
@@ -58,13 +58,13 @@ namespace VELLATIA.BL.Classes
         public void Update(ObdData obdData)
         {
             // The airflow result overwrites the raw fuel rate whenever Airflow is present. Without
-            // Airflow, the branch below discards the raw value as well.
+            // Airflow, the raw fuel rate is used; with neither, the branch below reports no result.
             if (obdData.FuelRate != null)
                 Data.ConsumptionPerHour = RawMethod(obdData);
 
             if (obdData.Airflow != null)
                 Data.ConsumptionPerHour = AirFlowMethod(obdData);
-            else
+            else if (obdData.FuelRate == null)
             {
                 Data.Method = FuelConsumptionComputingMethod.Unavaliable;
                 Data.Units = FuelConsumptionUnits.Unavaliable;
