@@ -114,6 +114,9 @@ namespace VELLATIA.BL.Services
             // Set before reading the file so appends during the upload go to the cache instead of
             // the file being read.
             _appendLock = true;
+            bool sent;
+            try
+            {
 
             // Incremented first so each upload gets a new index in its blob name, e.g.
             // "2024-01-05_ABC_7_<platform>.zip" style names never repeat within a day.
@@ -131,10 +134,15 @@ namespace VELLATIA.BL.Services
             
             // A successful upload makes the next file write overwrite the log instead of
             // appending, so uploaded lines are not sent again.
-            bool sent = _startOver = await _blobAdapter.SendFile(compressedStream,
+            sent = _startOver = await _blobAdapter.SendFile(compressedStream,
                 targetFileName + ".zip", "mobilelogs", LogBlobConnectionString);
 
             stream.Dispose();
+            }
+            finally
+            {
+                _appendLock = false;
+            }
 
             // Cleared before the writes below so they reach the file; the first of them also
             // flushes the cached messages.
