@@ -279,10 +279,9 @@ namespace VELLATIA.BL.Classes
         {
             List<int> supportedRequests = new List<int>();
 
-            // Convert.ToString drops leading zeros, so bit positions shift whenever the top bit is
-            // clear. For example, 0x7F... yields 31 digits, and the numbering then starts at the
-            // second PID.
-            var binDigit = Convert.ToString(Convert.ToInt64(data, 16), 2);
+            // Convert.ToString drops leading zeros, so the binary string is padded back to four
+            // digits per hex digit, keeping each bit at its PID position.
+            var binDigit = Convert.ToString(Convert.ToInt64(data, 16), 2).PadLeft(data.Length * 4, '0');
             for (int i = 0; i < binDigit.Length; i++)
                 if (binDigit[i] == '1')
                     supportedRequests.Add(i + 1);
