@@ -296,15 +296,8 @@ namespace VELLATIA.BL.Classes
             catch (Exception exception)
             {
                 sendObdData = false;
+                Logger.Append("[OBDManager:RecievedDataChanged] failed because", exception);
                 System.Diagnostics.Debugger.Break();
-                try
-                {
-                    var type = (FuelTypes) LastInterpretedReading.Value;
-                }
-                catch
-                {
-                    throw exception;
-                }
             }
             finally
             {
@@ -577,6 +570,7 @@ namespace VELLATIA.BL.Classes
                     {
                         // The engine-off message is shown at most once for the lifetime of this
                         // manager.
+                        GlobalVariables.EngineTurnedOn = false;
                         if (_turnEngineOnMessageShowed)
                             return;
                         _turnEngineOnMessageShowed = true;
@@ -605,7 +599,8 @@ namespace VELLATIA.BL.Classes
             // request list also returns true.
             foreach (var spamRequest in _obdTransmission.SpamRequestList)
             {
-                if (DesiredSpamRequestsFailCounts[((OBDRequest) spamRequest).OBDType] == 0) return false;
+                if (DesiredSpamRequestsFailCounts.ContainsKey(((OBDRequest) spamRequest).OBDType) &&
+                    DesiredSpamRequestsFailCounts[((OBDRequest) spamRequest).OBDType] == 0) return false;
             }
             return true;
         }
@@ -619,7 +614,8 @@ namespace VELLATIA.BL.Classes
             // means voltage has no failures while every such request has failed.
             foreach (var request in _obdTransmission.SpamRequestList)
             {
-                if (request.Interval > 3 && DesiredSpamRequestsFailCounts[((OBDRequest) request).OBDType] == 0 &&
+                if (request.Interval > 3 && DesiredSpamRequestsFailCounts.ContainsKey(((OBDRequest) request).OBDType) &&
+                    DesiredSpamRequestsFailCounts[((OBDRequest) request).OBDType] == 0 &&
                     ((OBDRequest) request).OBDType != ObdDataType.AdapterVoltageRead)
                     return false;
             }
@@ -886,7 +882,7 @@ namespace VELLATIA.BL.Classes
                 // Text responses may contain several lines. Only the last line is interpreted, and
                 // a response with no lines yields an empty result.
                 List<string> responseLines = response.Response.Split(Configuration.OBD2EndOfMessageSign.ToCharArray()[0]).ToList();
-                responseLines.Remove("");
+                responseLines.RemoveAll(line => line == "");
                 if (responseLines.Count == 0)
                 {
                     return OBDInterpretedResponse.GetEmpty(request);
