@@ -129,7 +129,7 @@ namespace VELLATIA.BL.Classes
                 return;
             }
 
-            _requestQueue.Add(request);
+            lock (_lock) _requestQueue.Add(request);
         }
 
         ///<summary>Dodaje zapytanie natychmiast drugie do wysłania w pętli transmisji.</summary>
@@ -145,7 +145,7 @@ namespace VELLATIA.BL.Classes
             // answer is handled. Inserting at 1 makes this request the next one sent without
             // cutting in front of that one. On an empty queue the index is 0, so it becomes the
             // head.
-            _requestQueue.Insert(Math.Min(1, _requestQueue.Count), request);
+            lock (_lock) _requestQueue.Insert(Math.Min(1, _requestQueue.Count), request);
         }
 
         ///<summary>Wysyła natychmiast zapytanie (nie opłaca się stosować podczas trybu wysokiej prędkości) - ignoruje wszystkie elementy kolejki. Bazuje na timeoucie normalnym.</summary>
@@ -209,7 +209,7 @@ namespace VELLATIA.BL.Classes
             if (!_spamRequests.Contains(request))
                 _spamRequests.Add(request);
 
-            _requestQueue.Add(request);
+            lock (_lock) _requestQueue.Add(request);
         }
 
         public void RemoveSpamRequest(ObdDataType requestType)
@@ -437,9 +437,9 @@ namespace VELLATIA.BL.Classes
                             // _errMessageCounter is a field, so it builds up across requests. It
                             // is reset only when a complete line ending in the end sign arrives.
                             // Below the limit the same read is repeated after 250 ms. The check
-                            // uses "!=" rather than ">", so a counter already above the limit
-                            // keeps retrying.
-                            if (++_errMessageCounter != errMessageLimit)
+                            // uses "<", so a counter already at or above the limit stops
+                            // retrying.
+                            if (++_errMessageCounter < errMessageLimit)
                             {
                                 _threadAdapter.Sleep(250);
                                 continue;
@@ -587,10 +587,10 @@ namespace VELLATIA.BL.Classes
                         for (int i = 0; i < _spamRequests.Count; i++)
                         {
                             if (_spamRequests[i].Interval == 0)
-                                _requestQueue.Add(_spamRequests[i]);
+                                lock (_lock) _requestQueue.Add(_spamRequests[i]);
                             else if (_loopCounter % _spamRequests[i].Interval == 0)
                             {
-                                _requestQueue.Add(_spamRequests[i]);
+                                lock (_lock) _requestQueue.Add(_spamRequests[i]);
                             }
                         }
                     }
@@ -608,7 +608,10 @@ namespace VELLATIA.BL.Classes
                         _threadAdapter.Sleep(100);
                     }
 
-                    OBDResponse response = await GetResponse(_requestQueue[0], 3, 2500, _regularTransmissionTimeoutThreshold);
+                    BluetoothRequest head;
+                    lock (_lock) head = _requestQueue[0];
+
+                    OBDResponse response = await GetResponse(head, 3, 2500, _regularTransmissionTimeoutThreshold);
 
                     if (response.Status == OBDResponseStatus.Disconnect)
                     {
@@ -668,7 +671,7 @@ namespace VELLATIA.BL.Classes
                     LastReading = response;
                     // The head is removed only after its response has been stored. The early
                     // returns on LostConnection and BusError leave it at the head of the queue.
-                    _requestQueue.RemoveAt(0);
+                    lock (_lock) _requestQueue.RemoveAt(0);
                 }
                 catch (Exception ex)
                 {
