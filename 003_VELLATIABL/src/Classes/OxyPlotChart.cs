@@ -141,12 +141,13 @@ namespace VELLATIA.BL.Classes
                 }
 
                 // Moves every kept point one step left so the new value can take the right edge.
-                // Points that reach X below 0 stay in the series but fall outside the x-axis
-                // range.
+                // Points that reach X below 0 fall outside the x-axis range and are dropped.
                 for (var i = 0; i < points.Count; i++)
                 {
                     points[i] = new DataPoint(points[i].X - 1, points[i].Y);
                 }
+
+                points.RemoveAll(p => p.X < 0);
 
                 // The series is emptied and rebuilt, so the count is 0 from here to the next
                 // check.
