@@ -49,6 +49,7 @@ namespace VELLATIA.BL.Classes
             // way through leaves files on disk without queue entries, and a later Count rebuilds
             // the queue from them.
             _fileQueue.Clear();
+            _count = null;
             SaveStatus();
             
             var filelist = await _dataFolder.GetFilesAsync();
