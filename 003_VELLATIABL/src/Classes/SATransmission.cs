@@ -91,17 +91,23 @@ namespace VELLATIA.BL.Classes
 
         public void AddHighPriorityRequest(BluetoothRequest request)
         {
-            if(_requestQueue.Count != 0)
+            lock (_requestQueue)
             {
-                _requestQueue.Insert(1, request);
-                return;
+                if(_requestQueue.Count != 0)
+                {
+                    _requestQueue.Insert(1, request);
+                    return;
+                }
+                _requestQueue.Add(request);
             }
-            _requestQueue.Add(request);
         }
 
         public void AddRequestToQueue(BluetoothRequest request)
         {
-            _requestQueue.Add(request);
+            lock (_requestQueue)
+            {
+                _requestQueue.Add(request);
+            }
         }
 
         public async Task<OBDResponse> ImmediateRequest(BluetoothRequest request,int timeoutMs, int errLimit = 3)
@@ -180,13 +186,16 @@ namespace VELLATIA.BL.Classes
                 while (this._dataTransmissionThreadRunCondition)
                 {
                     BluetoothRequest request;
-                    if (_requestQueue.Count != 0)
+                    lock (_requestQueue)
                     {
-                        request = _requestQueue[0];
-                    }
-                    else
-                    {
-                        request = SARequests.GetFramesFromLast(SASynchronizer.SACurrentPackage + 1);
+                        if (_requestQueue.Count != 0)
+                        {
+                            request = _requestQueue[0];
+                        }
+                        else
+                        {
+                            request = SARequests.GetFramesFromLast(SASynchronizer.SACurrentPackage + 1);
+                        }
                     }
                     var response = await GetResponse(request, 6);
 
@@ -200,9 +209,12 @@ namespace VELLATIA.BL.Classes
                         this._isDataTransmissionRunning = false;
                         break;
                     }
-                    if (_requestQueue.Count != 0)
+                    lock (_requestQueue)
                     {
-                        _requestQueue.RemoveAt(0);
+                        if (_requestQueue.Count != 0 && _requestQueue[0] == request)
+                        {
+                            _requestQueue.RemoveAt(0);
+                        }
                     }
                     this.LastReading = response;
 
