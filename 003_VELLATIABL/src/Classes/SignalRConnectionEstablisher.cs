@@ -20,6 +20,7 @@ namespace VELLATIA.BL.Classes
         private bool _shouldBeConnected;
         private ISignalRAdapter _signalR;
         private IInternetConnectionTypeRecognizer _internetRecognizer;
+        private ConnectionState _lastConnectionState = ConnectionState.Disconnected;
 
         public SignalRConnectionEstablisher(ISignalRAdapter signalR, IInternetConnectionTypeRecognizer internetRecognizer)
         {
@@ -33,6 +34,13 @@ namespace VELLATIA.BL.Classes
 
         private async void _signalR_ConnectionStateChanged(object sender, EventArgs e)
         {
+            var previous = _lastConnectionState;
+            _lastConnectionState = _signalR.ConnectionState;
+            // A start that failed is not retried at once; later triggers try again.
+            if (previous == ConnectionState.Connecting && _lastConnectionState == ConnectionState.Disconnected)
+            {
+                return;
+            }
             await UpdateConnection();
         }
 
