@@ -165,9 +165,9 @@ namespace VELLATIA.BL.Classes
 				item.Kind = VELLATIA.LocalizedResources.Resources.AppResources.CustomFieldKindOverall;
 				if (from != null)
 				{
-					// The route distance is written as stored, without passing through the units
-					// converter.
-					item.Value = from.Distance.ToString(item.Format);
+					// The route distance is passed through the units converter before it is
+					// written.
+					item.Value = _units.ConvertValue(type, from.Distance).ToString(item.Format);
 				}
 			}
 			else if (type==AveragesNames.EcoDriving)
@@ -212,7 +212,7 @@ namespace VELLATIA.BL.Classes
 					// averages lookup.
 					if (from.FuelBurnt.HasValue)
 					{
-						item.Value = from.FuelBurnt.Value.ToString(item.Format);
+						item.Value = _units.ConvertValue(type, from.FuelBurnt.Value).ToString(item.Format);
 					}
 				}
 			}
