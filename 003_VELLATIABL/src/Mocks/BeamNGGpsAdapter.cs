@@ -121,7 +121,7 @@ namespace VELLATIA.BL.Mocks
                     Longitude = _lon,
                     LastTraveledMeters = dist
                 };
-                if (data.LastTraveledMeters > Configuration.BeamNGLastTraveledMetersReset)
+                if (data.LastTraveledMeters * 1000 > Configuration.BeamNGLastTraveledMetersReset)
                 {
                     Logger.Append("[BeamNG] Occured non drawable point", LogLevel.Any);
                     data.IsNonDrawableBeamNG = true;
