@@ -469,8 +469,8 @@ namespace VELLATIA.BL.Mocks
             var lonlat = 45.0;
 
             // A comma decimal separator is turned into a dot before the first parse, which uses
-            // the current culture.
-            if (double.TryParse(hex.Replace(',', '.'), out lonlat))
+            // the invariant culture.
+            if (double.TryParse(hex.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out lonlat))
             {
                 // Values of -90 or less are not returned from here; they fall through to the final
                 // return.
