@@ -44,7 +44,7 @@ namespace VELLATIA.BL.Mocks
 				{ ObdDataType.AdapterVoltageRead, new Queue<object>(new List<object> { 11d, 11d, 11d, 11.2, 11.4, 11.3, 11.1, 11d, 11d, 11d }) }
 			};
 			// Starts at -1 so the first advance in Compute lands on row 0; a type other than the
-			// advancing one asked before that indexes -1 and throws.
+			// advancing one asked before that reads row 0, and the first advance then goes to row 1.
 			_indexer = -1;
 
 			_data = LogOBDValueDigger.Run();
@@ -132,6 +132,8 @@ namespace VELLATIA.BL.Mocks
 					_indexer = 0;
 				}
             }
+			if (_indexer < 0)
+				_indexer = 0;
 
 			switch (type)
 			{
@@ -396,7 +398,7 @@ namespace VELLATIA.BL.Mocks
 			var result = 45.0;
 
 			// The comma form is tried first; the plain parse only runs if that fails.
-			if (double.TryParse(answer.Replace(',', '.'), out result))
+			if (double.TryParse(answer.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out result))
 			{
 				// If both parses fail, result is 0 from the failed TryParse, not 45, and 0 is
 				// returned; a parsed value of -90 or less is also returned as is.
