@@ -14,8 +14,8 @@ using static VELLATIA.BL.Static.StaticClasses;
 namespace VELLATIA.BL.Mocks
 {
     /// <summary>
-    /// Queue and periodic lists are shared with the loop thread without locking. Only GetResponse
-    /// is serialised.
+    /// The periodic list is shared with the loop thread without locking; queue changes lock the
+    /// queue. GetResponse is serialised separately.
     /// </summary>
     public class MockOBDTransmission : IOBDTransmission
     {
@@ -105,7 +105,10 @@ namespace VELLATIA.BL.Mocks
                 return;
             }
 
-            _requestQueue.Add(request);
+            lock (_requestQueue)
+            {
+                _requestQueue.Add(request);
+            }
         }
 
         /// <summary>
@@ -123,7 +126,10 @@ namespace VELLATIA.BL.Mocks
             // Index is clamped to the count, so an empty queue takes the request at 0 and any
             // other queue at 1. Slot 0 is left alone because it is the one being answered next by
             // the loop.
-            _requestQueue.Insert(Math.Min(1, _requestQueue.Count), request);
+            lock (_requestQueue)
+            {
+                _requestQueue.Insert(Math.Min(1, _requestQueue.Count), request);
+            }
         }
 
         public async Task<OBDResponse> ImmediateRequest(BluetoothRequest request, int timeoutMs, int nothing)
@@ -183,7 +189,10 @@ namespace VELLATIA.BL.Mocks
                 _spamRequests.Add(request);
             }
 
-            _requestQueue.Add(request);
+            lock (_requestQueue)
+            {
+                _requestQueue.Add(request);
+            }
         }
 
         public void RemoveSpamRequest(ObdDataType requestType)
@@ -321,22 +330,26 @@ namespace VELLATIA.BL.Mocks
                         // Interval 0 requeues the request on every empty pass. Otherwise it is
                         // queued only when the loop count is a multiple of the interval, e.g.
                         // interval 3 fires on passes 3, 6, 9.
-                        for (var i = 0; i < _spamRequests.Count; i++)
+                        lock (_requestQueue)
                         {
-                            if (_spamRequests[i].Interval == 0)
+                            for (var i = 0; i < _spamRequests.Count; i++)
                             {
-                                _requestQueue.Add(_spamRequests[i]);
-                            }
-                            else if (_loopCounter % _spamRequests[i].Interval == 0)
-                            {
-                                _requestQueue.Add(_spamRequests[i]);
+                                if (_spamRequests[i].Interval == 0)
+                                {
+                                    _requestQueue.Add(_spamRequests[i]);
+                                }
+                                else if (_loopCounter % _spamRequests[i].Interval == 0)
+                                {
+                                    _requestQueue.Add(_spamRequests[i]);
+                                }
                             }
                         }
                     }
 
-                    // Waits while nothing is queued. A stop request seen here clears the running
+                    // Sleeps briefly when nothing is queued, then starts the next pass. A stop
+                    // request seen here clears the running
                     // flag, which StopDataTransmission polls before stopping the thread.
-                    while (_requestQueue.Count == 0)
+                    if (_requestQueue.Count == 0)
                     {
                         if (!_dataTransmissionThreadRunCondition)
                         {
@@ -345,12 +358,21 @@ namespace VELLATIA.BL.Mocks
                         }
 
                         _threadAdapter.Sleep(100);
+                        continue;
                     }
 
                     // The head is read before it is removed, so a request stays in the queue while
                     // it is answered. This is why high priority inserts go to index 1 and not 0.
-                    var tmpResponse = GetResponse(_requestQueue[0], lifetime: 3, timeout: 2500, timeoutThreshold: 1);
-                    _requestQueue.RemoveAt(0);
+                    BluetoothRequest head;
+                    lock (_requestQueue)
+                    {
+                        head = _requestQueue[0];
+                    }
+                    var tmpResponse = GetResponse(head, lifetime: 3, timeout: 2500, timeoutThreshold: 1);
+                    lock (_requestQueue)
+                    {
+                        _requestQueue.RemoveAt(0);
+                    }
 
                     LastReading = tmpResponse;
                 }
