@@ -14,16 +14,16 @@ namespace VELLATIA.BL.Static.Extensions
         public static double ToDouble(this string value)
         {
             double result;
-            // The current culture is tried first, so "1,5" on a machine with a comma separator
-            // gives 1.5, and the same text on a machine with a point separator may read "," as a
-            // group separator instead.
+            // The current culture is tried first without group separators, so "1,5" on a machine
+            // with a comma separator gives 1.5, and "12.6" there falls through to the invariant
+            // parse.
             if (double.TryParse(value,
-                NumberStyles.Any,
+                NumberStyles.Any & ~NumberStyles.AllowThousands,
                 CultureInfo.CurrentCulture, out result))
                 return result;
 
             if (double.TryParse(value,
-                NumberStyles.Any,
+                NumberStyles.Any & ~NumberStyles.AllowThousands,
                 CultureInfo.CurrentUICulture, out result))
                 return result;
 
