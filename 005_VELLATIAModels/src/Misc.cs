@@ -538,6 +538,8 @@ namespace VELLATIA.Models
                     var valInt = (int)value;
                     prop.SetValue(this, valInt);
                 }
+                else if (prop.PropertyType == typeof(FuelTypes))
+                    prop.SetValue(this, Enum.ToObject(typeof(FuelTypes), (int)value));
                 else
                     prop.SetValue(this, value);
             }
