@@ -120,7 +120,7 @@ namespace VELLATIA.VM
                     // Sorting runs after the local-time conversion, so trips from every vehicle
                     // end up in one list, newest first.
                     listRoutes = listRoutes.OrderByDescending(p => p.ApiModel.DateTime).ToList();
-                    _routesHistory = new ObservableCollection<RouteDataModel>(listRoutes);
+                    RoutesHistory = new ObservableCollection<RouteDataModel>(listRoutes);
                 }
 
                 // A non-empty personal code is the test for a registered driver. Statistics are
@@ -301,6 +301,7 @@ namespace VELLATIA.VM
                 else
                 {
                     CouldNotLoadStatsVisibility = false;
+                    NoStatsToDisplayVisibility = false;
                     // Passing null selects the overall statistics instead of a single trip.
                     DriverStatistics = UiHelpers.ViewDataDriverAverages.GetDataForDriverStats(null);
                 }
@@ -326,6 +327,7 @@ namespace VELLATIA.VM
             CurrentStatisticsContext = AppResources.DriverStatsPageStatisticsContextCurrentTrip;
             StatisticsModeDropdownVisibility = false;
             CouldNotLoadStatsVisibility = false;
+            NoStatsToDisplayVisibility = false;
             NotRegisteredVisibility = false;
         });
 
