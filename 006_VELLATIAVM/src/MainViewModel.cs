@@ -1414,7 +1414,7 @@ namespace VELLATIA.VM
                 this.GetMapInstance().CenterButtonVisible = false;
             }
 
-            this._centering = enabled;
+            this._centering = enabled || !this.GetMapInstance().IsLarge;
         }
 
         public void SmallMapTapped()
