@@ -100,8 +100,8 @@ namespace VELLATIA.VM
                     RefreshingVisibility = true;
                     await _vehicleDataProvider.GetVehicleDataFromApi(force);
                     GetVehiclesFromProvider();
-                    RaisePropertyChanged(() => NoCarsVisibility);
-                    RaisePropertyChanged(() => AddCarEnabled);
+                    NoCarsVisibility = Vehicles.Count == 0;
+                    AddCarEnabled = Vehicles.Count < 3;
                     // Set last, so a failed load leaves the flag false and the next unforced
                     // refresh tries again.
                     _alreadyRefreshedOnce = true;
