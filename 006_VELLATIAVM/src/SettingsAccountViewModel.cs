@@ -278,6 +278,7 @@ namespace VELLATIA.VM
                 RestartAppVisibility = GlobalVariables.Units != value;
                 _currentUnits = value;
                 RaisePropertyChanged(() => Units);
+                RaisePropertyChanged(() => UnitsStringed);
             }
         }
 
