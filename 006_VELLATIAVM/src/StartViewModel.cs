@@ -1106,8 +1106,7 @@ namespace VELLATIA.VM
                     // background sync does not run during driving.
                     _remainingDataSynchronizer.Dispose();
                     // GPS is started here only to check that it works, then stopped right away. If
-                    // GPS is unavailable the command ends with the overlay still shown and the
-                    // start button disabled.
+                    // GPS is unavailable the overlay is hidden and the start button re-checked.
                     bool gpsRunning = await _gpsInterpreter.Start();
                     if (gpsRunning == true)
                     {
@@ -1164,9 +1163,15 @@ namespace VELLATIA.VM
                         }
                         else
                         {
+                            MainPageLoadingOverlayVisibility = false;
                             SetConnectionStatusFailure(true);
                         }
                         SaSynchronizationVisibility = false;
+                    }
+                    else
+                    {
+                        MainPageLoadingOverlayVisibility = false;
+                        RefreshStartButtonEnabled();
                     }
                 }
                 );
@@ -1360,13 +1365,18 @@ namespace VELLATIA.VM
                 this._automaticConnectionInProgress = true;
                 // StartNew with an async lambda returns a Task<Task>. Awaiting it only waits until
                 // the inner task reaches its first await, not until the connection finishes. The
-                // in-progress flag is cleared only after StartOBDConnectionTask completes. If that
-                // task throws, the flag is never cleared and later connection attempts are
-                // ignored.
+                // in-progress flag is cleared only after StartOBDConnectionTask completes, also
+                // when that task throws.
                 await Task.Factory.StartNew(async () =>
                 {
-                    await StartOBDConnectionTask(automatic);
-                    this._automaticConnectionInProgress = false;
+                    try
+                    {
+                        await StartOBDConnectionTask(automatic);
+                    }
+                    finally
+                    {
+                        this._automaticConnectionInProgress = false;
+                    }
                 });
             }
         }
@@ -1416,6 +1426,7 @@ namespace VELLATIA.VM
                         StaticClasses.Logger.Append("[StartViewModel:StartOBDConnection] refresh status thrown", ex);
                         StaticClasses.MessageBox.Show("Unable to determine device state");
                         SetConnectionStatusFailure();
+                        this.ClosingOBDConnectionVisibility = false;
                         return;
                     }
                     catch (System.TimeoutException ex)
@@ -1423,6 +1434,7 @@ namespace VELLATIA.VM
                         StaticClasses.Logger.Append("[StartViewModel:StartOBDConnection] refresh status thrown", ex);
                         StaticClasses.MessageBox.Show("Unable to determine device state");
                         SetConnectionStatusFailure();
+                        this.ClosingOBDConnectionVisibility = false;
                         return;
                     }
                     catch (NoBluetoothOrBrokenException ex)
@@ -1430,6 +1442,7 @@ namespace VELLATIA.VM
                         StaticClasses.Logger.Append("[StartViewModel:StartOBDConnection] refresh status thrown", ex);
                         StaticClasses.MessageBox.Show("Your device has no proper module or it's broken.");
                         SetConnectionStatusFailure();
+                        this.ClosingOBDConnectionVisibility = false;
                         return;
                     }
                     catch (Exception ex)
@@ -1437,6 +1450,7 @@ namespace VELLATIA.VM
                         StaticClasses.MessageBox.Show("Your device has no proper module or it's broken.");
                         StaticClasses.Logger.Append("[StartViewModel:StartOBDConnection] refresh status thrown", ex);
                         SetConnectionStatusFailure();
+                        this.ClosingOBDConnectionVisibility = false;
                         return;
                     }
 
@@ -1531,7 +1545,7 @@ namespace VELLATIA.VM
                     }
 
                     // Must run on every path that reaches here, because CancelOBDConnection waits
-                    // for this flag to turn false. The early returns above skip it.
+                    // for this flag to turn false. The early returns above clear it themselves.
                     this.ClosingOBDConnectionVisibility = false;
                 }
             }
