@@ -259,8 +259,8 @@ namespace VELLATIA.VM
         {
             if (route.Averages != null)
             {
-                // An empty, non-null Averages list leaves Statistics and
-                // NoStatsToDisplayVisibility untouched, yet the summary fields below are still
+                // An empty, non-null Averages list clears Statistics and sets
+                // NoStatsToDisplayVisibility, yet the summary fields below are still
                 // filled.
                 if (route.Averages.Count > 0)
                 {
@@ -280,6 +280,11 @@ namespace VELLATIA.VM
                     inflatedStatistics.Add(_averagesFormatter.GetForType(AveragesNames.LongFuelTrim, route.Averages));
 
                     Statistics = inflatedStatistics;
+                }
+                else
+                {
+                    Statistics = new ObservableCollection<DriverStatisticsModel>();
+                    NoStatsToDisplayVisibility = true;
                 }
                 // On Android the values come with their units already attached, and the separate
                 // *Units properties are never set. Other platforms get bare numbers and the units
