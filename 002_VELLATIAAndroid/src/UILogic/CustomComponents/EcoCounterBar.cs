@@ -33,11 +33,9 @@ namespace VELLATIA.Android.UILogic.CustomComponents
         {
         }
 
-        /// <summary>
-        /// This constructor does not call Initialize, so the child views stay null.
-        /// </summary>
         public EcoCounterBar(Context context) : base(context)
         {
+            Initialize(context, null);
         }
 
         public EcoCounterBar(Context context, IAttributeSet attrs) : base(context, attrs)

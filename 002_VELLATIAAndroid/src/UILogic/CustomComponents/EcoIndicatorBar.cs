@@ -33,12 +33,9 @@ namespace VELLATIA.Android.UILogic.CustomComponents
         {
         }
 
-        /// <summary>
-        /// This constructor does not call Initialize, so the child views stay null and any member
-        /// that touches them will throw.
-        /// </summary>
         public EcoIndicatorBar(Context context) : base(context)
         {
+            Initialize(context, null);
         }
 
         public EcoIndicatorBar(Context context, IAttributeSet attrs) : base(context, attrs)

@@ -45,6 +45,7 @@ namespace VELLATIA.Android.UILogic.CustomComponents
 
         public EcoStandardBar(Context context) : base(context)
         {
+            Initialize(context, null);
         }
 
         public EcoStandardBar(Context context, IAttributeSet attrs) : base(context, attrs)
