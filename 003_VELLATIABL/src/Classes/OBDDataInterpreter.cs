@@ -482,7 +482,7 @@ namespace VELLATIA.BL.Classes
 
             // The comma is swapped for a dot first, so decimal commas also parse. A failed
             // TryParse sets pos to 0, so 0 is returned rather than 45.
-            if (double.TryParse(dirty.Replace(',', '.'), out pos))
+            if (double.TryParse(dirty.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out pos))
             {
                 if (pos > -90)
                     return pos;
