@@ -43,7 +43,7 @@ namespace VELLATIA.Android.Activities
 
 			// A Task<Task> is created unstarted so the continuation can be attached before any
 			// work runs. Initialization is skipped if App.Initialized is already set.
-			var forFun = new Task<Task>(async () =>
+			var initialization = new Task<Task>(async () =>
 			{
 				if (!App.Initialized)
 				{
@@ -56,14 +56,14 @@ namespace VELLATIA.Android.Activities
 
 			// Unwrap makes the continuation wait for the inner async work, including App.Init, not
 			// just for the outer task to return its task.
-			var initAwaiter = forFun.Unwrap().GetAwaiter();
+			var initAwaiter = initialization.Unwrap().GetAwaiter();
 			initAwaiter.OnCompleted(() => 
 			{
 				initAwaiter.GetResult();
 				this.StartActivity(typeof(PostSplashActivity));
 			});
 
-			forFun.Start();
+			initialization.Start();
 		}
 	}
 }
