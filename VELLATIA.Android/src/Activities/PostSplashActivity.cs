@@ -75,7 +75,7 @@ namespace VELLATIA.Android.Activities
             {
                 // Opens the store page for this app's own package name, so the link follows
                 // whatever package the build uses.
-                Intent viewIntent = new Intent("android.intent.action.VIEW", global::Android.Net.Uri.Parse("http://play.google.com/store/apps/details?id=" + ApplicationContext.PackageName));
+                Intent viewIntent = new Intent(Intent.ActionView, global::Android.Net.Uri.Parse("http://play.google.com/store/apps/details?id=" + ApplicationContext.PackageName));
                 StartActivity(viewIntent);
                 // After the store is launched this page is popped, so returning to the app does
                 // not land on the update prompt again.
