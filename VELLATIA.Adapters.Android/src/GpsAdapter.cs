@@ -106,7 +106,7 @@ namespace VELLATIA.Adapters.Android
             try
             {
                 // Any exception while querying the provider counts as turned off.
-                return _locationManager.IsProviderEnabled("gps");
+                return _locationManager.IsProviderEnabled(LocationManager.GpsProvider);
             }
             catch (System.Exception ex)
             {
