@@ -24,7 +24,7 @@ namespace VELLATIA.Android.Activities
     {
         private Button _buttonActionBarUpButton;
         private ListView _listView;
-        private Button _addVehicleLinearLayout;
+        private Button _addVehicleButton;
         private LinearLayout _emptyStateLinearLayout;
         private LinearLayout _progressBarFrameLayout;
         private List<Binding> _bindings;
@@ -32,7 +32,7 @@ namespace VELLATIA.Android.Activities
         public SelectVehicleViewModel Vm => App.Locator.SelectVehicle;
         public Button ButtonActionBarUpButton => _buttonActionBarUpButton ?? (_buttonActionBarUpButton = FindViewById<Button>(Resource.Id.ButtonActionBarUpButton));
         public ListView VehicleListView => _listView ?? (_listView = FindViewById<ListView>(Resource.Id.VehicleListView));
-        public Button AddVehicleButton => _addVehicleLinearLayout ?? (_addVehicleLinearLayout = FindViewById<Button>(Resource.Id.AddVehicleButton));
+        public Button AddVehicleButton => _addVehicleButton ?? (_addVehicleButton = FindViewById<Button>(Resource.Id.AddVehicleButton));
         public LinearLayout EmptyStateLinearLayout => _emptyStateLinearLayout ?? (_emptyStateLinearLayout = FindViewById<LinearLayout>(Resource.Id.EmptyStateLinearLayout));
         public LinearLayout ProgressBarFrameLayout => _progressBarFrameLayout ?? (_progressBarFrameLayout = FindViewById<LinearLayout>(Resource.Id.ProgressBarFrameLayout));
 
