@@ -251,8 +251,8 @@ namespace VELLATIA.Adapters.Android
         /// </summary>
         public void SetPageActivity(Type pageType, object activity)
         {
-            var com = _definedPages.First(x => x.Type == pageType);
-            com.Activity = (Activity) activity;
+            var page = _definedPages.First(x => x.Type == pageType);
+            page.Activity = (Activity) activity;
         }
     }
 }
