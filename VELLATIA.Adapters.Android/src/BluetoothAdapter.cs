@@ -39,7 +39,7 @@ namespace VELLATIA.Adapters.Android
         /// <summary>
         /// Serial Port Profile UUID, the standard identifier for RFCOMM serial links.
         /// </summary>
-        private const string _remoteServiceName = "00001101-0000-1000-8000-00805F9B34FB";
+        private const string _serialPortProfileUuid = "00001101-0000-1000-8000-00805F9B34FB";
         private readonly AndroidBluetoothAdapter _adapter;
 
         #endregion Private
@@ -71,7 +71,7 @@ namespace VELLATIA.Adapters.Android
             CloseConnection();
             try
             {
-                _socket = _adapter.GetRemoteDevice(device.HostAddress).CreateRfcommSocketToServiceRecord(UUID.FromString(_remoteServiceName));
+                _socket = _adapter.GetRemoteDevice(device.HostAddress).CreateRfcommSocketToServiceRecord(UUID.FromString(_serialPortProfileUuid));
                 var connecting = Task.Run(() => _socket.Connect());
                 await (timeout > 0 ? connecting.TimeoutAfter(timeout) : connecting);
 
