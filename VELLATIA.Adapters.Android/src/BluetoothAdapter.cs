@@ -311,7 +311,6 @@ namespace VELLATIA.Adapters.Android
             }
         }
 
-        int c;
         private Task<int> _pendingPeek;
 
         public BluetoothResult ReadChar(int timeoutMs)
