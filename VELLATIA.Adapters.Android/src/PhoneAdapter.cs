@@ -60,12 +60,12 @@ namespace VELLATIA.Adapters.Android
         {
             var contacts = new List<PhoneNumber>();
 
-            string[] projectionTest =
+            string[] contactProjection =
             {
                 global::Android.Provider.ContactsContract.Contacts.InterfaceConsts.Id, global::Android.Provider.ContactsContract.Contacts.InterfaceConsts.DisplayName
             };
             var cursor = ((Activity)ActivityBase.CurrentActivity).ManagedQuery(global::Android.Provider.ContactsContract.Contacts.ContentUri,
-                                                                               projectionTest,
+                                                                               contactProjection,
                                                                                null,
                                                                                null,
                                                                                null);
@@ -75,7 +75,7 @@ namespace VELLATIA.Adapters.Android
                 {
                     do
                     {
-                        // Column indexes follow the order in projectionTest: 0 is the id and 1 is
+                        // Column indexes follow the order in contactProjection: 0 is the id and 1 is
                         // the display name.
                         string id = cursor.GetString(0);
                         string name = cursor.GetString(1);
