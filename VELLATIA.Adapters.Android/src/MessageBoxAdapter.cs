@@ -56,9 +56,9 @@ namespace VELLATIA.Adapters.Android
             builder.SetPositiveButton(pick1,onPositive);
             builder.SetNegativeButton(pick2, onNegative);
             var result = false;
-            var ret = false;
+            var dialogClosed = false;
 
-            // The dialog has to be built and shown on the UI thread. The outer method polls ret
+            // The dialog has to be built and shown on the UI thread. The outer method polls dialogClosed
             // instead of awaiting this delegate, since Invoke returns no task.
             _dispatcherAdapter.Invoke(async () =>
             {
@@ -73,11 +73,11 @@ namespace VELLATIA.Adapters.Android
                     titleDivider.SetBackgroundColor(global::Android.Graphics.Color.Transparent);
                 }
                 result = await tcs.Task;
-                ret = true;
+                dialogClosed = true;
             });
 
             // Polls every 20 ms, with no upper limit, until a button is clicked or the dialog is cancelled.
-            while (!ret)
+            while (!dialogClosed)
             {
                 await Task.Delay(20);
             }
