@@ -29,7 +29,7 @@ namespace VELLATIA.Adapters.Android
             {
                 // The as cast never throws, so a non-View leaves control null and the catch is not
                 // reached that way.
-                control = (object)controlInstance as View;
+                control = controlInstance as View;
             }
             catch
             {
