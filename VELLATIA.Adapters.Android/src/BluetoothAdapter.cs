@@ -170,7 +170,7 @@ namespace VELLATIA.Adapters.Android
         public void ForceBluetoothEnabled()
         {
             var requestBluetoothOn = new Intent(AndroidBluetoothAdapter.ActionRequestEnable);
-            ((Activity)ActivityBase.CurrentActivity).StartActivityForResult(requestBluetoothOn, 0);
+            ActivityBase.CurrentActivity.StartActivityForResult(requestBluetoothOn, 0);
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace VELLATIA.Adapters.Android
             // ActionCall dials at once without a confirmation screen and needs the CALL_PHONE
             // permission.
             call.SetData(global::Android.Net.Uri.Parse("tel:" + contact.Number));
-            ((Context)ActivityBase.CurrentActivity).StartActivity(call);
+            ActivityBase.CurrentActivity.StartActivity(call);
         }
         public void RequestAccess()
         {
@@ -52,7 +52,7 @@ namespace VELLATIA.Adapters.Android
         public async Task<List<PhoneNumber>> DisplayPicker()
         {
             Intent intent = new Intent(Intent.ActionPick, global::Android.Provider.ContactsContract.Contacts.ContentUri);
-            ((Activity)ActivityBase.CurrentActivity).StartActivityForResult(intent, CallFromPhoneBookRequestCode);
+            ActivityBase.CurrentActivity.StartActivityForResult(intent, CallFromPhoneBookRequestCode);
             return new List<PhoneNumber>();
         }
 
@@ -64,7 +64,7 @@ namespace VELLATIA.Adapters.Android
             {
                 global::Android.Provider.ContactsContract.Contacts.InterfaceConsts.Id, global::Android.Provider.ContactsContract.Contacts.InterfaceConsts.DisplayName
             };
-            var cursor = ((Activity)ActivityBase.CurrentActivity).ManagedQuery(global::Android.Provider.ContactsContract.Contacts.ContentUri,
+            var cursor = ActivityBase.CurrentActivity.ManagedQuery(global::Android.Provider.ContactsContract.Contacts.ContentUri,
                                                                                contactProjection,
                                                                                null,
                                                                                null,
@@ -92,7 +92,7 @@ namespace VELLATIA.Adapters.Android
                         {
                             global::Android.Provider.ContactsContract.CommonDataKinds.Phone.ContentItemType, id
                         };
-                        var phones = ((Activity)ActivityBase.CurrentActivity).ManagedQuery(global::Android.Provider.ContactsContract.Data.ContentUri, projection, where, whereParameters, null);
+                        var phones = ActivityBase.CurrentActivity.ManagedQuery(global::Android.Provider.ContactsContract.Data.ContentUri, projection, where, whereParameters, null);
                         try
                         {
                             // Only the first phone number of each contact is kept; the empty loop
@@ -121,7 +121,7 @@ namespace VELLATIA.Adapters.Android
                         {
                             if (phones != null)
                             {
-                                ((Activity)ActivityBase.CurrentActivity).StopManagingCursor(phones);
+                                ActivityBase.CurrentActivity.StopManagingCursor(phones);
                                 phones.Close();
                             }
                         }
