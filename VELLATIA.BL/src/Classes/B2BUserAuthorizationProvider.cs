@@ -71,8 +71,7 @@ namespace VELLATIA.BL.Classes
                 // confirmed code stored at the end.
                 StaticClasses.Settings.Write(SettingsKeys.PersonalCodeCandidate, personalCode);
 
-                var inst = await _apiConnector.SetPersonalCode(personalCode);
-                IdsBatch ids = inst;
+                IdsBatch ids = await _apiConnector.SetPersonalCode(personalCode);
 
                 // Each of these lookups throws if the server omits the key; that lands in the
                 // general catch and returns the unexpected-failure message.
@@ -89,8 +88,7 @@ namespace VELLATIA.BL.Classes
                 // addressed by it.
                 GlobalVariables.DriverId = ids.Ids["driver"];
 
-                var inst1 = await _commonApiConnector.GetCurrentSAFrameId();
-                Int64 frameId = inst1;
+                Int64 frameId = await _commonApiConnector.GetCurrentSAFrameId();
 
                 // The code is stored only after the ids, vehicle data, averages and frame id have
                 // loaded; any exception before this line leaves the user signed out.
