@@ -580,7 +580,7 @@ namespace VELLATIA.BL.Classes
                 // A correct answer with a true value means the protocol is already usable. A false
                 // value or a CorrectButErroneous status leads to a request for automatic protocol
                 // selection.
-                if (protocolResponse.Status == OBDInterpretedStatus.Correct && (bool)(object)protocolResponse.Value)
+                if (protocolResponse.Status == OBDInterpretedStatus.Correct && (bool)protocolResponse.Value)
                 {
                     return true;
                 }
@@ -887,7 +887,7 @@ namespace VELLATIA.BL.Classes
             // When no tag is available, AdapterTag keeps its previous value.
             if (adapterTagResponse.Avaliable && adapterTagResponse.Status == OBDInterpretedStatus.Correct)
             {
-                AdapterTag = (string)(object)adapterTagResponse.Value;
+                AdapterTag = (string)adapterTagResponse.Value;
 
                 Logger.Append("VEHICLE ADAPTER TAG: |" + AdapterTag + "|");
 

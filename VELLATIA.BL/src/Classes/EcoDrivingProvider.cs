@@ -115,7 +115,7 @@ namespace VELLATIA.BL.Classes
             {
                 // Product of the distances from the optimum, scaled by 8000; for example 2600 rpm
                 // and 50 load give 10 - 800*20/8000 = 8.
-                score = (10 - (Math.Sqrt(Math.Pow((_rpmOptimum - (int)obdData.RPM.Value), 2)) * Math.Sqrt(Math.Pow((_loadOptimum - obdData.EngineLoad.Value), 2)) / 8000));
+                score = (10 - (Math.Sqrt(Math.Pow((_rpmOptimum - obdData.RPM.Value), 2)) * Math.Sqrt(Math.Pow((_loadOptimum - obdData.EngineLoad.Value), 2)) / 8000));
 
                 if(score < 0)
                 {

@@ -362,7 +362,7 @@ namespace VELLATIA.BL.Classes
                     binaryPartData[i] = (byte)section[i];
                     // A field whose bytes are all 0xFF is treated as absent; only such a field
                     // leaves foundData false.
-                    if (binaryPartData[i] != ((byte)Byte.MaxValue))
+                    if (binaryPartData[i] != Byte.MaxValue)
                         foundData = true;
 
                     // The frame counts as empty, and Interpret returns null, only when every byte

@@ -41,9 +41,8 @@ namespace VELLATIA.BL.Services
                 else
                 {
                     LastReadDefaultValue = true;
-                    // Boxing first allows the default to be unboxed to T; it still throws if the
-                    // default's type is not exactly T.
-                    return (T)(object)key.DefaultValue;
+                    // The cast throws if the default's type is not exactly T.
+                    return (T)key.DefaultValue;
                 }
             }
             catch (InvalidCastException)
