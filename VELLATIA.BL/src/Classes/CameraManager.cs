@@ -334,14 +334,12 @@ namespace VELLATIA.BL.Classes
         private async Task SaveThumbnailNow(Guid videoId)
         {
             var thumbnailFile = await _savedVideosFolder.CreateFileAsync(videoId + ".jpg");
-            var device = _camera;
             // The thumbnail is 100 by 100 and named after the video id, so it can be found from
             // the video entry.
             using (var s = await thumbnailFile.OpenStreamForWriteAsync())
             {
-                await device.GetThumbnail(100, 100, s);
+                await _camera.GetThumbnail(100, 100, s);
             }
-            device = null;
         }
 
         private async Task FinishSaving()
