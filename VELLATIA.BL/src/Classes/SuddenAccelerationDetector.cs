@@ -49,7 +49,7 @@ namespace VELLATIA.BL.Classes
                 }
                 else if (obdData.EngineLoad.HasValue)
                 {
-                    if (obdData.EngineLoad.Value > 70 && _previousLoad > _cricitalFactorLoad)
+                    if (obdData.EngineLoad.Value > _cricitalFactorLoad && _previousLoad > _cricitalFactorLoad)
                     {
                         suddenAccelerating = true;
                         Logger.Append("[SuddenAccelerationDetector:Run] Is sudden accelerating by load. value:" + obdData.EngineLoad.Value + " and " + _previousLoad , LogLevel.Any);
