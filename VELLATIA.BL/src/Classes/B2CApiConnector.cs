@@ -87,7 +87,7 @@ namespace VELLATIA.BL.Classes
 
         public async Task<string> GetDriverEmail(Guid driverId)
         {
-            var a = await _httpClient.Get("Driver/" + driverId, Configuration.DefaultApiTimeout);
+            var driver = await _httpClient.Get("Driver/" + driverId, Configuration.DefaultApiTimeout);
 
             string ret;
 
@@ -95,7 +95,7 @@ namespace VELLATIA.BL.Classes
             {
                 // If the driver JSON lacks Person or Email, or the value cannot be cast, the catch
                 // below returns an empty string instead of throwing.
-                ret = (string)a["Person"]["Email"];
+                ret = (string)driver["Person"]["Email"];
             }
 
             catch

@@ -252,9 +252,9 @@ namespace VELLATIA.BL.Classes
 
                 if (expectedLength != 0)
                 {
-                    var r1 = result.StringResult;
+                    var received = result.StringResult;
                     
-                    while (r1.Length < expectedLength)
+                    while (received.Length < expectedLength)
                     {
                         result = _obdAdapter.GetInstance().ReadUntil(timeoutMs, '>');
 
@@ -262,14 +262,14 @@ namespace VELLATIA.BL.Classes
                         {
                             // On timeout, the text gathered so far is returned with the timed-out
                             // flag set.
-                            result.StringResult = r1 + result.StringResult;
+                            result.StringResult = received + result.StringResult;
                             return result;
                         }
 
-                        r1 += result.StringResult;
+                        received += result.StringResult;
                     }
 
-                    result.StringResult = r1;
+                    result.StringResult = received;
                 }
             }
             return result;

@@ -117,10 +117,10 @@ namespace VELLATIA.BL.Classes
                     }
                     else if (_model.Kind == CustomFieldKind.TripAverage)
                     {
-                        var mdd = GetCustomFieldTripAverageStringedData(_model);
+                        var fuelAverage = GetCustomFieldTripAverageStringedData(_model);
                         // "n/a" is the sentinel for "no fuel-specific trip average". The generic
                         // route-average lookup by type key is used only then.
-                        if (mdd == "n/a")
+                        if (fuelAverage == "n/a")
                         {
                             var key = StaticClasses.UiHelpers.ViewDataConverter.CustomFieldTypeToAverageKey(_model.Type);
                             if (DriverAveragesProvider.CurrentRouteAverages != null && DriverAveragesProvider.CurrentRouteAverages.ContainsKey(key))
@@ -136,7 +136,7 @@ namespace VELLATIA.BL.Classes
                         }
                         else
                         {
-                            _value = mdd;
+                            _value = fuelAverage;
                         }
                     }
                     else if (_model.Kind == CustomFieldKind.Average)
@@ -147,8 +147,8 @@ namespace VELLATIA.BL.Classes
                         {
                             return new Tuple<string, CustomFieldDataModel>(_value, _model);
                         }
-                        var mdd = GetCustomFieldAverageStringedData(_model);
-                        if (mdd == "n/a")
+                        var fuelAverage = GetCustomFieldAverageStringedData(_model);
+                        if (fuelAverage == "n/a")
                         {
                             var key = StaticClasses.UiHelpers.ViewDataConverter.CustomFieldTypeToAverageKey(_model.Type);
                             // A missing key or absent averages collection ends up as "n/a" through
@@ -164,7 +164,7 @@ namespace VELLATIA.BL.Classes
                         }
                         else
                         {
-                            _value = mdd;
+                            _value = fuelAverage;
                         }
                     }
                     else if (_model.Kind == CustomFieldKind.ConsumedPerTrip)

@@ -849,9 +849,9 @@ namespace VELLATIA.BL.Classes
             // The matches are gathered first, because removing entries while iterating the live
             // list would break the enumeration.
             var lst = _obdTransmission.SpamRequestList.FindAll(p => ((OBDRequest) p).ReadsOnlyWhenSelected == true);
-            foreach (var red in lst)
+            foreach (var spamRequest in lst)
             {
-                _obdTransmission.RemoveSpamRequest(((OBDRequest) red).OBDType);
+                _obdTransmission.RemoveSpamRequest(((OBDRequest) spamRequest).OBDType);
             }
 
             foreach (var parameter in parameterList)

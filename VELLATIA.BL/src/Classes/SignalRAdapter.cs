@@ -124,9 +124,9 @@ namespace VELLATIA.BL.Classes
 
         public async Task Disconnect()
         {
-            Task.Run(lt);
+            Task.Run(DisposeConnection);
         }
-        void lt()
+        void DisposeConnection()
         {
             _connection.Dispose();
         }

@@ -108,7 +108,7 @@ namespace VELLATIA.BL.Mocks
 
                 // Manual mode allows 8000 ms, against 2000 ms for automatic tries. In this mock
                 // the timeout is passed along but never used for waiting.
-                var result1 = await PerformAdapterInitalizationMultiTry(_selectedDevice, 8000);
+                var deviceResult = await PerformAdapterInitalizationMultiTry(_selectedDevice, 8000);
 
                 if (_cancel)
                 {
@@ -116,7 +116,7 @@ namespace VELLATIA.BL.Mocks
                     return AutomaticConnectionAction.Canceled;
                 }
 
-                if (result1 == AdapterInitalizationResult.Correct)
+                if (deviceResult == AdapterInitalizationResult.Correct)
                 {
                     // The return value is dropped here on purpose. SuccessConnection clears
                     // _selectedDevice and still returns Accept, and the method itself returns

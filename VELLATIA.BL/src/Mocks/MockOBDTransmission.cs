@@ -132,7 +132,7 @@ namespace VELLATIA.BL.Mocks
             }
         }
 
-        public async Task<OBDResponse> ImmediateRequest(BluetoothRequest request, int timeoutMs, int nothing)
+        public async Task<OBDResponse> ImmediateRequest(BluetoothRequest request, int timeoutMs, int errLimit)
         {
             
             // Immediate requests are refused while the loop runs, so both paths never answer
