@@ -61,7 +61,7 @@ namespace VELLATIA.BL.Classes
             }
             // Passing the model's own type means the typed overload always matches. The true flag
             // lets the overall kinds recompute instead of returning the cached value.
-            var api = RefreshValue(_model.Type, true);
+            var typedResult = RefreshValue(_model.Type, true);
             // Trip distance and trip time stay "n/a" until a new route has started, whatever the
             // typed overload produced.
             if ((_model.Type == CustomFieldType.TraveledDistance || _model.Type == CustomFieldType.TripTime) && !RouteManager.NewRouteStarted)
@@ -70,7 +70,7 @@ namespace VELLATIA.BL.Classes
             }
             // A null result falls back to a synthetic OBD response. In OBD mode it is an available
             // 0.0 reading; otherwise it is unavailable, so the field shows "n/a".
-            if (api == null)
+            if (typedResult == null)
             {
                 ObdDataType obdDataType = ObdDataType.EngineLoad;
                 obdDataType = StaticClasses.UiHelpers.ViewDataConverter.CustomFieldTypeToObdDataType(_model.Type);
@@ -86,7 +86,7 @@ namespace VELLATIA.BL.Classes
             }
             else
             {
-                return api;
+                return typedResult;
             }
         }
 

@@ -14,7 +14,7 @@ namespace VELLATIA.BL.Classes
         #region private members
 
         private readonly IDataSendingController _dataSendingController;
-        private readonly IDispatcherAdapter _deploymentAdapter;
+        private readonly IDispatcherAdapter _dispatcherAdapter;
         private SynchronizationStatus _status = SynchronizationStatus.Unsynchronized;
         private bool _synchronizing;
         private int _startUpRemainingData;
@@ -37,10 +37,10 @@ namespace VELLATIA.BL.Classes
         #endregion
 
         #region constructor
-        public RemainingDataSynchronizer(IDataSendingController dataSendingController, IDispatcherAdapter deploymentAdapter)
+        public RemainingDataSynchronizer(IDataSendingController dataSendingController, IDispatcherAdapter dispatcherAdapter)
         {
             _dataSendingController = dataSendingController;
-            _deploymentAdapter = deploymentAdapter;
+            _dispatcherAdapter = dispatcherAdapter;
             _synchronizing = false;
             PercentageProgress = 0;
             _dataSendingController.SynchronizationStasusChanged += DataSendingControllerOnSynchronizationStasusChanged;
@@ -236,7 +236,7 @@ namespace VELLATIA.BL.Classes
                     RaiseUnexpectedErrorWhileSync();
                     await _dataSendingController.SaveNonSentData();
                     await _dataSendingController.SendUnexpectedErrorData();
-                    _deploymentAdapter.Invoke(() => StaticClasses.MessageBox.Show(AppResources.MessageBoxUnexpectedSyncError, AppResources.MessageBoxUnexpectedSyncErrorCaption));
+                    _dispatcherAdapter.Invoke(() => StaticClasses.MessageBox.Show(AppResources.MessageBoxUnexpectedSyncError, AppResources.MessageBoxUnexpectedSyncErrorCaption));
 
                 }
             }
@@ -253,7 +253,7 @@ namespace VELLATIA.BL.Classes
             {
                 // Raised through the dispatcher adapter so handlers run on its thread; the sender
                 // is always null.
-                _deploymentAdapter.Invoke(() => SynchronizationStasusChanged.Invoke(null, EventArgs.Empty));
+                _dispatcherAdapter.Invoke(() => SynchronizationStasusChanged.Invoke(null, EventArgs.Empty));
             }
         }
 
@@ -261,7 +261,7 @@ namespace VELLATIA.BL.Classes
         {
             if (UnexpectedErrorWhileSynchronizingOccurred != null)
             {
-                _deploymentAdapter.Invoke(() => UnexpectedErrorWhileSynchronizingOccurred.Invoke(null, EventArgs.Empty));
+                _dispatcherAdapter.Invoke(() => UnexpectedErrorWhileSynchronizingOccurred.Invoke(null, EventArgs.Empty));
             }
         }
         #endregion

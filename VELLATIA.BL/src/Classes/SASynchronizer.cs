@@ -250,7 +250,7 @@ namespace VELLATIA.BL.Classes
 
                             var hadGpsFrame = false;
                             var hadNonZeroSpeed = 0;
-                            int gpsPointsWithoutZeroSpeed = 0;
+                            int framesWithoutGpsFix = 0;
 
                             for (var i = 0; i < framesToSend.Count; i++)
                             {
@@ -265,14 +265,14 @@ namespace VELLATIA.BL.Classes
                                     if (!hadGpsFrame)
                                         hadGpsFrame = true;
 
-                                    gpsPointsWithoutZeroSpeed = 0;
+                                    framesWithoutGpsFix = 0;
                                 }
                                 else
-                                    gpsPointsWithoutZeroSpeed++;
+                                    framesWithoutGpsFix++;
 
                                 // Once a valid fix has been seen, GPS data is flagged old after
                                 // more than the configured number of frames in a row without one.
-                                if (hadGpsFrame && gpsPointsWithoutZeroSpeed > Resources.Configuration.OBDPackagesBeforeGpsDataIsOld)
+                                if (hadGpsFrame && framesWithoutGpsFix > Resources.Configuration.OBDPackagesBeforeGpsDataIsOld)
                                     gpsData.IsOld = true;
 
                                 var apiData = new FullDataModel { ObdData = new ObdData() };

@@ -55,16 +55,16 @@ namespace VELLATIA.BL.Classes
         public async Task SaveCurrent(bool swap1current)
         {
             // When swap1current is true, buffer 1 is still being written, so buffer 2 holds the
-            // finished older clip. The file named file2delete is saved too, not deleted.
-            string file2save = swap1current ? CameraManager.Swap2FileName : CameraManager.Swap1FileName;
-            string file2delete = swap1current ? CameraManager.Swap1FileName : CameraManager.Swap2FileName;
+            // finished older clip.
+            string olderFile = swap1current ? CameraManager.Swap2FileName : CameraManager.Swap1FileName;
+            string newerFile = swap1current ? CameraManager.Swap1FileName : CameraManager.Swap2FileName;
 
-            var saved = await SaveVideo(file2save, 1);
+            var saved = await SaveVideo(olderFile, 1);
             // Saving the older buffer first gives it index 1, so the newer one becomes 2. If the
             // older buffer was empty, the newer clip takes -1, the same index an on-demand clip
             // carries.
             int index = saved ? 2 : -1;
-            await SaveVideo(file2delete, index);
+            await SaveVideo(newerFile, index);
         }
 
         public SavedVideoModel GetCurrentSaveDemandModel()
