@@ -217,9 +217,9 @@ namespace VELLATIA.BL.Classes
                 }
                 if (!string.IsNullOrEmpty(filec))
                 {
-                    var fileList = JsonConvert.DeserializeObject<SerializableFullDataPackage>(filec);
-                    StaticClasses.Logger.Append("[PackageFileQueue:VersionUpgrade] adding file ID: " + fileList.ID, LogLevel.Any);
-                    _fileQueue.Enqueue(fileList.ID);
+                    var package = JsonConvert.DeserializeObject<SerializableFullDataPackage>(filec);
+                    StaticClasses.Logger.Append("[PackageFileQueue:VersionUpgrade] adding file ID: " + package.ID, LogLevel.Any);
+                    _fileQueue.Enqueue(package.ID);
                 }
                 else
                 {

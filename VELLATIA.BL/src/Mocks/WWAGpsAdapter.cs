@@ -449,20 +449,20 @@ namespace VELLATIA.BL.Mocks
             if (index >= _wwaRoute.Count) index = 0;
             point = _wwaRoute[index++];
 
-            double inaccurata = 0;  
-            double inaccuratb = 0;
+            double latitudeJitter = 0;  
+            double longitudeJitter = 0;
   		
             // NextDouble is in [0, 1), so dividing by 1e4 gives [0, 1e-4), and subtracting 5e-5
             // centres it to [-5e-5, 5e-5) degrees. For example, 0.73 becomes 7.3e-5 - 5e-5 =
             // 2.3e-5. Latitude and longitude are drawn separately, so each axis moves on its own.
-            inaccurata = _rand.NextDouble() /1e4-5e-5;
-            inaccuratb = _rand.NextDouble() /1e4-5e-5;
+            latitudeJitter = _rand.NextDouble() /1e4-5e-5;
+            longitudeJitter = _rand.NextDouble() /1e4-5e-5;
   
             // Jitter is always added to the stored route point, never to the last published
             // position. The offsets therefore never build up, and every reading stays within 5e-5
             // of its route point.
-            _lat = point[0]+inaccurata;
-            _lon = point[1]+inaccuratb;
+            _lat = point[0]+latitudeJitter;
+            _lon = point[1]+longitudeJitter;
 
 
             double speedDelta = 0;

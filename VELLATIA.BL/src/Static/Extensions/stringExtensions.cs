@@ -52,24 +52,24 @@ namespace VELLATIA.BL.Static.Extensions
 
         public static byte[] GetBytes(this string s)
         {
-            var request = new byte[s.Length];
+            var bytes = new byte[s.Length];
             for (int i = 0; i < s.Length; i++)
             {
                 // The cast keeps only the low byte of each UTF-16 char, so characters above 255
                 // lose data.
-                request[i] = (byte)s[i];
+                bytes[i] = (byte)s[i];
             }
-            return request;
+            return bytes;
         }
 
         public static byte[] GetBytesArgument(string s)
         {
-            var request = new byte[s.Length];
+            var bytes = new byte[s.Length];
             for (int i = 0; i < s.Length; i++)
             {
-                request[i] = (byte)s[i];
+                bytes[i] = (byte)s[i];
             }
-            return request;
+            return bytes;
         }
     }
 }
