@@ -1675,7 +1675,6 @@ namespace VELLATIA.VM
         /// Selects vehicle with specified label
         /// </summary>
         /// <param name="tag">label of the car to be selected</param>
-        /// <repeats>STB-796 ( -OB-946 -OB-909) </repeats>
         private void SelectVehicleByTag(string tag)
         {
             this._currentTagRead = tag;
