@@ -18,7 +18,7 @@ namespace VELLATIA.VM
     /// </summary>
     public class MultipleDevicesViewModel : ViewModelBase
     {
-        private readonly IAutomaticConnectionProvider _stepByStepGuideProvider;
+        private readonly IAutomaticConnectionProvider _automaticConnectionProvider;
         private readonly IInstanceApiConnector _apiConnector;
         private readonly IBluetoothConnection _bluetoothConnection;
         private readonly IDispatcherAdapter _dispatcherAdapter;
@@ -27,14 +27,14 @@ namespace VELLATIA.VM
         private ObservableCollection<BluetoothDeviceInfo> _devices;
         private bool _emptyStateVisibility;
 
-        public MultipleDevicesViewModel(IAutomaticConnectionProvider stepByStepGuideProvider,
+        public MultipleDevicesViewModel(IAutomaticConnectionProvider automaticConnectionProvider,
             IInstanceApiConnector apiConnector, IBluetoothConnection bluetoothConnection,
             IDispatcherAdapter dispatcherAdapter, IOBDAdapterManager obdAdapter)
         {
             _obdAdapter = obdAdapter;
             _bluetoothConnection = bluetoothConnection;
             _apiConnector = apiConnector;
-            _stepByStepGuideProvider = stepByStepGuideProvider;
+            _automaticConnectionProvider = automaticConnectionProvider;
             _dispatcherAdapter = dispatcherAdapter;
         }
 
@@ -73,7 +73,7 @@ namespace VELLATIA.VM
             // A null selection does nothing, so the page stays open and no navigation happens.
             if (device != null)
             {
-                _stepByStepGuideProvider.SelectDevice(device);
+                _automaticConnectionProvider.SelectDevice(device);
                 // The device is selected first, so the start page already has it when the
                 // navigation parameter tells it to connect.
                 StaticClasses.Navigation.GoBack(NavigationParameters.StartPageShouldConnectToDevice);

@@ -21,7 +21,7 @@ namespace VELLATIA.VM
 
         #region Servis Variables
 
-        private readonly IAutomaticConnectionProvider _stepByStepGuideProvider;
+        private readonly IAutomaticConnectionProvider _automaticConnectionProvider;
         private readonly IVehicleDataProvider _vehicleDataProvider;
         private readonly IInstanceApiConnector _apiConnector;
 
@@ -44,11 +44,11 @@ namespace VELLATIA.VM
 
         #region Constructor
 
-        public SelectVehicleViewModel(IAutomaticConnectionProvider stepByStepGuideProvider, IVehicleDataProvider veh, IInstanceApiConnector apiConnector)
+        public SelectVehicleViewModel(IAutomaticConnectionProvider automaticConnectionProvider, IVehicleDataProvider veh, IInstanceApiConnector apiConnector)
         {
             _vehicleDataProvider = veh;
             _apiConnector = apiConnector;
-            _stepByStepGuideProvider = stepByStepGuideProvider;
+            _automaticConnectionProvider = automaticConnectionProvider;
             _selectedVehicle = GlobalVariables.Vehicle;
             Vehicles = new ObservableCollection<VehicleModel>(_vehicleDataProvider.Vehicles);
         }
