@@ -256,7 +256,7 @@ namespace VELLATIA.VM
                     {
                         Logger.Append("[CameraManager:PerformInitalization] low memory device, displaying warning");
 
-                        var task =
+                        var result =
                             await
                                 MessageBox.Show(AppResources.LowMemoryDeviceMessageBoxTitle,
                                     AppResources.LowMemoryDeviceMessageBoxContent,
@@ -264,7 +264,7 @@ namespace VELLATIA.VM
                         // Button 2 is the second choice passed to the message box, the No answer;
                         // declining leaves the camera off for the session and aborts the
                         // recording.
-                        if (task.Button == 2)
+                        if (result.Button == 2)
                         {
                             CameraManager.TurnedOnForThisSession = false;
                             CameraInitalizing = false;

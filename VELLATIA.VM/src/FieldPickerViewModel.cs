@@ -228,8 +228,8 @@ namespace VELLATIA.VM
 			var model = _customFieldsDictionary [field];
 			// The kind is stored under the field's setting key with a "t" suffix, next to the
 			// index written by SelectField.
-			var tempsettingtokey = new Setting (_relatedField.Key + "t", 0);
-			Settings.Write (tempsettingtokey, type);
+			var kindSetting = new Setting (_relatedField.Key + "t", 0);
+			Settings.Write (kindSetting, type);
 			SubListVisibility = false;
 			Insights.FieldSelection (field, type);
 			Navigation.GoBack ();
