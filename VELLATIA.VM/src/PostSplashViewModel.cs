@@ -31,11 +31,11 @@ namespace VELLATIA.VM
             // result hid it.
             SplashVisibility = true;
 
-            int _initializationResult = await _applicationVersionComparer.CheckApiVersionCompatibileTask();
+            int initializationResult = await _applicationVersionComparer.CheckApiVersionCompatibileTask();
 
             // Only the -1 result blocks startup; any other value from the check, including other
             // negatives, falls through to the setup screen.
-            if (_initializationResult == RequireApplicationUpdate)
+            if (initializationResult == RequireApplicationUpdate)
             {
                 Logger.Append("[PostSplashViewModel:NavigatedTo] Have to update app", LogLevel.Any);
                 SplashVisibility = false;

@@ -24,23 +24,23 @@ namespace VELLATIA.VM {
             this._userAuthorizationProvider = userAuthorizationProvider;
             this._dataSendingController = dataSendingController;
 
-            List<string> _names = StaticClasses.Settings.Read<List<string>>(SettingsKeys.OBDDevicesNames);
+            List<string> names = StaticClasses.Settings.Read<List<string>>(SettingsKeys.OBDDevicesNames);
 
             // Defaults are written only when the stored list is empty, so later runs keep whatever
             // list is saved. An emptied list is seeded again on the next construction.
-            if (_names.Count == 0) {
-                _names.Add("obd");
-                _names.Add("kwok");
-                _names.Add("elm");
-                _names.Add("stn");
-                _names.Add("faylith");
-                _names.Add("stn");
-                _names.Add("moonovo");
-                _names.Add("mworkstation");
-                _names.Add("faylith");
-                _names.Add("v-link");
-                _names.Add("vlink");
-                StaticClasses.Settings.Write(SettingsKeys.OBDDevicesNames, _names);
+            if (names.Count == 0) {
+                names.Add("obd");
+                names.Add("kwok");
+                names.Add("elm");
+                names.Add("stn");
+                names.Add("faylith");
+                names.Add("stn");
+                names.Add("moonovo");
+                names.Add("mworkstation");
+                names.Add("faylith");
+                names.Add("v-link");
+                names.Add("vlink");
+                StaticClasses.Settings.Write(SettingsKeys.OBDDevicesNames, names);
             }
         }
 
