@@ -74,9 +74,8 @@ namespace VELLATIA.VM
         /// </summary>
         public int GetStatHeightByControlHeight(int controlHeight, double stat, double statOptimum)
         {
-            var statNum = stat;
             double maxNum = (statOptimum / 3d) * 5d;
-            var heightAdjustment = statNum / maxNum;
+            var heightAdjustment = stat / maxNum;
             var result = (int)(heightAdjustment * controlHeight);
             return result;
         }

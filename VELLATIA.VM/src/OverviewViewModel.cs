@@ -651,8 +651,7 @@ namespace VELLATIA.VM
                         return new ObservableCollection<OBDTroubleCode>(_errorCodesHandler.NewTroubleCodes);
                     }
                 }
-                var obvColl = new ObservableCollection<OBDTroubleCode>(SelectedVehicle.NewTroubleCodes);
-                return obvColl;
+                return new ObservableCollection<OBDTroubleCode>(SelectedVehicle.NewTroubleCodes);
             }
         }
 
@@ -677,9 +676,8 @@ namespace VELLATIA.VM
                         return new ObservableCollection<OBDTroubleCode>(_errorCodesHandler.TroubleCodeHistory);
                     }
                 }
-                var obvColl = new ObservableCollection<OBDTroubleCode>(
+                return new ObservableCollection<OBDTroubleCode>(
                                  SelectedVehicle.TroubleCodeHistory);
-                return obvColl;
             }
         }
 

@@ -787,8 +787,7 @@ namespace VELLATIA.VM
                 // dropdown changes, not SelectedMode.
                 if (GlobalVariables.ShouldSelectModeOnNewRoutePage)
                 {
-                    var selectedMode = StaticClasses.Settings.Read<ApplicationMode>(Resources.SettingsKeys.LastAppliactionMode);
-                    ApplicationModeDropdownSelection = selectedMode;
+                    ApplicationModeDropdownSelection = StaticClasses.Settings.Read<ApplicationMode>(Resources.SettingsKeys.LastAppliactionMode);
                     GlobalVariables.ShouldSelectModeOnNewRoutePage = false;
                 }
                 // we should display Last Used Application Mode - app came from background
