@@ -98,7 +98,7 @@ namespace VELLATIA.VM
             }
 
 
-            var result = (int)(((double)stat / range) * controlHeight);
+            var result = (int)((stat / range) * controlHeight);
             if (result > controlHeight) result = controlHeight;
             return result;
         }
