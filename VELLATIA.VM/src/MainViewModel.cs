@@ -981,7 +981,7 @@ namespace VELLATIA.VM
         /// </summary>
         private void UpdateCustomFieldSelections(bool initial)
         {
-            if (GlobalVariables.CustomFieldToUpdate == 0 || initial)
+            if (GlobalVariables.CustomFieldToUpdate == (int)CustomFieldsPickerStates.LargeCustomField || initial)
             {
                 this._largeField.RefreshType(
                     ViewDataCustomFields.GetCurrentFieldType(
@@ -996,7 +996,7 @@ namespace VELLATIA.VM
                 }
             }
 
-            if (GlobalVariables.CustomFieldToUpdate == 1 || initial)
+            if (GlobalVariables.CustomFieldToUpdate == (int)CustomFieldsPickerStates.SmallCustomField1 || initial)
             {
                 this._smallField1.RefreshType(
                     ViewDataCustomFields.GetCurrentFieldType(
@@ -1011,7 +1011,7 @@ namespace VELLATIA.VM
                 }
             }
 
-            if (GlobalVariables.CustomFieldToUpdate == 2 || initial)
+            if (GlobalVariables.CustomFieldToUpdate == (int)CustomFieldsPickerStates.SmallCustomField2 || initial)
             {
                 this._smallField2.RefreshType(
                     ViewDataCustomFields.GetCurrentFieldType(
@@ -1026,7 +1026,7 @@ namespace VELLATIA.VM
                 }
             }
 
-            if (GlobalVariables.CustomFieldToUpdate == 3 || initial)
+            if (GlobalVariables.CustomFieldToUpdate == (int)CustomFieldsPickerStates.Chart || initial)
             {
                 this.ChartStatus = this._chart.RefreshChartValue();
                 this._oxyPlotChart.AddChartData(this.ChartStatus);
