@@ -787,8 +787,7 @@ namespace VELLATIA.VM
                 // dropdown changes, not SelectedMode.
                 if (GlobalVariables.ShouldSelectModeOnNewRoutePage)
                 {
-                    var selectedMode = StaticClasses.Settings.Read<ApplicationMode>(Resources.SettingsKeys.LastAppliactionMode);
-                    ApplicationModeDropdownSelection = selectedMode;
+                    ApplicationModeDropdownSelection = StaticClasses.Settings.Read<ApplicationMode>(Resources.SettingsKeys.LastAppliactionMode);
                     GlobalVariables.ShouldSelectModeOnNewRoutePage = false;
                 }
                 // we should display Last Used Application Mode - app came from background
@@ -1675,7 +1674,6 @@ namespace VELLATIA.VM
         /// Selects vehicle with specified label
         /// </summary>
         /// <param name="tag">label of the car to be selected</param>
-        /// <repeats>STB-796 ( -OB-946 -OB-909) </repeats>
         private void SelectVehicleByTag(string tag)
         {
             this._currentTagRead = tag;
