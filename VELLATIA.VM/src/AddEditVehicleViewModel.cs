@@ -159,8 +159,12 @@ namespace VELLATIA.VM
                 // The stored engine value is divided by 1000 for display, so "1600" shows as
                 // "1.6". Saving multiplies it back by 1000.
                 Engine = string.IsNullOrEmpty(_currentCar.Engine) ? string.Empty : (double.Parse(_currentCar.Engine, CultureInfo.InvariantCulture) / 1000).ToString(CultureInfo.InvariantCulture);
-                EnginePower = _currentCar.EnginePower.Value;
-                TankCapacity = _currentCar.FuelTankCapacity.Value;
+                EnginePower = _currentCar.EnginePower.GetValueOrDefault();
+                TankCapacity = _currentCar.FuelTankCapacity.GetValueOrDefault();
+                // The pickers start at the placeholder, so a value the car lacks does not keep the
+                // previous visit's choice.
+                GearCount = 0;
+                GearboxType = 0;
 
                 if (_currentCar.GearCount.HasValue)
                 {
@@ -187,9 +191,9 @@ namespace VELLATIA.VM
 
                 if (!string.IsNullOrEmpty(_currentCar.FuelType))
                 {
-                    // Ignores case. An unknown stored fuel type gives -1 and is reset to the
-                    // placeholder below.
-                    FuelType = _fuelTypeValues.FindIndex(p => p.ToLower() == _currentCar.FuelType.ToLower());
+                    // Ignores case. A fuel type outside the list, such as Unknown, gives the
+                    // placeholder, as the picker's binding reads only indices of the list.
+                    FuelType = Math.Max(0, _fuelTypeValues.FindIndex(p => p.ToLower() == _currentCar.FuelType.ToLower()));
                 }
                 if (FuelType == -1)
                     FuelType = 0;
@@ -210,7 +214,6 @@ namespace VELLATIA.VM
                 TankCapacity = 0;
                 GearCount = 0;
                 GearboxType = 0;
-                FuelType = 0;
             }
 
             // Needed because _productionYear was assigned without going through the ProductionYear
@@ -774,6 +777,12 @@ namespace VELLATIA.VM
             {
                 ProgressBarVisibility = true;
                 var deleteResult = await _vehicleDataProvider.RemoveVehicle(_currentCar);
+                // A failed removal (RemoveVehicle has shown why) keeps the page open.
+                if (!deleteResult)
+                {
+                    ProgressBarVisibility = false;
+                    return;
+                }
                 // As with saving, a failed list refresh does not keep the page open. Navigation
                 // back happens either way.
                 try

@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.App;
 using GalaSoft.MvvmLight.Ioc;
 using VELLATIA.BL.Interfaces;
 using VELLATIA.LocalizedResources.Resources;
+using VELLATIA.Models;
 using VELLATIA.Models.ApiModels;
 using Xunit;
 
@@ -76,6 +78,48 @@ namespace VELLATIA.JobTests
             DeleteCar(1);
             Assert.Equal(new[] { "Superb" }, Rows(1));
             Assert.Equal("Superb", Assert.Single(ApiVehicles()).Model);
+        }
+
+        /// <summary>
+        /// Job 4: a car registered elsewhere without gears or fuel opens with the pickers at their placeholder, not at the
+        /// car edited before, and is saved without them; a delete the API misses keeps the page open.
+        /// </summary>
+        [Fact, Order(205)]
+        public void EditingACarWithoutGearsKeepsNoEarlierChoiceAndAFailedDeleteKeepsThePage()
+        {
+            var api = SimpleIoc.Default.GetInstance<IInstanceApiConnector>();
+            api.AddVehicle(new VehicleModel { Manufacturer = "Opel", Model = "Astra", GearCount = 6, GearBoxType = "manual", FuelTypeEnum = FuelTypes.Diesel }).Wait();
+            api.AddVehicle(new VehicleModel { Manufacturer = "Opel", Model = "Corsa", ProductionDate = new DateTime(2018, 1, 1) }).Wait();
+            ActivityThread.ItemClick("VehicleListView", 0);
+            Phone.Tap("ButtonActionBarCheck");
+            Assert.Equal(new[] { "Superb", "Astra", "Corsa" }, Rows(3));
+
+            ActivityThread.ItemClick("VehicleListView", 1);
+            Assert.Equal(AppResources.AddCarPageFuelTypeDiesel, Phone.WaitForView("EditCarListItemFuelTypeDescription").Text);
+            Phone.Tap("ButtonActionBarClose");
+            ActivityThread.ItemClick("VehicleListView", 2);
+            Assert.Equal(AppResources.AddCarPageListPickerSelectValue, Phone.WaitForView("EditCarListItemFuelTypeDescription").Text);
+            Assert.False(Phone.View("ButtonActionBarCheck").Enabled);
+            Phone.Tap("EditCarListItemFuelType");
+            Phone.WaitForDialog();
+            ActivityThread.AnswerDialog(0);
+            Phone.Tap("ButtonActionBarCheck");
+            Rows(3);
+            var corsa = ApiVehicles().Single(v => v.Model == "Corsa");
+            Assert.Equal((null, null, "gasoline"), (corsa.GearCount, corsa.GearBoxType, corsa.FuelType.ToLower()));
+
+            ActivityThread.ItemClick("VehicleListView", 2);
+            Phone.Tap("ButtonActionBarDelete");
+            Phone.Backend.StopApi();
+            Answer(AppResources.DeleteVehiclePagePopupHeader, 1, "ProgressBarFrameLayout");
+            Assert.Equal(AppResources.MessageBoxNoInternetConnectionPleaseEnsure, Phone.WaitForDialog().Message);
+            ActivityThread.AnswerDialog(0);
+            Phone.Backend.StartApi();
+            Assert.Equal("AddVehicleActivity", Phone.Activity);
+            Phone.Tap("ButtonActionBarClose");
+            DeleteCar(2);
+            DeleteCar(1);
+            Assert.Equal(new[] { "Superb" }, Rows(1));
         }
 
         /// <summary>
