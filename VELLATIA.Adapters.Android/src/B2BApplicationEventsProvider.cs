@@ -153,9 +153,19 @@ namespace VELLATIA.Adapters.Android
             }
             else if (eventsCount >= 2 && _eventsSequence[eventsCount - 2] == OnStart && _eventsSequence[eventsCount - 1] == OnWindowFocusChangedTrue && !_eventsSequence.Contains(Navigating) && !_eventsSequence.Contains(OnBackPressed))
             {
-                _applicationActivated?.Invoke(this, EventArgs.Empty);
-                Logger.Append("Activated", LogLevel.Exception);
-                ShowToast("Activated");
+                if (_firstTimeLaunched)
+                {
+                    _applicationLaunched?.Invoke(this, new ApplicationLaunchedEventArgs() { FirstRun = true });
+                    _firstTimeLaunched = false;
+                    Logger.Append("Launched FirstTime", LogLevel.Exception);
+                    ShowToast("Launched FirstTime");
+                }
+                else
+                {
+                    _applicationActivated?.Invoke(this, EventArgs.Empty);
+                    Logger.Append("Activated", LogLevel.Exception);
+                    ShowToast("Activated");
+                }
                 _eventsSequence.Clear();
             }
             else if (eventsCount >= 2 && _eventsSequence[eventsCount - 2] == OnWindowFocusChangedFalse && _eventsSequence[eventsCount - 1] == OnWindowFocusChangedTrue &&

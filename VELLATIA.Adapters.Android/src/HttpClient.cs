@@ -238,14 +238,21 @@ namespace VELLATIA.Adapters.Android
 
                 await stream.CopyToAsync(serverEndpointStream);
                 await serverEndpointStream.FlushAsync();
+                // Closing the upload stream sends the request. It is closed once: from here the
+                // finally below closes only the source stream.
+                var uploadStream = serverEndpointStream;
+                serverEndpointStream = stream;
+                uploadStream.Close();
+                stream.Close();
             }
-            catch (AggregateException aggregateException)
+            catch (Exception exception) when (exception is AggregateException || exception is WebException)
             {
                 try
                 {
                     // Rethrowing the inner exception lets the catch clauses below sort it by type;
-                    // anything that is not a WebException leaves here unmapped.
-                    throw aggregateException.InnerException;
+                    // anything that is not a WebException leaves here unmapped. The stream steps
+                    // after the metadata throw their WebException as it is.
+                    throw (exception as AggregateException)?.InnerException ?? exception;
                 }
                 catch (WebException webException)
                 {
@@ -257,6 +264,8 @@ namespace VELLATIA.Adapters.Android
                         throw new NoInternetConnectionException("No internet connection or server is down.",
                             webException);
                     }
+                    if (webException.Response == null)
+                        throw;
 
                     var errorResponse = (HttpWebResponse)webException.Response;
                     Logger.Append("[HttpClient.Post] " + address + " response status code: " + errorResponse.StatusCode);
@@ -281,8 +290,7 @@ namespace VELLATIA.Adapters.Android
                 }
                 finally
                 {
-                    // Both streams are closed only on this AggregateException path. When the
-                    // upload succeeds, stream and serverEndpointStream are left open here.
+                    // On success both streams are closed in the try above.
                     serverEndpointStream.Close();
                     stream.Close();
                 }
@@ -350,6 +358,7 @@ namespace VELLATIA.Adapters.Android
                         return new NoInternetConnectionException("No internet connection or server is down.",
                             webException);
                     }
+                    return webException;
                 }
                 var errorResponse = (HttpWebResponse)webException.Response;
                 Logger.Append("[HttpClient.Post] " + address + " response status code: " + errorResponse.StatusCode);

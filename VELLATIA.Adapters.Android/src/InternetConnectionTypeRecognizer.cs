@@ -27,8 +27,8 @@ namespace VELLATIA.Adapters.Android
 
         /// <summary>
         /// When runOnNewThread is true, the method returns before ConnectionType is updated, so a
-        /// read straight afterward can still see the old value. StateUpdated is never raised in
-        /// this class.
+        /// read straight afterward can still see the old value. StateUpdated is raised once
+        /// ConnectionType is updated.
         /// </summary>
         public void RefreshConnectionTypeManually(bool runOnNewThread)
         {
@@ -66,6 +66,7 @@ namespace VELLATIA.Adapters.Android
                                 break;
                         }
                     }
+                    StateUpdated?.Invoke(this, EventArgs.Empty);
                 })).Start();
                 return;
             }
@@ -99,6 +100,7 @@ namespace VELLATIA.Adapters.Android
                             break;
                     }
                 }
+                StateUpdated?.Invoke(this, EventArgs.Empty);
             }
 
             

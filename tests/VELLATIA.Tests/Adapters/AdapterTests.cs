@@ -97,6 +97,8 @@ namespace VELLATIA.Tests.Adapters
             using (var silent = new Server(200, delayMs: 3000))
             {
                 var recognizer = new InternetConnectionTypeRecognizer();
+                int updates = 0;
+                recognizer.StateUpdated += (sender, args) => Interlocked.Increment(ref updates);
                 var client = new HttpClient(recognizer);
                 await Assert.ThrowsAsync<Models.CustomExceptions.TimeoutException>(() => client.Get<string>(silent.Url + "a", 300));
 
@@ -106,6 +108,7 @@ namespace VELLATIA.Tests.Adapters
                 {
                     recognizer.RefreshConnectionTypeManually(false);
                     Assert.Equal(InternetConnectionType.NoneDetected, recognizer.ConnectionType);
+                    Assert.NotEqual(0, updates);
                     await Assert.ThrowsAsync<NoInternetConnectionException>(() => client.Get<string>(silent.Url + "a", 300));
                 }
                 finally
@@ -117,6 +120,44 @@ namespace VELLATIA.Tests.Adapters
             var closedPort = Server.FreePort();
             await Assert.ThrowsAsync<NoInternetConnectionException>(() =>
                 new HttpClient(new InternetConnectionTypeRecognizer()).Get<string>("http://127.0.0.1:" + closedPort + "/a", 5000));
+        }
+
+        [Fact]
+        public async Task StreamUploadSendsTheStreamAfterItsMetadataAndMapsAFailedUpload()
+        {
+            using (var server = new Server(200, "\"clip-1\""))
+            {
+                await new HttpClient(new InternetConnectionTypeRecognizer()).StreamUpload(server.Url + "Upload", new { Name = "clip" },
+                    new MemoryStream(Encoding.UTF8.GetBytes("frames")), 5000);
+                Assert.Equal("POST application/json frames", server.LastRequest);
+            }
+            using (var server = new Server(200, "\"clip-1\"", laterStatus: 400))
+                await Assert.ThrowsAsync<BadRequestException>(() => new HttpClient(new InternetConnectionTypeRecognizer())
+                    .StreamUpload(server.Url + "Upload", new { Name = "clip" }, new MemoryStream(new byte[] { 1 }), 5000));
+        }
+
+        [Fact]
+        public void B2BEventsReportTheFirstStartAsALaunchAndALaterReturnAsAnActivation()
+        {
+            var raised = new List<string>();
+            var events = new B2BApplicationEventsProvider();
+            var (launched, activated) = (events.ApplicationLaunched, events.ApplicationActivated);
+            events.ApplicationLaunched = (sender, args) => raised.Add("launched");
+            events.ApplicationActivated = (sender, args) => raised.Add("activated");
+            try
+            {
+                events.HandleOnStart();
+                events.HandleOnWindowFocusChanged(true);
+                events.HandleOnWindowFocusChanged(false);
+                events.HandleOnStop();
+                events.HandleOnStart();
+                events.HandleOnWindowFocusChanged(true);
+                Assert.Equal(new[] { "launched", "activated" }, raised);
+            }
+            finally
+            {
+                (events.ApplicationLaunched, events.ApplicationActivated) = (launched, activated);
+            }
         }
 
         [Fact]
@@ -167,13 +208,13 @@ namespace VELLATIA.Tests.Adapters
 
         private static Task Send(NetworkStream stream, byte[] bytes) => stream.WriteAsync(bytes, 0, bytes.Length);
 
-        /// <summary>An HTTP server on 127.0.0.1 answering every request with one status and body, after a delay.</summary>
+        /// <summary>An HTTP server on 127.0.0.1 answering every request with one status (laterStatus after the first) and body, after a delay.</summary>
         private sealed class Server : IDisposable
         {
             private readonly HttpListener _listener = new HttpListener();
             private readonly CancellationTokenSource _stop = new CancellationTokenSource();
 
-            public Server(int status, string body = "\"ok\"", int delayMs = 0)
+            public Server(int status, string body = "\"ok\"", int delayMs = 0, int? laterStatus = null)
             {
                 Url = "http://127.0.0.1:" + FreePort() + "/";
                 _listener.Prefixes.Add(Url);
@@ -190,7 +231,7 @@ namespace VELLATIA.Tests.Adapters
                             var text = await new StreamReader(context.Request.InputStream).ReadToEndAsync();
                             LastRequest = context.Request.HttpMethod + " " + context.Request.ContentType + " " + text;
                             try { await Task.Delay(delayMs, _stop.Token); } catch (TaskCanceledException) { }
-                            context.Response.StatusCode = status;
+                            context.Response.StatusCode = Interlocked.Increment(ref _requests) == 1 ? status : laterStatus ?? status;
                             var bytes = Encoding.UTF8.GetBytes(body);
                             await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
                             context.Response.Close();
@@ -202,6 +243,8 @@ namespace VELLATIA.Tests.Adapters
             public string Url { get; }
 
             public string LastRequest { get; private set; }
+
+            private int _requests;
 
             public static int FreePort()
             {
