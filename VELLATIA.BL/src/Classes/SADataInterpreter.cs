@@ -107,7 +107,7 @@ namespace VELLATIA.BL.Classes
                 { ObdDataType.FuelLevel, new SABinaryInfo(2, 10000, true, true, true)},
                 { ObdDataType.Consumption, new SABinaryInfo(1, 1, true, true, false)},
                 { ObdDataType.FuelRate, new SABinaryInfo(1, 1, true, true, false)},
-                { ObdDataType.AdvancedTiming, new SABinaryInfo(1, 0, true, true, false)},
+                { ObdDataType.AdvancedTiming, new SABinaryInfo(1, 1, true, true, false)},
                 { ObdDataType.CommandedEgr, new SABinaryInfo(1, 1, true, true, false)},
                 { ObdDataType.LongFuelTrim, new SABinaryInfo(2, 200, true, true, true)},
                 { ObdDataType.SAAccelX, new SABinaryInfo(2, 1000, true, false, false)},

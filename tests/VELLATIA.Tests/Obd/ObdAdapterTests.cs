@@ -131,6 +131,7 @@ namespace VELLATIA.Tests.Obd
             Assert.Equal(Enumerable.Range(1, (int)id.Value), list.Select(f => f.Id));
             var first = list[0];
             Assert.Equal(800, first.AllData[ObdDataType.RPM]);
+            Assert.Equal(12, first.AllData[ObdDataType.AdvancedTiming]);
             Assert.Equal(52.2297, first.AllData[ObdDataType.SAGPSLatitude]);
             Assert.Equal(21.0122, first.AllData[ObdDataType.SAGPSLongitude]);
             Assert.InRange(first.TimeStamp, DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow);
