@@ -359,12 +359,11 @@ namespace VELLATIA.BL.Classes
                     }
 
                     Status = 100;
+                    // Only a completed sync sets this flag; SaveStatus persists it.
+                    NeedsUpdatePackageNumberToApi = true;
                     SaveStatus();
                     OBDManager.ResetDistanceFromSpeedComputing();
                     _bluetoothConnection.CloseConnection();
-                    // Only a completed sync sets this flag, which SaveStatus has already persisted
-                    // before this line.
-                    NeedsUpdatePackageNumberToApi = true;
                     return true;
                 }
 
