@@ -149,7 +149,7 @@ namespace VELLATIA.VM
         {
             get
             {
-                return new RelayCommand(() =>
+                return new RelayCommand(async () =>
                 {
                     if (GlobalVariables.CurrentPlatform != MobilePlatform.WP8)
                     {
@@ -157,9 +157,7 @@ namespace VELLATIA.VM
                     }
                     else
                     {
-                        // This call is not awaited, so the Refresh below can run before the added
-                        // contact exists; AddContact awaits the same call before refreshing.
-                        _phoneManager.AddContactFromPhoneBook();
+                        await _phoneManager.AddContactFromPhoneBook();
                         Refresh();
                     }
                 });
