@@ -149,6 +149,11 @@ namespace VELLATIA.JobTests
             Phone.WaitFor("rpm on the chart", () => Phone.View("chartHeaderTextView")?.Text == AppResources.SelectItemListItemRpmTitle ? "" : null);
             Assert.Equal((10, 4), (StaticClasses.Settings.Read<int>(Resources.SettingsKeys.CustomFieldLargeValueObdMode),
                 StaticClasses.Settings.Read<int>(Resources.SettingsKeys.ChartSelectedValueObdMode)));
+            // The fuel used, a gasoline engine's field, is counted for the car's gasoline.
+            Phone.Tap("quickViewSmallField1");
+            Phone.Tap("FuelConsumptionFieldPickerButton");
+            Phone.WaitFor("the fuel used", () => Phone.View("field1HeaderTextView")?.Text == AppResources.SelectItemListItemFuelBurntTitle
+                && double.TryParse(Phone.View("field1TextView").Text, out _) ? "" : null);
 
             EndRoute();
             Phone.WaitForRequest("POST /Route/" + route + "/Info 200");

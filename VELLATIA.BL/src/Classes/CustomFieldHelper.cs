@@ -53,9 +53,9 @@ namespace VELLATIA.BL.Classes
 
         public Tuple<string, CustomFieldDataModel> RefreshValue()
         {
-            // Fields flagged IsDisabledOnDiesels show "n/a" whenever the current fuel type is not
-            // Diesel. This check runs before any data source is read.
-            if (_model.IsDisabledOnDiesels && VehicleDataProvider.CurrentFuelType != FuelTypes.Diesel)
+            // Fields flagged IsDisabledOnDiesels show "n/a" when the current fuel type is Diesel.
+            // This check runs before any data source is read.
+            if (_model.IsDisabledOnDiesels && VehicleDataProvider.CurrentFuelType == FuelTypes.Diesel)
             {
                 return new Tuple<string, CustomFieldDataModel>("n/a", _model);
             }
@@ -97,7 +97,7 @@ namespace VELLATIA.BL.Classes
         /// </summary>
         public Tuple<string, CustomFieldDataModel> RefreshValue(CustomFieldType newDataType, bool initative = false)
         {
-            if (_model.IsDisabledOnDiesels && VehicleDataProvider.CurrentFuelType != FuelTypes.Diesel)
+            if (_model.IsDisabledOnDiesels && VehicleDataProvider.CurrentFuelType == FuelTypes.Diesel)
             {
                 return new Tuple<string, CustomFieldDataModel>("n/a", _model);
             }
@@ -216,7 +216,7 @@ namespace VELLATIA.BL.Classes
         /// </summary>
         public Tuple<string, CustomFieldDataModel> RefreshValue(OBDInterpretedResponse newData)
         {
-            if (_model.IsDisabledOnDiesels && VehicleDataProvider.CurrentFuelType != FuelTypes.Diesel)
+            if (_model.IsDisabledOnDiesels && VehicleDataProvider.CurrentFuelType == FuelTypes.Diesel)
             {
                 return new Tuple<string, CustomFieldDataModel>("n/a", _model);
             }

@@ -318,13 +318,12 @@ namespace VELLATIA.BL.Services
         }
 
         /// <summary>
-        /// The diesel check is inverted from what the flags suggest: for any fuel other than
-        /// DieselFuel, throttle position and fuel burnt are disabled, and a diesel selection leaves
-        /// them untouched.
+        /// A diesel disables throttle position and fuel burnt; any other fuel leaves them
+        /// untouched.
         /// </summary>
         public void UpdateFuelType(FuelTypes fuelType)
         {
-            if (fuelType != FuelTypes.Diesel)
+            if (fuelType == FuelTypes.Diesel)
             {
                 // The copy is only searched; the models it finds are the stored ones, so the
                 // disabled flag persists.
