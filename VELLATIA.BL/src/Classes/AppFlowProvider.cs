@@ -79,15 +79,15 @@ namespace VELLATIA.BL.Classes
 
                     SimpleIoc.Default.GetInstance<ISASynchronizer>().SaveStatus();
 
+                    // Keeps the earlier stamp in memory before it may be overwritten, so the
+                    // foreground transition can write it back. If collection was not running,
+                    // the stored stamp stays as it was.
+                    lastClosingTimestamp = Settings.Read<DateTime>(SettingsKeys.ApplicationClosingTimestamp);
                     // set closing timestamp
                     if (_collectionRunning)
                     {
                         Logger.Append($"[AppFlowProvider:{nameof(UpdateApplicationState)}] " +
                                       $"app closing timestamp set to: {DateTime.Now}");
-                        // Keeps the earlier stamp in memory before it is overwritten, so the
-                        // foreground transition can write it back. If collection was not running,
-                        // the stored stamp and this field stay as they were.
-                        lastClosingTimestamp = Settings.Read<DateTime>(SettingsKeys.ApplicationClosingTimestamp);
                         Settings.Write(SettingsKeys.ApplicationClosingTimestamp, DateTime.Now);
                     }
 
