@@ -214,6 +214,7 @@ namespace VELLATIA.VM
                 TankCapacity = 0;
                 GearCount = 0;
                 GearboxType = 0;
+                FuelType = 0;
             }
 
             // Needed because _productionYear was assigned without going through the ProductionYear
